@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Inherited by all UI Elements.
+/// </summary>
+public class BaseGUIElement :
+    MonoBehaviour
+{
+
+}

@@ -1,0 +1,11 @@
+namespace BelsaZa
+{
+	/// <summary>
+	/// Invite is 0, the value an unassigned field holds.
+	/// </summary>
+	public enum FriendInviteType
+	{
+		Invite,
+		SendGift
+	}
+}

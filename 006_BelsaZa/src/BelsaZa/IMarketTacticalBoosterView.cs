@@ -1,0 +1,12 @@
+namespace BelsaZa
+{
+	/// <summary>
+	/// The view side of the booster offer.
+	/// </summary>
+	public interface IMarketTacticalBoosterView : IGUIView
+	{
+		void Initialize ();
+
+		void Close ();
+	}
+}

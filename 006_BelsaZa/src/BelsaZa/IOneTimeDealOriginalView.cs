@@ -1,0 +1,11 @@
+namespace BelsaZa
+{
+    /// <summary>
+    /// The view for the one-time deal popup.
+    /// </summary>
+    public interface IOneTimeDealOriginalView : IGUIView
+    {
+        void SetPrices ();
+        void OnItemBought ();
+    }
+}

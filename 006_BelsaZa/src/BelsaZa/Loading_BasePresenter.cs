@@ -1,0 +1,9 @@
+namespace BelsaZa
+{
+	/// <summary>
+	/// Presenter shared by the loading views.
+	/// </summary>
+	public class Loading_BasePresenter : GUIPresenter
+	{
+	}
+}

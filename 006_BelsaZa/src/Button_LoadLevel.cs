@@ -1,0 +1,15 @@
+using UnityEngine;
+using CoreEngine.BundleManager;
+
+public class Button_LoadLevel : MonoBehaviour
+{
+	public Scenes SceneToLoad = Scenes.None;
+    private string WorldMapBundleName = "WorldMap";
+
+	void OnPress(bool isPressed)
+    {
+        // Always loads the WorldMap bundle with the scene, whether the button is pressed or
+        // released.
+        NavigationController.LoadScene(SceneToLoad, new string[] { WorldMapBundleName });
+    }
+}

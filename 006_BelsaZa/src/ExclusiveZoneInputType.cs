@@ -1,0 +1,8 @@
+/// <summary>
+/// An unset field holds InputMustStartInZone (0), not NoMatterHowIn.
+/// </summary>
+public enum ExclusiveZoneInputType
+{
+	InputMustStartInZone,
+	NoMatterHowIn
+}

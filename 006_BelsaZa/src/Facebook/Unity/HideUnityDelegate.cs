@@ -1,0 +1,7 @@
+namespace Facebook.Unity
+{
+    /// <summary>
+    /// Isi unity shown.
+    /// </summary>
+    public delegate void HideUnityDelegate(bool isUnityShown);
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Empty component; it holds no data or behaviour.
+/// </summary>
+public class HidenObjectPool : MonoBehaviour
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class StoreConfig : ScriptableObject
+{
+    public bool UseRealMarket = true;
+}
