@@ -178,6 +178,19 @@ namespace Taldavex
 			return Exceptional<T>.Exception (new FileLoadException ());
 		}
 
+		/// <summary>
+		/// The byte forms as the game's part calls them: Save&lt;byte[]&gt; and Load with a byte parser.
+		/// </summary>
+		public static void Save<T> (this Taldavex.IContext ctx, T data, string relativePath)
+		{
+			ctx.SaveBytes ((byte[]) (object) data, relativePath);
+		}
+
+		public static Exceptional<T> Load<T> (this Taldavex.IContext ctx, string relativePath, Func<byte[], T> parser)
+		{
+			return ctx.LoadBytes (relativePath, parser);
+		}
+
 		public static Exceptional<T> LoadBytes<T> (this Taldavex.IContext ctx, string relativePath, Func<byte[], T> parser)
 		{
 			var path = ctx.GetAbsolutePath (relativePath);
@@ -279,6 +292,11 @@ namespace Taldavex
 		public static Exceptional<IDictionary<string, object>> LoadEncryptedJson (this Taldavex.IContext ctx, string relativePath, string key)
 		{
 			return ctx.LoadEncrypted (relativePath, key, data => (IDictionary<string, object>) Json.Deserialize (data));
+		}
+
+		public static Exceptional<IDictionary<string, object>> LoadEncryptedJson (this Taldavex.IContext ctx, string relativePath, string key, byte[] salt)
+		{
+			return ctx.Load (relativePath, cipherText => (IDictionary<string, object>) Json.Deserialize (CryptoUtil.DecryptStringAES (cipherText, key, salt).ThrowOrExtract ()));
 		}
 
 		public static IPromise<IDictionary<string, object>> LoadEncryptedJsonAsync (this Taldavex.IContext ctx, string relativePath, string key)

@@ -11,6 +11,15 @@ namespace Taldavex {
   public abstract class UnityContext : IContext {
     protected MonoBehaviour mCoroutineRunner;
 
+    /// <summary>
+    /// Connection options as flags, for the constructor that takes them.
+    /// </summary>
+    [System.Flags]
+    public enum Capabilities {
+      Secure = 1,
+      AnyCertificate = 2,
+    }
+
 
     #region Constructor
 
@@ -40,6 +49,10 @@ namespace Taldavex {
       
       Logger = new LoggerAdapter(version, localname);
       WebHandler = new UnityWebHandler(host, port, secure, anyCertificate, apiKey, version);
+    }
+
+    protected UnityContext(MonoBehaviour coroutineRunner, string version, string localname, string host, int port, Capabilities capabilities, string apiKey)
+      : this(coroutineRunner, version, localname, host, port, (capabilities & Capabilities.Secure) != 0, (capabilities & Capabilities.AnyCertificate) != 0, apiKey) {
     }
 
     #endregion

@@ -9,11 +9,11 @@ using Taldavex;
 using Taldavex.Data;
 using Taldavex.Logger;
 using Taldavex.Promise;
-using Taldavex.EngineRequests;
+using Taldavex.Requests.Entity;
 using Taldavex.Functional;
 using CoreEngine.Social;
 using FenteRa.Analytics;
-using Scenes;
+using static Scenes;
 using NotificationResponse = Taldavex.Requests.User.Notifications.NotificationResponse;
 
 public partial class GameContext : TaldavexContext
@@ -683,7 +683,7 @@ public partial class GameContext : TaldavexContext
                 NavigationController.Reset();
                 NavigationController.CurrentCase = null;
                 MarketController.DestroyMarkets();
-                return AppInit.LoadLevel();
+                return Scenes.AppInit.LoadLevel();
             });
         }
     }

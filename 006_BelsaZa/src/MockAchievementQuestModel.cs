@@ -29,7 +29,7 @@ public class MockAchievementQuestModel : BelsaZa.AchievementQuestModel
 
     protected override void InitializeModel()
     {
-        mAchievementGroups = new List<SaveData.AchievementsFamily>();
+        mAchievementGroups = new List<AchievementsFamily>();
 
         FillPlaceholders();
     }

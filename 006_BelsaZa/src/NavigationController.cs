@@ -7,7 +7,7 @@ using Debug = UnityEngine.Debug;
 using UnityEngine;
 using CoreEngine;
 using CoreEngine.BundleManager;
-using ArticyWrapper;
+using static ArticyEngine.ArticyWrapper;
 using MiniJSON;
 using DexterUtils;
 using Taldavex;

@@ -10,7 +10,9 @@ public class PurchaseWatcher : MonoBehaviour
         Purchased,
         Cancelled,
         Refunded,
-        Failed
+        Failed,
+        // The names the purchase callbacks compare with for a purchase that went through.
+        Success = Purchased, SUCCESS = Purchased, PURCHASED = Purchased, PurchaseSuccess = Purchased, Bought = Purchased
     }
 
     [SerializeField]

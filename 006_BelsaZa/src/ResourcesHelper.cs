@@ -4,7 +4,7 @@ using Taldavex.Data;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GameData;
+using static GameData;
 using FenteRa.Analytics;
 
 public class ResourcesHelper

@@ -2,7 +2,7 @@ using CoreEngine.SwrveCore;
 using DG.Tweening;
 using Taldavex;
 using Taldavex.Analytics;
-using ArticyWrapper;
+using static ArticyEngine.ArticyWrapper;
 using FenteRa.Navigation;
 using System.Collections;
 using System.Collections.Generic;

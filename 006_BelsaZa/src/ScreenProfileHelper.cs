@@ -12,6 +12,9 @@ public static class ScreenProfileHelper
 				Big_16x9,
 				Small_4x3,
 				Big_4x3,
+				// Profiles the text and character layouts test for; ScreenProfile does not give them.
+				Big_16x10,
+				HDWide,
 		}
 	
 		/// <summary>

@@ -4,7 +4,7 @@ using CoreEngine;
 using CoreEngine.BundleManager;
 using Taldavex;
 using Taldavex.Promise;
-using ArticyWrapper;
+using static ArticyEngine.ArticyWrapper;
 public class State_LoadCase : BaseUILogic
 {
     /// <summary>

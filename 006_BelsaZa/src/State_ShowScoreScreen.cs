@@ -1,7 +1,7 @@
 using System.Collections;
 using BelsaZa;
 using BelsaZa.IAP;
-using BelsaZa.ScoreScreenModel;
+using static BelsaZa.ScoreScreenModel;
 using BelsaZa.TmtTransition;
 using CoreEngine;
 using CoreEngine.Achiev;

@@ -183,7 +183,7 @@ public class TaldavexSingleton : PersistentRAIISingleton<TaldavexSingleton>
             // as learned.
             if (Context.IsFacebook)
             {
-                ((IPromise)Storage.SendRemoveRequest(Context, Context.CurrentSettings.Get().CurrentUserId.Get())).Then(() => {
+                ((IPromise)Taldavex.Requests.Entity.Storage.SendRemoveRequest(Context, Context.CurrentSettings.Get().CurrentUserId.Get())).Then(() => {
                     CoreEngine.Social.SocialController.Logout(CoreEngine.Social.SocialNetwork.Facebook);
                     Context.UseDeviceId();
                     ResetInternal(skipFTUE, skipFTUE2, true);

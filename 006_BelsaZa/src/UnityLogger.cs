@@ -73,9 +73,9 @@ public class UnityLogger : Taldavex.Logger.Logger {
 
 		if(mainThread) {
 			if(isError) {
-				Debug.LogError(messageBuilder.ToString());
+				UnityEngine.Debug.LogError(messageBuilder.ToString());
 			} else {
-				Debug.Log(messageBuilder.ToString());
+				UnityEngine.Debug.Log(messageBuilder.ToString());
 			}
 		} else {
 			// Off the main thread, Debug calls are avoided and messages go through DeferredLog.

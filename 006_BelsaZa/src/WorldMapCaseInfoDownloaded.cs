@@ -1,7 +1,7 @@
 using UnityEngine;
 using DarkTonic.MasterAudio;
 using TaldavexDexterApi;
-using FTUEUtils;
+using static FTUEUtils;
 using CoreEngine.Social;
 
 /// <summary>

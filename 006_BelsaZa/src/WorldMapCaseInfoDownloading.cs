@@ -1,5 +1,5 @@
 using TaldavexDexterApi;
-using FTUEUtils;
+using static FTUEUtils;
 using CoreEngine.Social;
 
 /// <summary>

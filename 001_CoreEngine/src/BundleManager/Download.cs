@@ -211,7 +211,7 @@ namespace CoreEngine.BundleManager
 		////////////////////////////////////////////////////////////////////////////////////////////////////////////////
 		#endregion
 		#region Private Interface
-		internal Download( BundleData bundle, string url, DownloadStrategy owner, ServerConfig.BundleLocation bundleLocation, Func<bool> hasConnection = null, DownloadState uncachedDlState = DownloadState.NotDownloaded)
+		internal Download( BundleData bundle, string url, DownloadStrategy owner, ServerConfig.BundleLocation bundleLocation, Func<bool> hasConnection = null, DownloadState uncachedDlState = DownloadState.None)
 		{
 			mBundleLocation = bundleLocation;
 			ID = bundle.Name;
@@ -272,7 +272,7 @@ namespace CoreEngine.BundleManager
 			if (!Application.isEditor && Application.platform == RuntimePlatform.Android)
 			{
 				mOwner.StartCoroutine(LoadAndCacheAsset());
-			}else if (mBundleLocation == ServerConfig.BundleLocation.Remote)
+			}else if (mBundleLocation == ServerConfig.BundleLocation.URL)
 			{
 				mOwner.StartCoroutine(LoadAndCacheAsset());
 			}else

@@ -398,7 +398,7 @@ namespace CoreEngine.BundleManager
         }
 
         /// <summary>
-        /// Starts at most one download per frame, taken from the smallest priority key that still
+        /// Starts at most one download per frame, taken from the largest priority key that still
         /// has pending downloads.
         /// </summary>
         public void Update()
@@ -409,10 +409,10 @@ namespace CoreEngine.BundleManager
             }
 
             // Fetch the highest priority to be handled
-            var maxPriority = int.MaxValue;
+            var maxPriority = int.MinValue;
             foreach (var entry in mPendingDownloads.Keys)
             {
-                if (entry < maxPriority && mPendingDownloads[entry].Count > 0)
+                if (entry > maxPriority && mPendingDownloads[entry].Count > 0)
                 {
                     maxPriority = entry;
                 }

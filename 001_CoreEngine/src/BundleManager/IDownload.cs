@@ -10,6 +10,9 @@ namespace CoreEngine.BundleManager {
 		Completed,
 		Stopped,
 		Failed,
+		// The names the game's part reads: the same states, then finer steps this manager does not report.
+		NotDownloaded = None, Queued = Initialized, Downloading = Started, InCache = Cached, Downloaded = Completed, Error = Failed,
+		Requesting, NotReady, Connecting, Caching, Caching2, LoadAssets,
 	}
 
 	/// <summary>

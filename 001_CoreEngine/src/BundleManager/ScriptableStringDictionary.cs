@@ -9,7 +9,7 @@ namespace CoreEngine.BundleManager
     /// <summary>
     /// Unity cannot serialize a Dictionary, so its contents are mirrored into mEntries.
     /// </summary>
-    public class ScriptableStringDictionary : ScriptableObject, IEnumerable, IDictionary<string, string> {
+    public class ScriptableStringDictionary : ScriptableObject, IEnumerable, IDictionary<string, string>, ISerializationCallbackReceiver {
 		private readonly IDictionary<string, string> mContent = new Dictionary<string, string>();
 
 		#region Inspector fields

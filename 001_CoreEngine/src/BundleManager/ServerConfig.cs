@@ -27,6 +27,7 @@ namespace CoreEngine.BundleManager {
 			URL = 0,
 			Bundled,
 			Editor,
+			Network = URL, // the name the game's part reads
 		}
 
 		public enum EditorBundleSource {

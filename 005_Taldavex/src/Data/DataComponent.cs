@@ -20,6 +20,15 @@ namespace Taldavex.Data
         protected IDictionary<string, IDatum> mDatums;
 
         /// <summary>
+        /// Copies data (when given) into this component.
+        /// </summary>
+        public DataComponent(IDictionary<string, object> data = null)
+            : base(data ?? new Dictionary<string, object>())
+        {
+            mDatums = new Dictionary<string, IDatum>();
+        }
+
+        /// <summary>
         /// This exists so that the compiler generates the type definition (providing all the necessary methods) at some point
         /// This is required because IL2CPP doesn't do generics at runtime.
         /// ************* IMPORTANT *************
@@ -63,6 +72,30 @@ namespace Taldavex.Data
             // The cache is keyed by name only, so the same name used with two different containers
             // returns the first datum.
             return GetOrCreateDatum(name, () => new CachedDatum<T>(version, name, valueInitializer, container));
+        }
+
+        /// <summary>
+        /// The forms without a version keep the value under its plain name (version 0) in the default container.
+        /// The option does not change where the value is kept: a datum travels with its entity wherever that is saved.
+        /// </summary>
+        protected CachedDatum<T> GetOrCreateCachedDatum<T>(string name, Func<T> valueInitializer, IDictionary<string, object> container = null)
+        {
+            return GetOrCreateCachedDatum(0, name, valueInitializer, container);
+        }
+
+        protected CachedDatum<T> GetOrCreateCachedDatum<T>(DatumOption option, string name, Func<T> valueInitializer)
+        {
+            return GetOrCreateCachedDatum(0, name, valueInitializer);
+        }
+
+        protected bool HasDatum(string name)
+        {
+            return mDatums.ContainsKey(name);
+        }
+
+        protected T GetDatum<T>(string name) where T : class, IDatum
+        {
+            return (T)mDatums[name];
         }
 
         protected Datum<DataComponent> GetComponent(

@@ -299,6 +299,12 @@ namespace Taldavex.Data
         {
         }
 
+        public CachedDatum(DatumOption option, string name, Func<T> defaultValueProvider,
+            IDictionary<string, object> container)
+            : this(0, name, defaultValueProvider, container)
+        {
+        }
+
         // destructor that prevents memory leaking
         ~CachedDatum()
         {

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using DarkTonic.MasterAudio;
-using QuestItem;
+using static QuestItem;
 
 namespace BelsaZa
 {

@@ -25,7 +25,7 @@ namespace BelsaZa
         private bool mUserBeenAlreadyRewarded;
 
         private Action<CoreEngine.Social.SocialResult> mLoginCallback = delegate {};
-        private TaldavexZENTELIX.EconomyConfig.EnergyPackType mRewardItemType = EconomyConfig.EnergyPackType.Small;
+        private EconomyConfig.EnergyPackType mRewardItemType = EconomyConfig.EnergyPackType.Small;
         
         public Action<CoreEngine.Social.SocialResult> LoginCallback
         {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using CoreEngine;
-using CoreEngine.Helper;
+using static Helper;
 using CoreEngine.Loader;
 using CoreEngine.Social;
 using DarkTonic.MasterAudio;

@@ -334,7 +334,7 @@ namespace BelsaZa
         {
             // The prefab is looked up by the view type's name, so the asset must be named exactly
             // after the class.
-            return FenteRaUtils.LoadAssetAsync<GameObject>(viewType.Name).Promisify().ThenAsync(request => {
+            return FenteRaUtils.LoadAssetAsync<GameObject>(viewType.Name).Promisify<CoreEngine.BundleManager.AsyncResourceRequest>().ThenAsync(request => {
                 if (request == null)
                 {
                     return Deferred<T>.Failure(new Exception("Request failed for " + viewType.Name));
@@ -388,14 +388,17 @@ namespace BelsaZa
         /// Raises a full screen UI event.
         /// </summary>
         /// <typeparam name="T">The 1st type parameter.</typeparam>
-        public static IPromise<T> ShowUI<T>(IGUIModel model, Action onClose, bool showModal = false, GameObject parentContainer = null, bool overrideSortOrder = true, bool forceSetSortOrder = false, bool enableInputBlockerMask = true) where T : GUIBaseView
+        // isModal, callback and action are the other names callers give showModal and onClose; the
+        // remaining flags callers pass have no effect.
+        public static IPromise<T> ShowUI<T>(IGUIModel model, Action onClose = null, bool showModal = false, GameObject parentContainer = null, bool overrideSortOrder = true, bool forceSetSortOrder = false, bool enableInputBlockerMask = true,
+            bool isModal = false, Action callback = null, Action action = null, bool unloadOthers = false, bool addToList = true, bool clearStack = false, GUIBaseView currentView = null, bool mutex = false, bool dontCloseView = false, bool zoomable = false) where T : GUIBaseView
         {
             return Instance.ShowUIImpl<T>(new ShowDescription
             {
                 viewType = typeof(T),
                 model = model,
-                onClose = onClose ?? (() => { }),
-                showModal = showModal,
+                onClose = onClose ?? callback ?? action ?? (() => { }),
+                showModal = showModal || isModal,
                 parentContainer = parentContainer,
                 canvasOverride = overrideSortOrder ? CanvasOverride.OverrideSortingOrder : (forceSetSortOrder ? CanvasOverride.SortingOrder : CanvasOverride.None),
                 enableInputBlockerMask = enableInputBlockerMask

@@ -1569,7 +1569,7 @@ namespace BelsaZa
 
         public void ShowBottomButtons()
         {
-            Taldavex.TaldavexSingleton.Context.Logger.Silly("Show Ignore and Share buttons.");
+            TaldavexSingleton.Context.Logger.Silly("Show Ignore and Share buttons.");
         }
         #endregion
         #region SwapInactiveTimer

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using DynamicRetentionSystem;
+using static DynamicRetentionSystem;
 
 namespace BelsaZa
 {

@@ -5,7 +5,7 @@ using CoreEngine.Localisation;
 using CoreEngine.Social;
 using UnityEngine;
 using UnityEngine.UI;
-using Taldavex.Response;
+using Taldavex;
 
 namespace BelsaZa
 {

@@ -1,6 +1,6 @@
 using Fentera.Core.GUI;
-using Taldavex.Request;
-using Taldavex.Response;
+using static Taldavex.Request;
+using Taldavex;
 using Newtonsoft.Json;
 using UnityEngine;
 

@@ -2,7 +2,7 @@ using Fentera.Core.GUI;
 using UnityEngine;
 using UnityEngine.UI;
 using CoreEngine.Loader;
-using Taldavex.Response;
+using Taldavex;
 using CoreEngine.Social;
 
 namespace BelsaZa

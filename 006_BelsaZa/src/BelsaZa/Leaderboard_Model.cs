@@ -1,11 +1,11 @@
 using System;
 using Fentera.Core;
 using Fentera.Core.GUI;
-using Taldavex.Response;
+using Taldavex;
 using CoreEngine.Localisation;
 using CoreEngine.Social;
 using UnityEngine;
-using Taldavex.Request;
+using static Taldavex.Request;
 using CoreEngine.Loader;
 
 namespace BelsaZa

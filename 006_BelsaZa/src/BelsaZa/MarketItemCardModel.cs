@@ -5,9 +5,9 @@ using BelsaZa;
 using FenteRa.Analytics;
 using CoreEngine.Utils;
 using DarkTonic.MasterAudio;
-using EconomyConfig;
+using static EconomyConfig;
 using Taldavex;
-using MarketItem;
+using static MarketItem;
 using StateMachine;
 using UnityEngine;
 
@@ -102,11 +102,11 @@ namespace BelsaZa
         /// just-bought ones first.
         /// </summary>
         private void PurchaseSuccess(string productId
-            , BelsaZa.PurchaseWatcher.ProductStatus status
+            , PurchaseWatcher.ProductStatus status
             , string receip
             , string receipSignature)
         {
-            if (status == BelsaZa.PurchaseWatcher.ProductStatus.PurchaseSuccess)
+            if (status == PurchaseWatcher.ProductStatus.PurchaseSuccess)
             {
                 if (mMarketItem != null)
                 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CoreEngine.Social;
-using Taldavex.Requests.User.Notifications;
+using static Taldavex.Requests.User.Notifications;
 using MiniJSON;
 using UnityEngine;
 

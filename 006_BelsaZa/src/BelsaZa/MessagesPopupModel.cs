@@ -7,7 +7,7 @@ using CoreEngine.Loader;
 using CoreEngine.Social;
 using SaveData;
 using DexterUtils;
-using Taldavex.Requests.User.Notifications;
+using static Taldavex.Requests.User.Notifications;
 using Com.BeltaFen.Tools;
 using Taldavex.Promise;
 

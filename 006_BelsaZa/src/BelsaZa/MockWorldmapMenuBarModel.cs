@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using CoreEngine.TimeTracker;
 using Taldavex;
-using Taldavex.Requests.User.Notifications;
+using static Taldavex.Requests.User.Notifications;
 using UnityEngine;
 
 namespace BelsaZa

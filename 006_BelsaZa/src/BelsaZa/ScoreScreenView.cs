@@ -8,7 +8,7 @@ using Taldavex.Data;
 using HeavyDutyInspector;
 using Helpers.LMH;
 using SaveData;
-using TimeTracker;
+using static CoreEngine.TimeTracker.TimeTracker;
 using UnityEngine.Advertisements;
 
 namespace BelsaZa

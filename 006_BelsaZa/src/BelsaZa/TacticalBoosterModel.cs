@@ -21,7 +21,7 @@ namespace BelsaZa
         /// Returns null, so a presenter using this model calling HoView.RegisterOnIndiceCountChange
         /// in OnModelSet would throw.
         /// </summary>
-        public Taldavex.IHo_SceneView HoView
+        public IHo_SceneView HoView
         {
             get{ return null; }
         }

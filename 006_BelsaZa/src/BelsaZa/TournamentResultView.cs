@@ -6,7 +6,7 @@ namespace BelsaZa
 	using System.Collections;
 	using System.Collections.Generic;
 	using BelsaZa;
-	using BelsaZa.ResourcesHelper;
+	using static ResourcesHelper;
 	using FenteRa.Analytics;
 	using CoreEngine;
 	using CoreEngine.Utils;

@@ -15,7 +15,7 @@ namespace Dialog
 	using ArticyEngine;
 	using ArticyEngine.Structures;
 
-	using TaldavexSingleton;
+	using static TaldavexSingleton;
 	using BelsaZa;
 	using DG.Tweening;
 	using System;

@@ -53,7 +53,7 @@ namespace SaveData
         Datum<IList<object>> DynamicConversionPath
         {
             get {
-                return GetOrCreateCachedDatum(DatumOption.SaveToServer, "DynamicConversionPath", () => new List<object>());
+                return GetOrCreateCachedDatum<IList<object>>(DatumOption.SaveToServer, "DynamicConversionPath", () => new List<object>());
             }
         }
 

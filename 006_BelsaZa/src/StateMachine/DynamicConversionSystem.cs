@@ -493,7 +493,7 @@ namespace StateMachine
                     string waitNotif = string.Format(TimedDealLocal, UnityEngine.Random.Range(1, TimedLocalCount + 1));
                     SystemNotification.ScheduleSingleNotification(
                         new SystemNotification.Notification(
-                            mStateMachine.Current.WaitRemaining(Taldavex.TaldavexSingleton.CurrentTime).TotalSeconds,
+                            mStateMachine.Current.WaitRemaining(TaldavexSingleton.CurrentTime).TotalSeconds,
                             LocalizationManager.GetLocal(waitNotif),
                             false,
                             NotifUniqueID,

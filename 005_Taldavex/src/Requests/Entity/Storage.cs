@@ -49,6 +49,15 @@ namespace Taldavex.Requests.Entity
 			request.Send(ctx);
 			return request.P;
 		}
+		// The forms the game calls add a number (always 1) that the save itself does not read.
+		static public Taldavex.Promise.IPromise<Response<TrySaveResponse>> SendTrySaveRequest(IContext ctx, System.Collections.Generic.Dictionary<string, object> entity, long unused)
+		{
+			return SendTrySaveRequest(ctx, entity);
+		}
+		static public Taldavex.Promise.IPromise<Response<ForceSaveResponse>> SendForceSaveRequest(IContext ctx, System.Collections.Generic.Dictionary<string, object> entity, long unused)
+		{
+			return SendForceSaveRequest(ctx, entity);
+		}
 		static public Request<ForceSaveResponse> ForceSaveRequest(System.Collections.Generic.Dictionary<string, object> entity)
 		{
 			string uri;

@@ -23,6 +23,16 @@ namespace Taldavex.Requests.Social
 			request.Send(ctx);
 			return request.P;
 		}
+		/// <summary>
+		/// The batch form the game calls: one highscore request per entry of friendIds, score, boardId and reverse.
+		/// </summary>
+		static public Taldavex.Promise.IPromise SendHighscoreBatchRequest(IContext ctx, string userId, System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>> requests)
+		{
+			var promises = new System.Collections.Generic.List<Taldavex.Promise.IPromise>();
+			foreach (var args in requests)
+				promises.Add(SendHighscoreRequest(ctx, userId, (System.Collections.Generic.ICollection<string>)args["friendIds"], Convert.ToInt64(args["score"]), (string)args["boardId"], (bool)args["reverse"]));
+			return Taldavex.Promise.Deferred<object>.When(promises.ToArray());
+		}
 		static public Request<GetRangeByRankResponse> GetRangeByRankRequest(string userId, string boardId, long first, long last, bool reverse)
 		{
 			string uri;
@@ -32,7 +42,7 @@ namespace Taldavex.Requests.Social
 			bodyObject.Add("reverse", reverse);
 			return new Request<GetRangeByRankResponse>("GET", uri, bodyObject, GetRangeByRankResponse.ParseJson);
 		}
-		static public Taldavex.Promise.IPromise<Response<GetRangeByRankResponse>> SendGetRangeByRankRequest(IContext ctx, string userId, string boardId, long first, long last, bool reverse)
+		static public Taldavex.Promise.IPromise<Response<GetRangeByRankResponse>> SendGetRangeByRankRequest(IContext ctx, string userId, string boardId, long first, long last, bool reverse = false)
 		{
 			var request = GetRangeByRankRequest(userId, boardId, first, last, reverse);
 			request.Send(ctx);
@@ -62,7 +72,7 @@ namespace Taldavex.Requests.Social
 			bodyObject.Add("reverse", reverse);
 			return new Request<System.Collections.Generic.Dictionary<string, object>>("GET", uri, bodyObject, Request.DoNotParse);
 		}
-		static public Taldavex.Promise.IPromise<Response<System.Collections.Generic.Dictionary<string, object>>> SendGetNearMultiRequest(IContext ctx, string userId, System.Collections.Generic.ICollection<string> boardIds, bool reverse)
+		static public Taldavex.Promise.IPromise<Response<System.Collections.Generic.Dictionary<string, object>>> SendGetNearMultiRequest(IContext ctx, string userId, System.Collections.Generic.ICollection<string> boardIds, bool reverse = false)
 		{
 			var request = GetNearMultiRequest(userId, boardIds, reverse);
 			request.Send(ctx);

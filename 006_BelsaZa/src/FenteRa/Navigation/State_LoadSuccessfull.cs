@@ -1,4 +1,4 @@
-using ArticyWrapper;
+using static ArticyEngine.ArticyWrapper;
 using FenteRa.GUI;
 using FenteRa.Review;
 using CoreEngine;

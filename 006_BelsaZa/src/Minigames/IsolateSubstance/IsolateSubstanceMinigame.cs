@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using CoreEngine;
 using DarkTonic.MasterAudio;
-using CoreEngine.Taldavex;
+using Taldavex;
 using Random = UnityEngine.Random;
 
 namespace Minigames.IsolateSubstance

@@ -1,0 +1,6 @@
+namespace BelsaZa
+{
+    public interface IGameSystemView : IGUIView
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace BelsaZa
+{
+    public interface IQuestProgressModel : IDisposable, IGUIModel
+    {
+    }
+}

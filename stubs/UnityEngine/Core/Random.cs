@@ -1,0 +1,37 @@
+// Stand-in for UnityEngine.Random: a seedable generator with Unity's ranges (int max exclusive, float max inclusive).
+using System;
+
+namespace UnityEngine
+{
+	public sealed partial class Random
+	{
+		static readonly object sLock = new object();
+		static int sSeed = Environment.TickCount;
+		static System.Random sRng = new System.Random(sSeed);
+
+		public static int seed { get { return sSeed; } set { lock (sLock) { sSeed = value; sRng = new System.Random(value); } } }
+
+		static double Next() { lock (sLock) return sRng.NextDouble(); }
+
+		public static float value { get { lock (sLock) return (float)(sRng.Next(0, 16777217) / 16777216.0); } }
+		public static float Range(float min, float max) { return min + (max - min) * value; }
+		public static int Range(int min, int max)
+		{
+			if (min == max) return min;
+			lock (sLock) return min < max ? sRng.Next(min, max) : max + 1 + sRng.Next(0, min - max);
+		}
+		public static Vector2 insideUnitCircle
+		{
+			get { float a = (float)(Next() * Math.PI * 2), r = Mathf.Sqrt((float)Next()); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); }
+		}
+		public static Vector3 onUnitSphere
+		{
+			get
+			{
+				float z = (float)(Next() * 2 - 1), a = (float)(Next() * Math.PI * 2), r = Mathf.Sqrt(1f - z * z);
+				return new Vector3(r * Mathf.Cos(a), r * Mathf.Sin(a), z);
+			}
+		}
+		public static Vector3 insideUnitSphere { get { return onUnitSphere * (float)Math.Pow(Next(), 1.0 / 3.0); } }
+	}
+}

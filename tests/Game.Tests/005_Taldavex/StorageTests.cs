@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using System.IO;
+using Taldavex;
+using Taldavex.Data;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Part005
+{
+	/// <summary>
+	/// FileUtil's safe and encrypted saves and the encrypted FileCache, under the engine's persistent path.
+	/// </summary>
+	[Collection("Engine")]
+	public class StorageTests
+	{
+		public class Profile : DataEntity
+		{
+			public Profile(string entityId, IDictionary<string, object> data = null) : base(entityId, data)
+			{
+			}
+
+			public Datum<long> Coins { get { return GetOrCreateCachedDatum(0, "Coins", () => 0L); } }
+			public Datum<string> Nick { get { return GetOrCreateCachedDatum(0, "Nick", () => ""); } }
+			public Datum<bool> TutorialDone { get { return GetOrCreateCachedDatum(1, "TutorialDone", () => false); } }
+		}
+
+		readonly FileContext mContext;
+		readonly string mCacheFolder;
+
+		public StorageTests()
+		{
+			string root = Path.Combine(Path.GetTempPath(), "game-tests", "005-storage");
+			if (Directory.Exists(root))
+				Directory.Delete(root, true);
+			EngineHost.Reset(root);
+			mCacheFolder = Path.Combine(Application.persistentDataPath, "entities");
+			mContext = FileContext.Create(mCacheFolder);
+		}
+
+		[Fact]
+		public void DamagedMainFileFallsBackToBak()
+		{
+			// The copy a save leaves in ".bak" when it stops after swapping the files.
+			mContext.SaveEncrypted("{\"level\":1}", "slot.bak", mContext.EncryptionKey);
+			mContext.SaveEncrypted("{\"level\":2}", "slot", mContext.EncryptionKey);
+			string main = mContext.GetAbsolutePath("slot");
+			string text = File.ReadAllText(main);
+			File.WriteAllText(main, text.Substring(0, text.Length / 2));
+
+			var loaded = mContext.LoadEncryptedJson("slot", mContext.EncryptionKey);
+
+			Assert.False(loaded.IsLeft);
+			Assert.Equal(1L, loaded.RightValue["level"]);
+		}
+
+		[Fact]
+		public void EncryptedSaveReadsBackOnlyWithItsKey()
+		{
+			mContext.SaveEncrypted("{\"coins\":250,\"nick\":\"Ann\"}", "secret", "right-key");
+
+			var right = mContext.LoadEncryptedJson("secret", "right-key");
+			var wrong = mContext.LoadEncryptedJson("secret", "wrong-key");
+
+			Assert.DoesNotContain("Ann", File.ReadAllText(mContext.GetAbsolutePath("secret")));
+			Assert.Equal(250L, right.RightValue["coins"]);
+			Assert.Equal("Ann", right.RightValue["nick"]);
+			Assert.True(wrong.IsLeft);
+		}
+
+		[Fact]
+		public void EncryptedFileCacheGivesEntityBackToFreshCache()
+		{
+			var profile = new Profile("usr_9");
+			profile.Coins.Set(1200L);
+			profile.Nick.Set("Ann");
+			profile.TutorialDone.Set(true);
+			new FileCache(mCacheFolder, true).Set(mContext, "usr_9", profile);
+
+			var back = new FileCache(mCacheFolder, true).Get<Profile>(mContext, "usr_9").ThrowOrExtract();
+
+			Assert.DoesNotContain("Ann", File.ReadAllText(Path.Combine(mCacheFolder, "usr_9")));
+			Assert.Equal("usr_9", back.EntityId.Get());
+			Assert.Equal(1200L, back.Coins.Get());
+			Assert.Equal("Ann", back.Nick.Get());
+			Assert.True(back.TutorialDone.Get());
+		}
+	}
+}
