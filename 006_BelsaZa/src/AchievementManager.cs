@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnionAssets.FLE;
+using AchievementsEntities;
 
 /// <summary>
 /// Singleton that keeps achievement, family and leaderboard state and sends reports to a
@@ -80,7 +81,7 @@ public class AchievementManager : MonoBehaviour, IAchievementManager
 		var achievements = Instance.GetAchievementFamilies().Values.ToList();
 		foreach (AchievementsFamily family in achievements) 
 		{
-			var claimable = family.ShouldBeClaimed(isFacebook, withFallbackSteps: true);
+			var claimable = family.ShouldBeClaimed(isFacebook, blockIfNotFacebook: false);
 			if (claimable) 
 			{
 				return true;

@@ -986,7 +986,7 @@ public class ArticyData : GameData
 
     /// <summary>
     /// A positive amount is granted after the happy-hours modifier is applied. Zero or a negative
-    /// amount goes to SpendResource unchanged, tagged "BreakingChange".
+    /// amount is spent (its opposite is the cost given to SpendResource), tagged "BreakingChange".
     /// </summary>
     private void GiveOrSpend(ResourceType resType, int amount)
     {
@@ -999,7 +999,7 @@ public class ArticyData : GameData
         }
         else
         {
-            ResourcesHelper.SpendResource(resType, "BreakingChange", amount, 1, false);
+            ResourcesHelper.SpendResource(resType, "BreakingChange", -amount, 1, false);
         }
     }
 }

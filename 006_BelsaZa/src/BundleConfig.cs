@@ -1,4 +1,5 @@
 using UnityEngine;
+using CoreEngine.BundleManager;
 
 
 /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Ease = Equations.Ease;
 
 /// <summary>
 /// Drives an orthographic camera from touch, mouse wheel and drag; zoom power is a base-2 exponent,

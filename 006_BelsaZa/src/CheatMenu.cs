@@ -31,7 +31,7 @@ public class CheatMenu : PersistentRAIISingleton<CheatMenu>
 		AddToggle( caption, caption, key );
 	}
 
-	public static void AddToggle( string name, string caption, KeyCode key )
+	public static void AddToggle( string name, string caption, KeyCode key = KeyCode.None )
 	{
 		// The call is silently ignored until the singleton and its model exist, so registering
 		// early has no effect.

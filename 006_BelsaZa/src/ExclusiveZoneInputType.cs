@@ -4,5 +4,6 @@
 public enum ExclusiveZoneInputType
 {
 	InputMustStartInZone,
-	NoMatterHowIn
+	NoMatterHowIn,
+	CheckStartPoint = InputMustStartInZone
 }

@@ -6,7 +6,7 @@ using CoreEngine.BundleManager;
 using UnityEngine.UI;
 using DarkTonic.MasterAudio;
 
-public class FenteRaUtils  {
+public static class FenteRaUtils  {
 	
 	/// <summary>
 	/// Orders raycast hits by ascending distance for sorting arrays of RaycastHit.
@@ -251,7 +251,7 @@ public class FenteRaUtils  {
 	
 	#region Vectors
 
-	public static Rect BoundsToScreenRect(Bounds bounds, Camera cam) 
+	public static Rect BoundsToScreenRect(this Bounds bounds, Camera cam) 
 	{
 		//compute local to global
 		Vector3 cen = cam.WorldToScreenPoint(new Vector3(bounds.min.x,bounds.max.y,cam.nearClipPlane));
@@ -579,7 +579,7 @@ public class FenteRaUtils  {
 
 	#region Resizer
 
-		public static void SetTextureAndKeepRatio(RawImage image,Texture texture, bool resizeHeight = true)
+		public static void SetTextureAndKeepRatio(this RawImage image,Texture texture, bool resizeHeight = true)
 		{
 			SetTextureAndKeepRatio(image.gameObject,texture,resizeHeight);
 
@@ -587,7 +587,7 @@ public class FenteRaUtils  {
 
 		}
 
-		public static void SetTextureAndKeepRatio(Image image,Sprite sprite, bool resizeHeight = true)
+		public static void SetTextureAndKeepRatio(this Image image,Sprite sprite, bool resizeHeight = true)
 		{
 						SetTextureAndKeepRatio(image.gameObject,sprite.texture,resizeHeight);
                         image.sprite = sprite;

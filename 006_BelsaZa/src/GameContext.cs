@@ -820,7 +820,7 @@ public partial class GameContext : TaldavexContext
         ctx.Run(ctx.NotificationsP);
     }
 
-    public IPromise Notify(string type1, string type2, string[] targets)
+    public IPromise Notify(string type1, string type2, params string[] targets)
     {
         IList<IPromise> promises = new List<IPromise>();
 

@@ -71,7 +71,7 @@ public class HiddenCluesData : BaseHiddenObjectSceneData
 
         foreach (Access.Interop.Native.Reference reference in this.HiddenClue.Tutorials.List)
         {
-            Tutorial tutorial = new Tutorial(reference);
+            ArticyEngine.Structures.Tutorial tutorial = new ArticyEngine.Structures.Tutorial(reference);
             available.Add(new TutorialData(tutorial));
         }
 

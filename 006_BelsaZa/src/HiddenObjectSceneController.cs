@@ -130,7 +130,8 @@ public sealed class HiddenObjectSceneController : SceneSingleton<HiddenObjectSce
         HiddenObject = 0,
         TimeAttack,
         Swap,
-        Difference
+        Difference,
+        Minigame = HiddenObject
     };
 
     public static Leaderboard_Highscore.LeaderboardData LeaderboardData {
@@ -1656,7 +1657,7 @@ public sealed class HiddenObjectSceneController : SceneSingleton<HiddenObjectSce
     }
 
     public HoWordBox ShowOutlineOnWordBox(HiddenObject hiddenObject) {
-        return mSceneView.ShowOutlineOnWordBox(hiddenObject, isFTUE: true);
+        return mSceneView.ShowOutlineOnWordBox(hiddenObject, animated: true);
     }
 
     public void HideOutlineOnWordBox(HiddenObject hiddenObject) {

@@ -377,7 +377,7 @@ public class HoLaunchController : MonoBehaviour, IResourceTranslationController,
 
         // The random-pick tutorial plays only on brick scenes, once the tactical booster is
         // learned and the random-pick one is not yet learned.
-        if (HiddenObjectSceneController.GetGameType() == HiddenObjectSceneController.TaskType.HO_Brick && FTUEUtils.FTUEData.TacticalBoosterLearned.Get() && !FTUEUtils.FTUEData.RandomPickBoosterLearned.Get())
+        if (HiddenObjectSceneController.GetGameType() == HiddenObjectSceneController.GameType.HiddenObject && FTUEUtils.FTUEData.TacticalBoosterLearned.Get() && !FTUEUtils.FTUEData.RandomPickBoosterLearned.Get())
         {
             PlayRandomPickBoosterTutorial();
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using AchievementsEntities;
 
 /// <summary>
 /// Progress, scores and resets go through this contract, and reset outcomes arrive as events.

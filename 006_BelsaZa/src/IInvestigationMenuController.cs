@@ -19,7 +19,7 @@ public interface IInvestigationMenuController : IResourceTranslationController, 
 
 	void OpenLackingResourcePopup(ResourceType resourceType, Action callbackOnclosePopup);
 
-	void PlaySpendResourcesAnim(ResourceType resourceType, int energyGain, Action onAnimEnded, bool direction);
+	void PlaySpendResourcesAnim(ResourceType resourceType, int energyGain, Action onAnimEnded, bool direction = false);
 
 	List<string> GetHoNames();
 

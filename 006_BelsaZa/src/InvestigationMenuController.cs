@@ -1184,7 +1184,7 @@ public class InvestigationMenuController : MonoBehaviour, IDisposable, IResource
                                      endResourcePosition,
                                      onAnimEnd,
                                      true,
-                                     onAnimTick: onAnimTick,
+                                     onResourceTick: onAnimTick,
                                      startTransform: startTransform);
     }
 

@@ -58,7 +58,7 @@ public class JumpToSceneData : TaskData
         mTutorials = new List<TutorialData>();
         foreach (Reference tutorialRef in Jump.Tutorials.List)
         {
-            Tutorial tutorial = new Tutorial(tutorialRef);
+            ArticyEngine.Structures.Tutorial tutorial = new ArticyEngine.Structures.Tutorial(tutorialRef);
             mTutorials.Add(new TutorialData(tutorial));
         }
         // HasTutorial is fixed at construction; later changes to the list are not reflected.

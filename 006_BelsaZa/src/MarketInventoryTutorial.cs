@@ -42,7 +42,7 @@ public class MarketInventoryTutorial : Tutorial
 
     public override void Play()
     {
-        CoroutineHelper.StartCoroutine(Start());
+        CoreEngine.CoroutineHelper.StartCoroutine(Start());
     }
 
     private IEnumerator Start()

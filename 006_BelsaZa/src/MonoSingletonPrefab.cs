@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -28,6 +29,29 @@ public abstract class MonoSingletonPrefab<T> : MonoBehaviour where T : MonoSingl
 		if (mInstance == this)
 		{
 			mInstance = null;
+		}
+	}
+
+	/// <summary>
+	/// Flattens a dictionary into the parallel key and value lists the inspector serialises.
+	/// </summary>
+	protected void PrepareDictionary<TKey, TValue>(Dictionary<TKey, TValue> dictionary, out List<TKey> keys, out List<TValue> values)
+	{
+		List<TKey> keyList = new List<TKey>(dictionary.Keys);
+		List<TValue> valueList = new List<TValue>(dictionary.Values);
+		keys = keyList;
+		values = valueList;
+	}
+
+	/// <summary>
+	/// Rebuilds the dictionary from the parallel lists, pairing them by index.
+	/// </summary>
+	protected void InitDictionary<TKey, TValue>(List<TKey> keys, List<TValue> values, out Dictionary<TKey, TValue> dictionary)
+	{
+		dictionary = new Dictionary<TKey, TValue>();
+		for (int i = 0; i < keys.Count; i++)
+		{
+			dictionary[keys[i]] = values[i];
 		}
 	}
 }

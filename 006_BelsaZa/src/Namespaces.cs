@@ -178,3 +178,6 @@ namespace UIFX { }
 namespace UserAccounts { }
 namespace boomlagoon.JSON { }
 namespace dexter.settings { }
+namespace CoreEngine.UI { }
+namespace UnityEngine.SocialPlatforms.GameCenter { }
+namespace UnityEngine.Assertions { }

@@ -31,7 +31,7 @@ public class NextCaseData : TaskData
         }
         foreach (Reference tutorialRef in NextCaseWall.Tutorials.List)
         {
-            Tutorial tutorial = new Tutorial(tutorialRef);
+            ArticyEngine.Structures.Tutorial tutorial = new ArticyEngine.Structures.Tutorial(tutorialRef);
             mTutorialData.Add(new TutorialData(tutorial));
         }
     }

@@ -32,7 +32,7 @@ public class PickUpObjectTutorial : Tutorial
             {
                 HiddenObjectSceneController.RegisterToObjectCollectFinishCallback(OnObjectPickup);
                 HiddenObjectSceneController.RegisterToObjectCollectedCallback(OnObjectStartCollect);
-                CoroutineHelper.StartCoroutine(DelayedShowOutlineOnWordBox(ho));
+                CoreEngine.CoroutineHelper.StartCoroutine(DelayedShowOutlineOnWordBox(ho));
                 mController.DisableZoom();
                 Vector3 position = ho.transform.position;
                 //Hack alert. on mobile, there is bug where the first finger movement on the screen is not sent to the game.

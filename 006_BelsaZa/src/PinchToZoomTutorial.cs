@@ -59,8 +59,8 @@ public class PinchToZoomTutorial : Tutorial
 			return Deferred<object>.Success(null);
 		}));
 		HiddenObjectSceneController.HOCamera.GetComponent<CameraZoom>().ZoomToMaximumEvent += OnZoomInCompleted;
-		// Blitz mode keeps its objects in the second pool. Otherwise the first pool is searched.
-		HiddenObjectPool hiddenObjectPool = ((!HiddenObjectSceneController.Instance.BlitzModeControl.IsActive()) ? mController.HiddenObjectsPools[0] : mController.HiddenObjectsPools[1]);
+		// Blitz (time attack) mode keeps its objects in the second pool. Otherwise the first pool is searched.
+		HiddenObjectPool hiddenObjectPool = ((HiddenObjectSceneController.CurrentGameType != HiddenObjectSceneController.GameType.TimeAttack) ? mController.HiddenObjectsPools[0] : mController.HiddenObjectsPools[1]);
 		foreach (HiddenObject mHiddenObject in hiddenObjectPool.mHiddenObjects)
 		{
 			// The name match ignores case. If nothing matches, mObjectToFind stays null and the

@@ -4,6 +4,7 @@ using BelsaZa;
 using SaveData;
 using UnityEngine;
 using UnityEngine.UI;
+using Ease = Equations.Ease;
 
 /// <summary>
 /// Popup that animates a quest's progress bar from the last value the player saw to the current

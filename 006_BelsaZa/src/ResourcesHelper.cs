@@ -83,7 +83,7 @@ public class ResourcesHelper
         ManageSaving(saveUserData);
     }
 
-    public static BaseResourcePayload SpendResourceWithPayload(ResourceType resType, string itemPurchased, int itemCost, int quantity, bool delayedPayload = false)
+    public static BaseResourcePayload SpendResourceWithPayload(ResourceType resType, string itemPurchased, int itemCost, int quantity = 1, bool delayedPayload = false)
     {
         Action<int> function = (int finalAmount) =>
         {
@@ -101,14 +101,14 @@ public class ResourcesHelper
         }        
     }
 
-    public static void SpendResource(ResourceType resType, string itemPurchased, int itemCost, int quantity, bool saveUserData = false)
+    public static void SpendResource(ResourceType resType, string itemPurchased, int itemCost, int quantity = 1, bool saveUserData = false, bool sendAnalytics = true)
     {
-        if (resType != ResourceType.Experience && resType != ResourceType.Star)
+        if (sendAnalytics && resType != ResourceType.Experience && resType != ResourceType.Star)
         {
             FenteRaAnalytics.ItemPurchase(itemPurchased, ResourceToCurrency(resType), itemCost, quantity);
         }
         Datum<int> res = GetUserResourceOfType(resType);
-        res.Value += itemCost * quantity;
+        res.Value -= itemCost * quantity;
         UpdateTotalResourceUsed(resType, itemCost * quantity);
         ManageSaving(saveUserData);
     }

@@ -13,7 +13,7 @@ public abstract class Scenes
     /// </summary>
     private static readonly IDictionary<string, Scenes> ReverseSceneMap = new Dictionary<string, Scenes>();
 
-    public static readonly HiddenObject HiddenObjectScene = new HiddenObject();
+    public static readonly FenteRa.Scene.HiddenObject HiddenObjectScene = new FenteRa.Scene.HiddenObject();
     public static readonly Scenes DialogScene = new FenteRa.Scene.Dialog();
     public static readonly Scenes CaseScene = new FenteRa.Scene.Case();
     public static readonly Scenes WorldMap = new FenteRa.Scene.WorldMap();

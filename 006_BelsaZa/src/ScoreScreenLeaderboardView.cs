@@ -368,7 +368,6 @@ public class ScoreScreenLeaderboardView : MonoBehaviour
             entries.Add(mLeaderBoardPositions[i].GetChild(0));
         }
         Debug.Log(entries.Count);
-        (
             DOTween.To(() => mLeaderBoardScrollGrid.anchoredPosition, x => mLeaderBoardScrollGrid.anchoredPosition = x, scrollTarget, mPlayerEntry.scrollTime)
             .OnUpdate(delegate
             {
@@ -404,7 +403,7 @@ public class ScoreScreenLeaderboardView : MonoBehaviour
                     }
                 }
             })
-        );
+        ;
 
 
         if (leaderboardData.NewRank == 1)

@@ -54,7 +54,7 @@ public class StarWallData : TaskData
 
         foreach (Reference tutorialRef in StarWall.Tutorials.List)
         {
-            Tutorial tutorial = new Tutorial(tutorialRef);
+            ArticyEngine.Structures.Tutorial tutorial = new ArticyEngine.Structures.Tutorial(tutorialRef);
             mTutorialData.Add(new TutorialData(tutorial));
         }
     }

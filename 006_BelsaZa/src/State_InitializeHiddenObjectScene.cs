@@ -42,7 +42,7 @@ public class State_InitializeHiddenObjectScene : BaseUILogic
             Finish();
             return;
         }
-        if (CaseFlowContext.Current.Type == CaseFlowType.Xhr)
+        if (CaseFlowContext.Current.Type == CaseFlowContext.FlowType.None)
         {
             TaskData task;
             if (NavigationController.CurrentTaskData is HiddenCluesData ||
@@ -139,7 +139,7 @@ public class State_InitializeHiddenObjectScene : BaseUILogic
         // the full name, so an exotic scene loads the same prefab but keeps its own stars.
         hoName = hoName.Replace("_exotic", string.Empty);
         IPromise<GameObject> loadBundlePromise = FenteRaUtils.LoadAssetAsync<GameObject>(hoName)
-            .Promisify()
+            .Promisify<AsyncResourceRequest>()
             .ThenAsync((AsyncResourceRequest request) =>  Deferred<GameObject>.Success(request != null ? request.Asset as GameObject : null));
 
 

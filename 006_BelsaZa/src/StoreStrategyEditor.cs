@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Taldavex;
+using Promise = Taldavex.Promise;
 
 /// <summary>
 /// Editor store: billing is always supported, every product exists, and each purchase succeeds

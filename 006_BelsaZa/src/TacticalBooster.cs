@@ -151,7 +151,7 @@ public class TacticalBooster : MonoBehaviour
     /// </summary>
     public static void TacticalBoosterConsumeFallback(PurchaseConsumeFallback.Purchase purchase)
     {
-        ResourcesHelper.LogPurchase(purchase.ProductId, 0, purchase.OriginalJson, ResourcesHelper.DexterCurrency.none, signature: purchase.Signature);
+        ResourcesHelper.LogPurchase(purchase.ProductId, 0, purchase.OriginalJson, ResourcesHelper.DexterCurrency.none, dataSignature: purchase.Signature);
         ResourcesHelper.GiveResource(ResourceType.Cash, SwrveConfig.Get<BoosterOfferConfig>().CurrentAmount, true);
         TaldavexSingleton.Context.Save(false);
     }

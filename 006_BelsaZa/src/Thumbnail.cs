@@ -286,7 +286,7 @@ public class Thumbnail : MonoBehaviour, IDisposable
         // The score needed is computed before any state is built; it depends on HOData, so HOData
         // must already be set.
         int scoreNeededForNextStar = GetHoScoreNeededForNextStar(saveData.TotalScore.Value);
-        StarsCount = saveData.TotalStars.Value;
+        StarsCount = (float)saveData.TotalStars.Value;
 
         SetupTape(tape);
 

@@ -108,7 +108,7 @@ public class TimeWallData : TaskData
             // articy order.
             foreach (Access.Interop.Native.Reference cur in TimeWall.Tutorials.List)
             {
-                Tutorial curTutorial = new Tutorial(cur);
+                ArticyEngine.Structures.Tutorial curTutorial = new ArticyEngine.Structures.Tutorial(cur);
                 list.Add(new TutorialData(curTutorial));
             }
             return list;

@@ -7,6 +7,7 @@ using Taldavex.Data;
 using UnityEngine;
 using UnityEngine.UI;
 using UIFX;
+using CoreEngine.BundleManager;
 
 public abstract class ToDoElement : MonoBehaviour, IDisposable
 {

@@ -33,6 +33,14 @@ public class UIEventManager : PersistentRAIISingleton<UIEventManager>
         RAIISingleton<UIEventManager>.Instance.mCurrentEvent = newEvent;
     }
 
+    /// <summary>
+    /// Logs the event at the current mouse position.
+    /// </summary>
+    public static void LogEvent(GameObject sender)
+    {
+        LogEvent(sender, Input.mousePosition);
+    }
+
 
     /// <summary>
     /// Clearing here limits an event logged during Update to the rest of that frame. Scripts

@@ -33,7 +33,7 @@ public class VideoAdsTutorial : Tutorial{
 		// Moves the box container to y 64 for this tutorial; NotifyComplete puts it back at its
 		// first position.
 		tutoBoxTransform.localPosition = new Vector3(tutoBoxTransform.localPosition.x, 64, tutoBoxTransform.localPosition.z);
-		CoroutineHelper.StartCoroutine(Start());
+		CoreEngine.CoroutineHelper.StartCoroutine(Start());
 	}
 
 	/// <summary>

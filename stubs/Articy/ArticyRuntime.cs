@@ -1,4 +1,4 @@
-// Stand-in for the articy runtime layer (articy:access: Access, Access.Base, Access.Interop.*, AccessCSAPI; ArticyEngine core: IArticyObject, Entity, IReferenceList, ReferenceStrip): it serves only the objects a host or test puts in Access.ObjectStore.
+// Stand-in for the articy runtime layer (articy:access: Access, Access.Base, Access.Interop.*, AccessCSAPI; ArticyEngine core: IArticyObject, IReferenceList, ReferenceStrip, ArticyEngine.Structures.Entity): it serves only the objects a host or test puts in Access.ObjectStore.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,7 +14,8 @@ namespace Access
 
 	/// <summary>
 	/// One object of the story database: ids, names, kind, the template (prototype) it was made
-	/// from, its template properties and its outgoing flow connections (target object ids).
+	/// from, its template properties, its outgoing flow connections (target object ids) and the
+	/// object it sits in (a dialogue line in its dialogue; EmptyId for none).
 	/// </summary>
 	public class ObjectData
 	{
@@ -25,6 +26,7 @@ namespace Access
 		public uint PrototypeId;
 		public Dictionary<string, object> Properties = new Dictionary<string, object>();
 		public List<uint> Outputs = new List<uint>();
+		public uint ParentId = Reference.EmptyId;
 	}
 
 	/// <summary>
@@ -179,35 +181,6 @@ namespace ArticyEngine
 	}
 
 	/// <summary>
-	/// Any object of the store seen through its reference. An id the store does not hold has
-	/// empty names and no property.
-	/// </summary>
-	public class Entity : IArticyObject
-	{
-		public Entity(Reference reference)
-		{
-			Ref = reference;
-		}
-
-		public Reference Ref { get; private set; }
-
-		Access.ObjectData Data { get { return Ref == null ? null : Access.ObjectStore.Find(Ref.ObjectId); } }
-
-		public string TechnicalName { get { Access.ObjectData d = Data; return d != null ? d.TechnicalName : string.Empty; } }
-		public string Name { get { Access.ObjectData d = Data; return d != null ? d.Name : string.Empty; } }
-
-		/// <summary>
-		/// The raw value of a template property, or null when there is none.
-		/// </summary>
-		public object GetProperty(string propertyName)
-		{
-			Access.ObjectData d = Data;
-			object value;
-			return d != null && d.Properties.TryGetValue(propertyName, out value) ? value : null;
-		}
-	}
-
-	/// <summary>
 	/// The references held by a strip property.
 	/// </summary>
 	public interface IReferenceList : IEnumerable<Reference>
@@ -260,6 +233,38 @@ namespace ArticyEngine
 			public int Count { get { return Items.Count; } }
 			public IEnumerator<Reference> GetEnumerator() { return Items.GetEnumerator(); }
 			IEnumerator IEnumerable.GetEnumerator() { return Items.GetEnumerator(); }
+		}
+	}
+}
+
+namespace ArticyEngine.Structures
+{
+	/// <summary>
+	/// Any object of the store seen through its reference. An id the store does not hold has
+	/// empty names and no property.
+	/// </summary>
+	public class Entity : IArticyObject
+	{
+		public Entity(Reference reference)
+		{
+			Ref = reference;
+		}
+
+		public Reference Ref { get; private set; }
+
+		Access.ObjectData Data { get { return Ref == null ? null : Access.ObjectStore.Find(Ref.ObjectId); } }
+
+		public string TechnicalName { get { Access.ObjectData d = Data; return d != null ? d.TechnicalName : string.Empty; } }
+		public string Name { get { Access.ObjectData d = Data; return d != null ? d.Name : string.Empty; } }
+
+		/// <summary>
+		/// The raw value of a template property, or null when there is none.
+		/// </summary>
+		public object GetProperty(string propertyName)
+		{
+			Access.ObjectData d = Data;
+			object value;
+			return d != null && d.Properties.TryGetValue(propertyName, out value) ? value : null;
 		}
 	}
 }

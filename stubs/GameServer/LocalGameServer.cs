@@ -25,6 +25,11 @@ namespace GameServer
 		private readonly Dictionary<string, DateTime> mSessions = new Dictionary<string, DateTime>();
 		private readonly List<string[]> mLog = new List<string[]>();
 		private readonly List<JObject> mMessages = new List<JObject>();
+		private readonly Dictionary<string, List<Notification>> mNotifications = new Dictionary<string, List<Notification>>();
+		private readonly Dictionary<string, HashSet<string>> mIgnoredNotifications = new Dictionary<string, HashSet<string>>();
+		private long mLastNotificationId;
+		private readonly Dictionary<string, Dictionary<string, long>> mChallenges = new Dictionary<string, Dictionary<string, long>>();
+		private readonly Dictionary<string, Dictionary<string, HashSet<string>>> mChallengeLinks = new Dictionary<string, Dictionary<string, HashSet<string>>>();
 
 		private const int SessionTtlSeconds = 3600;
 
@@ -254,6 +259,21 @@ namespace GameServer
 					return new JObject { ["log"] = string.Join("\n", mLog.Where(l => tags.Any(t => l[0] == t || l[1].Contains(t))).Select(l => l[0] + " " + l[1])) };
 				case (_, "leaderboard", _, _):
 					return Leaderboard(method, s, query, body);
+				case ("POST", "r", 3, "notification"):
+					return SendNotification(s[2], body);
+				case ("GET", "r", 4, "notification"):
+					return new JObject { ["notifications"] = new JArray(Inbox(s[2], s[3], query.ContainsKey("since") ? query["since"].Value<long>() : 0L).Select(e => e.Json)) };
+				case ("DELETE", "r", 5, "notification"):
+					// Only the owner of a channel deletes from it; on a shared channel a user ignores.
+					if (s[2] != s[3])
+						throw new Refused(403, "notifications of " + s[3] + " can't be deleted by " + s[2]);
+					var ids = Parse(s[4]).Values<string>().ToList();
+					return new JObject { ["removed"] = Channel(s[3]).RemoveAll(e => ids.Contains((string)e.Json["Id"])) };
+				case ("PUT", "r", 6, "notification") when s[4] == "ignore":
+					var ignored = Ignored(s[2], s[3]);
+					return new JObject { ["ignored"] = Parse(s[5]).Values<string>().Count(ignored.Add) };
+				case (_, "challenge", _, _):
+					return Challenge(method, s, body);
 			}
 			throw new Refused(404, "no route " + method + " /" + string.Join("/", s));
 		}
@@ -348,6 +368,19 @@ namespace GameServer
 			};
 		}
 
+		/// <summary>
+		/// Inclusive bounds; a negative one counts from the end, so 0..-1 is the whole board.
+		/// </summary>
+		private static IEnumerable<KeyValuePair<string, long>> RankRange(List<KeyValuePair<string, long>> ranked, string firstJson, string lastJson)
+		{
+			long first = Parse(firstJson).Value<long>(), last = Parse(lastJson).Value<long>();
+			if (first < 0) first += ranked.Count;
+			if (last < 0) last += ranked.Count;
+			first = Math.Max(first, 0);
+			last = Math.Min(last, ranked.Count - 1);
+			return first > last ? ranked.Take(0) : ranked.Skip((int)first).Take((int)(last - first + 1));
+		}
+
 		private JToken Leaderboard(string method, string[] s, Dictionary<string, JToken> query, JObject body)
 		{
 			int n = s.Length;
@@ -368,14 +401,7 @@ namespace GameServer
 			}
 			if (method == "GET" && n == 6 && s[3] == "ranks")
 			{
-				var ranked = Ranked(s[1], s[2], reverse);
-				long first = Parse(s[4]).Value<long>(), last = Parse(s[5]).Value<long>();
-				// Inclusive bounds; a negative one counts from the end, so 0..-1 is the whole board.
-				if (first < 0) first += ranked.Count;
-				if (last < 0) last += ranked.Count;
-				first = Math.Max(first, 0);
-				last = Math.Min(last, ranked.Count - 1);
-				return new JObject { ["data"] = Flat(first > last ? ranked.Take(0) : ranked.Skip((int)first).Take((int)(last - first + 1))) };
+				return new JObject { ["data"] = Flat(RankRange(Ranked(s[1], s[2], reverse), s[4], s[5])) };
 			}
 			if (method == "GET" && n == 6 && s[3] == "scores")
 			{
@@ -397,6 +423,139 @@ namespace GameServer
 				return new JObject { ["removed"] = Parse(s[3]).Values<string>().Count(board.Remove) };
 			}
 			throw new Refused(404, "no route " + method + " /" + string.Join("/", s));
+		}
+			private class Notification
+		{
+			public JObject Json;
+			public DateTime Sent;
+			public DateTime Expires;
+		}
+
+		private List<Notification> Channel(string targetId)
+		{
+			if (!mNotifications.ContainsKey(targetId))
+				mNotifications[targetId] = new List<Notification>();
+			return mNotifications[targetId];
+		}
+
+		private HashSet<string> Ignored(string userId, string targetId)
+		{
+			var key = userId + "\n" + targetId;
+			if (!mIgnoredNotifications.ContainsKey(key))
+				mIgnoredNotifications[key] = new HashSet<string>();
+			return mIgnoredNotifications[key];
+		}
+
+		/// <summary>
+		/// One notification per target channel; a ttl above 0 (seconds) lets it expire, and the content
+		/// travels as a JSON string.
+		/// </summary>
+		private JObject SendNotification(string senderId, JObject body)
+		{
+			var targets = (body["targetIds"] as JArray ?? new JArray()).Values<string>().ToList();
+			long ttl = body["ttl"]?.Value<long>() ?? 0L;
+			var now = DateTime.UtcNow;
+			foreach (var target in targets)
+			{
+				Channel(target).Add(new Notification
+				{
+					Json = new JObject
+					{
+						["Id"] = (++mLastNotificationId).ToString(),
+						["Type1"] = (string)body["type1"] ?? "",
+						["Type2"] = (string)body["type2"] ?? "",
+						["Sender"] = senderId,
+						["SentDate"] = now.ToString("yyyy-MM-ddTHH:mm:ss.fffZ"),
+						["Content"] = (body["content"] ?? new JObject()).ToString(Formatting.None)
+					},
+					Sent = now,
+					Expires = ttl > 0 ? now.AddSeconds(ttl) : DateTime.MaxValue
+				});
+			}
+			return new JObject { ["sent"] = targets.Count };
+		}
+
+		/// <summary>
+		/// The channel's notifications that haven't expired, that this user hasn't ignored, sent after
+		/// since (ticks; 0 for all).
+		/// </summary>
+		private IEnumerable<Notification> Inbox(string userId, string targetId, long since)
+		{
+			var now = DateTime.UtcNow;
+			Channel(targetId).RemoveAll(e => e.Expires <= now);
+			var ignored = Ignored(userId, targetId);
+			return Channel(targetId).Where(e => e.Sent.Ticks > since && !ignored.Contains((string)e.Json["Id"])).ToList();
+		}
+
+		private Dictionary<string, HashSet<string>> ChallengeLinks(string boardId)
+		{
+			if (!mChallengeLinks.ContainsKey(boardId))
+				mChallengeLinks[boardId] = new Dictionary<string, HashSet<string>>();
+			return mChallengeLinks[boardId];
+		}
+
+		private HashSet<string> Challengers(string boardId, string userId)
+		{
+			var links = ChallengeLinks(boardId);
+			if (!links.ContainsKey(userId))
+				links[userId] = new HashSet<string>();
+			return links[userId];
+		}
+
+		/// <summary>
+		/// A challenge board holds the scores of the users a player challenged on it, the best first;
+		/// removing its last player closes it.
+		/// </summary>
+		private JToken Challenge(string method, string[] s, JObject body)
+		{
+			int n = s.Length;
+			if (n < 3)
+				throw new Refused(404, "no route " + method + " /" + string.Join("/", s));
+			string userId = s[1], boardId = s[2];
+			if (method == "PUT" && n == 4 && !mChallenges.ContainsKey(boardId))
+				mChallenges[boardId] = new Dictionary<string, long>();
+			var board = mChallenges.ContainsKey(boardId) ? mChallenges[boardId] : new Dictionary<string, long>();
+			if (method == "PUT" && n == 4)
+			{
+				long score = Parse(s[3]).Value<long>();
+				foreach (var friend in (body["friendIds"] as JArray ?? new JArray()).Values<string>())
+				{
+					Challengers(boardId, userId).Add(friend);
+					Challengers(boardId, friend).Add(userId);
+				}
+				if (!board.ContainsKey(userId) || score > board[userId])
+					board[userId] = score;
+				return new JObject { ["score"] = board[userId], ["rank"] = (long)ChallengeRanked(board, boardId, userId).FindIndex(e => e.Key == userId) };
+			}
+			if (method == "GET" && n == 6 && s[3] == "ranks")
+				return new JObject { ["data"] = Flat(RankRange(ChallengeRanked(board, boardId, userId), s[4], s[5])) };
+			if (method == "DELETE" && n == 4)
+			{
+				var removed = Parse(s[3]).Values<string>().ToList();
+				var links = ChallengeLinks(boardId);
+				foreach (var id in removed)
+				{
+					links.Remove(id);
+					foreach (var challengers in links.Values)
+						challengers.Remove(id);
+				}
+				int count = removed.Count(board.Remove);
+				bool closed = board.Count == 0;
+				if (closed && mChallenges.ContainsKey(boardId))
+				{
+					mChallenges.Remove(boardId);
+					mChallengeLinks.Remove(boardId);
+				}
+				return new JObject { ["removed"] = count, ["closed"] = closed };
+			}
+			throw new Refused(404, "no route " + method + " /" + string.Join("/", s));
+		}
+
+		private List<KeyValuePair<string, long>> ChallengeRanked(Dictionary<string, long> board, string boardId, string userId)
+		{
+			return Challengers(boardId, userId).Append(userId).Where(board.ContainsKey).Distinct()
+				.Select(u => new KeyValuePair<string, long>(u, board[u]))
+				.OrderByDescending(e => e.Value).ThenBy(e => e.Key, StringComparer.Ordinal).ToList();
 		}
 	}
 }

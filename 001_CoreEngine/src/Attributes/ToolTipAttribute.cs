@@ -7,11 +7,11 @@ namespace CoreEngine
 	/// </summary>
 	public class ToolTipAttribute : PropertyAttribute
 	{
-		public readonly string mText;
+		public readonly string[] mLines;
 
-		public ToolTipAttribute(string text)
+		public ToolTipAttribute(params string[] lines)
 		{
-			mText = text;
+			mLines = lines;
 		}
 	}
 }

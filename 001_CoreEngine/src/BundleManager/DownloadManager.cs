@@ -41,6 +41,7 @@ namespace CoreEngine.BundleManager
         }
         #endregion
         #region Public Attributes
+        public static readonly List<BundleMonitor> BundleMonitors = new List<BundleMonitor>();
         /// <summary>
         /// True only when every registered strategy reports Initialized. It is also true when no
         /// strategy is registered.

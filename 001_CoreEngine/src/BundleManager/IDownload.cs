@@ -11,7 +11,7 @@ namespace CoreEngine.BundleManager {
 		Stopped,
 		Failed,
 		// The names the game's part reads: the same states, then finer steps this manager does not report.
-		NotDownloaded = None, Queued = Initialized, Downloading = Started, InCache = Cached, Downloaded = Completed, Error = Failed,
+		NotDownloaded = None, Queued = Initialized, Downloading = Started, ALREADY_PROCESSING = Started, InCache = Cached, Downloaded = Completed, SUCCEEDED = Completed, READY = Completed, Done = Completed, Error = Failed,
 		Requesting, NotReady, Connecting, Caching, Caching2, LoadAssets,
 	}
 

@@ -61,6 +61,12 @@ namespace Taldavex.Data
             get { return Get(); }
             set { Set(value); }
         }
+
+        // The game's part compares a datum with a value (energy >= cost) as it would its value.
+        public static implicit operator T(Datum<T> datum)
+        {
+            return datum.Get();
+        }
         
         static void AOTFix()
         {

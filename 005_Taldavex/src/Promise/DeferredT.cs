@@ -49,6 +49,21 @@ namespace Taldavex.Promise
         }
 
         /// <summary>
+        /// Resolves once delay has passed, as it is stepped (Done runs it on the context).
+        /// </summary>
+        public static IPromise<T> Delayed(TimeSpan delay)
+        {
+            return new PromisifyCoroutine<T>(WaitFor(delay));
+        }
+
+        private static IEnumerator WaitFor(TimeSpan delay)
+        {
+            var end = DateTime.UtcNow + delay;
+            while (DateTime.UtcNow < end)
+                yield return null;
+        }
+
+        /// <summary>
         /// Settles once every promise has settled: rejected with the first failure seen, else
         /// resolved.
         /// </summary>
@@ -224,6 +239,20 @@ namespace Taldavex.Promise
                 return r.RightValue;
             })));
             return next;
+        }
+
+        /// <summary>
+        /// Runs each action in turn on the value.
+        /// </summary>
+        public IPromise<T> Then(Action<T>[] onResolved)
+        {
+            return Then((T value) =>
+            {
+                foreach (var action in onResolved)
+                {
+                    action(value);
+                }
+            });
         }
 
         public IPromise<U> Then<U>(Func<T, U> onResolved, StackFrame trace = null)

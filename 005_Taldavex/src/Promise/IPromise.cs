@@ -50,6 +50,8 @@ namespace Taldavex.Promise
 
         IPromise<T> Then(Action<T> onResolved);
 
+        IPromise<T> Then(Action<T>[] onResolved);
+
         IPromise<U> Then<U>(Func<T, U> onResolved, StackFrame trace = null);
 
         IPromise ThenAsync(Func<T, IPromise> next);

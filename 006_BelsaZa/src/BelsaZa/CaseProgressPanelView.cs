@@ -5,9 +5,11 @@ using System.Collections;
 using System.Collections.Generic;
 using DarkTonic.MasterAudio;
 using static QuestItem;
+using Ease = Equations.Ease;
 
 namespace BelsaZa
 {
+using Quest = QuestItem.Quest;
 [GUIAttribute( typeof(CaseProgressPanelPresenter) )]
 public class CaseProgressPanelView : GUIBaseView, ICaseProgressPanelView
 {

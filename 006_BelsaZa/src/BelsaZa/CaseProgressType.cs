@@ -9,6 +9,7 @@ namespace BelsaZa
 		ChapterInProgress,
 		ChapterCompleted,
 		LKChapterInProgress,
-		LKChapterCompleted
+		LKChapterCompleted,
+		DEFAULT
 	}
 }

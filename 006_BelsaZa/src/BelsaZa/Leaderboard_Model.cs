@@ -69,7 +69,7 @@ namespace BelsaZa
         /// <summary>
         /// Only an empty name triggers a lookup. A null name is kept as null.
         /// </summary>
-        public LeaderboardEntry(string userID, long rank, long score, string facebookName = "")
+        public LeaderboardEntry(string userID, long rank = 0, long score = 0, string facebookName = "")
         {
             UserID = userID;
             Rank = rank;

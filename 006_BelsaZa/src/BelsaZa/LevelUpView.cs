@@ -138,7 +138,7 @@ namespace BelsaZa
 
 			ResourceTranslationFXGenerator.LaunchAnimationSequence(
 				ResourceType.Energy,
-				SwrveConfig.Get<XpLevelConfig>().EnergyGainOnLevelUp,
+				EnergyGainOnLevelUp(),
 				mEnergyIcon.transform.position,
 				mAnimDestination,
 				null,

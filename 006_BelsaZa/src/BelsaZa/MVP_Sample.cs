@@ -72,7 +72,7 @@ namespace BelsaZa
         /// </summary>
         public void Close()
         {
-            ((View as GUIBaseView).CloseGui());
+            (View as GUIBaseView).CloseGui();
         }
     }
 

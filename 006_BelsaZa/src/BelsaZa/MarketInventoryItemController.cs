@@ -235,7 +235,7 @@ public class MarketInventoryItemController : MonoBehaviour
     public int GetEnergyOutput()
     {
         EconomyConfig economyConfig = SwrveConfig.Get<EconomyConfig>();
-        EconomyConfig.EnergyPackData data = economyConfig.GetPackData(mEnergyPack);
+        EconomyConfig.EnergyPack data = economyConfig.GetPackData(mEnergyPack);
 
         return data.mEnergyGain;
     }

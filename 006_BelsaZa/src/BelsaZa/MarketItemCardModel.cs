@@ -294,5 +294,11 @@ namespace BelsaZa
                 mIsUniqueDeal = true;
             }
         }
+
+        // A banner shown on its own (the limited time deal): its buying callbacks stay the defaults.
+        public MarketItemCardBannerModel(Item marketItem)
+            : this(marketItem, (a) => { }, (a) => { }, () => { })
+        {
+        }
     }
 }

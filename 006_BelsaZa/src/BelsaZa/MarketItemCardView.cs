@@ -508,7 +508,7 @@ namespace BelsaZa
             }
 
             // The last argument of 1 marks the full amount.
-            ResourcesHelper.SpendResource<ResourceType>(ResourceType.Cash, mStrategyItem.ItemMap.ProductId, cashPrice, 1 /*full amount*/, true);
+            ResourcesHelper.SpendResource(ResourceType.Cash, mStrategyItem.ItemMap.ProductId, cashPrice, 1 /*full amount*/, true);
         }
 
         private void RefreshView()

@@ -233,11 +233,11 @@ namespace BelsaZa
                 }
                 else if (targetGroup == userID)
                 {
-                    p = new SendDeleteNotificationsRequest(TaldavexSingleton.Context, userID, targetGroup, notifIds.ToArray());
+                    p = SendDeleteNotificationsRequest(TaldavexSingleton.Context, userID, targetGroup, notifIds.ToArray());
                 }
                 else
                 {
-                    p = new SendIgnoreNotificationsRequest(TaldavexSingleton.Context, userID, targetGroup, notifIds.ToArray());
+                    p = SendIgnoreNotificationsRequest(TaldavexSingleton.Context, userID, targetGroup, notifIds.ToArray());
                 }
 
                 // When a request fails, the ids are recorded as processed locally so they aren't
@@ -267,11 +267,11 @@ namespace BelsaZa
             IPromise p;
             if (targetGroup == userID)
             {
-                p = new SendDeleteNotificationsRequest(TaldavexSingleton.Context, userID, targetGroup, new[] { notifId });
+                p = SendDeleteNotificationsRequest(TaldavexSingleton.Context, userID, targetGroup, new[] { notifId });
             }
             else
             {
-                p = new SendIgnoreNotificationsRequest(TaldavexSingleton.Context, userID, targetGroup, new[] { notifId });
+                p = SendIgnoreNotificationsRequest(TaldavexSingleton.Context, userID, targetGroup, new[] { notifId });
             }
 
             List<NotificationResponse> notifs;
@@ -310,11 +310,11 @@ namespace BelsaZa
                 }
                 else if (targetGroup == userID)
                 {
-                    p = new SendDeleteNotificationsRequest(TaldavexSingleton.Context, userID, targetGroup, notifIds.ToArray());
+                    p = SendDeleteNotificationsRequest(TaldavexSingleton.Context, userID, targetGroup, notifIds.ToArray());
                 }
                 else
                 {
-                    p = new SendIgnoreNotificationsRequest(TaldavexSingleton.Context, userID, targetGroup, notifIds.ToArray());
+                    p = SendIgnoreNotificationsRequest(TaldavexSingleton.Context, userID, targetGroup, notifIds.ToArray());
                 }
 
                 notifProcessStatus.Add(p);

@@ -2,6 +2,7 @@ using UnityEngine;
 using CoreEngine;
 using UnityEngine.UI;
 using DarkTonic.MasterAudio;
+using Ease = Equations.Ease;
 
 namespace BelsaZa
 {

@@ -88,10 +88,10 @@ namespace BelsaZa
 			{
 				mGiveResource = true;
 
-				// Any type other than Cash or Food keeps the icon's existing sprite.
+				// Any type other than Cash or Energy (the food icon) keeps the icon's existing sprite.
 				if(type == ResourceType.Cash)
 					mResourceGift.SocialCoinIcon.sprite = mResourceGift.CashIcon;
-				else if(type == ResourceType.Food)
+				else if(type == ResourceType.Energy)
                 {
                 mResourceGift.SocialCoinIcon.sprite = mResourceGift.FoodIcon;
                 // The Food icon is resized to 75 by 75; other types keep their layout size.

@@ -6,6 +6,7 @@ using ArticyEngine;
 using Common;
 using DG.Tweening;
 using Localization;
+using CoreEngine.BundleManager;
 
 namespace Dialog
 {

@@ -6,6 +6,7 @@ using DG.Tweening;
 using Access;
 using Access.Base;
 using ArticyEngine;
+using CoreEngine.BundleManager;
 
 namespace Dialog
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using HeavyDutyInspector;
 using UnityEngine;
+using CoreEngine.BundleManager;
 
 namespace Dialog
 {

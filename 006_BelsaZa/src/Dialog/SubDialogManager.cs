@@ -47,7 +47,9 @@ namespace Dialog
         _Arm,
         _Arm_Texto,
         _Arm_Phone,
-        ExtraCount
+        ExtraCount,
+        // The listener's back view, by the side it stands on; the controller picks the side's texture.
+        NORMAL_LEFT = _Back, NORMAL_RIGHT = _Back, OFF_SCREEN_LEFT = _Back,
     }
 
 	/// <summary>

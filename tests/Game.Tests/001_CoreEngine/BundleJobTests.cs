@@ -124,7 +124,7 @@ namespace Game.Tests.CoreEngine
 		{
 			var profile = ScriptableObject.CreateInstance<ProfileConfig>();
 			profile.name = "Live";
-			var platform = ScriptableObject.CreateInstance<PlatformConfig>();
+			var platform = ScriptableObject.CreateInstance<global::CoreEngine.BundleManager.PlatformConfig>();
 			platform.name = "Desktop";
 			platform.MatchingTargets = new[] { Application.platform };
 			platform.ProfileConfigs = new[] { profile };

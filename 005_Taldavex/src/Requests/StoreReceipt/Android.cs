@@ -57,6 +57,25 @@ namespace Taldavex.Requests.StoreReceipt {
       return request.P;
     }
 
+    /// <summary>
+    /// The form the game calls: the same request, naming the customer (the player) too.
+    /// </summary>
+    public static Promise.IPromise<Response<VerifyReceiptResponse>> SendVerifyReceiptRequest(
+      IContext ctx,
+      string receipt,
+      string signature,
+      string customer)
+    {
+      var request = new Request<VerifyReceiptResponse>(
+        "POST", "/store/android/receipt", new Dictionary<string, object> {
+        { "receipt", receipt },
+        { "signature", signature },
+        { "customer", customer },
+      }, VerifyReceiptResponse.ParseJson);
+      request.Send(ctx);
+      return request.P;
+    }
+
     #endregion
 
   }

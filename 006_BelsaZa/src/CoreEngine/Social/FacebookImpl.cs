@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 using Facebook.Unity;
 
-using CoreEngine.MiniJson;
+using MiniJson;
 using CoreEngine.Loader;
 using CoreEngine.Util;
 

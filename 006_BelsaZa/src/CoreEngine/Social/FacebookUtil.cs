@@ -3,7 +3,7 @@ using System.Text;
 using System.Security.Cryptography;
 using System.Collections.Generic;
 
-using CoreEngine.MiniJson;
+using MiniJson;
 
 namespace CoreEngine.Social
 {

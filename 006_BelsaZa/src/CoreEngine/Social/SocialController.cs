@@ -147,7 +147,7 @@ namespace CoreEngine.Social
             SceneSingleton<SocialController>.Instance.mSocialNetwork[network].Feed(data, callback);
         }
 
-        public static void FrictionlessFeed(SocialNetwork network, FeedData data, string message, Action<SocialResult> feedCallback = null)
+        public static void FrictionlessFeed(SocialNetwork network, FeedData data, string message = "", Action<SocialResult> feedCallback = null)
         {
             if(!SceneSingleton<SocialController>.Instance.mSocialNetwork.ContainsKey(network)) return;
 

@@ -79,7 +79,7 @@ namespace FenteRa.Scene
                 // Saved progression is restored only for cases not yet completed.
                 if (!userData.GetCaseData(caseName).IsCompleted.Get())
                 {
-                    ArticyWrapper.SetProgression(string.IsNullOrEmpty(caseName) ? string.Empty : userData.GetCaseData(caseName).Progression.Value);
+                    ArticyEngine.ArticyWrapper.SetProgression(string.IsNullOrEmpty(caseName) ? string.Empty : userData.GetCaseData(caseName).Progression.Value);
                     if (currentScene == WorldMap && !string.IsNullOrEmpty(caseName))
                     {
                         //Setting the case before processing rules, as the rules could alter it.

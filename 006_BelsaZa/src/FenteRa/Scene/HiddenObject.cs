@@ -27,7 +27,7 @@ namespace FenteRa.Scene
         {
             get
             {
-                return SleepTimeout.NeverSleep;
+                return UnityEngine.SleepTimeout.NeverSleep;
             }
         }
 

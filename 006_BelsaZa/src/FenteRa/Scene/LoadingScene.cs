@@ -17,7 +17,7 @@ namespace FenteRa.Scene
         {
             get
             {
-                return SleepTimeout.NeverSleep;
+                return UnityEngine.SleepTimeout.NeverSleep;
             }
         }
     }
@@ -81,7 +81,7 @@ namespace FenteRa.Scene
             // Cinematics keep the screen awake since they play without touch input.
             get
             {
-                return SleepTimeout.NeverSleep;
+                return UnityEngine.SleepTimeout.NeverSleep;
             }
         }
     }

@@ -28,7 +28,7 @@ namespace FenteRa.Scene
         {
             get
             {
-                return SleepTimeout.NeverSleep;
+                return UnityEngine.SleepTimeout.NeverSleep;
             }
         }
 

@@ -24,7 +24,7 @@ using TaldavexDexterApi;
             // A localization fallback marks markets dirty, presumably so their texts reload.
             if (LocalizationManager.IsFallingBack)
             {
-                Economy.MarketController.SetMarketsDirty();
+                MarketController.SetMarketsDirty();
             }
 
             // We load the case locales no matter what, so the localization manager can be dirty by the "first span location" locale

@@ -1,0 +1,58 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace BelsaZa
+{
+    [GUI(typeof(ClueFoundPresenter))]
+    public class ClueFoundView : GUIBaseView, IClueFoundView
+    {
+        /// <summary>
+        /// Whether a found clue was already shared in this hidden-object scene; the scene clears it
+        /// when it starts.
+        /// </summary>
+        public static bool AlreadyShared;
+
+        [SerializeField]
+        private Text mClueNameText;
+
+        [SerializeField]
+        private Image mClue;
+
+        private string mClueName;
+        private string mSpriteName;
+
+        private ClueFoundPresenter Presenter { get { return mPresenter as ClueFoundPresenter; } }
+
+        public string ClueName
+        {
+            get { return mClueName; }
+            set
+            {
+                mClueName = value;
+                mClueNameText.text = value;
+            }
+        }
+
+        public Image Clue
+        {
+            get { return mClue; }
+            set { mClue = value; }
+        }
+
+        /// <summary>
+        /// The sprite name is the one the clue takes when pinned to the board.
+        /// </summary>
+        public void Init(string clueName, Sprite clueSprite, string spriteName)
+        {
+            ClueName = clueName;
+            mClue.sprite = clueSprite;
+            mSpriteName = spriteName;
+        }
+
+        // Called by button
+        public void Close()
+        {
+            Presenter.Close();
+        }
+    }
+}

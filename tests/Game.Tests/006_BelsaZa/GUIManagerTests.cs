@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using BelsaZa;
+using CoreEngine.BundleManager;
+using Game.Tests.CoreEngine;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Part006
+{
+	/// <summary>
+	/// A screen: GUIManager.ShowUI loads the view's prefab by name from a downloaded bundle, creates
+	/// the presenter its [GUIAttribute] names and joins model, presenter and view.
+	/// </summary>
+	[Collection("Engine")]
+	public class GUIManagerTests
+	{
+		public GUIManagerTests()
+		{
+			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "GUIManagerTests", Guid.NewGuid().ToString("N")));
+			Write("BMConfiger.json", "{\"bundleSuffix\":\"unity3d\",\"downloadThreadsCount\":1,\"downloadRetryTime\":1}");
+			Write("BundleData.json", "{\"CommonGUI\":{\"size\":10,\"version\":{\"maj\":1,\"min\":0,\"rev\":0},\"resourceType\":\"Common\"}}");
+			Write("Common/CommonGUI.unity3d", "GameSystemView\n");
+		}
+
+		[Fact]
+		public void ShowUIOpensTheViewWithItsPresenterAndClosingDisposesThePresenter()
+		{
+			BundleJobTests.StartBundleScene();
+			new GameObject("Loader").AddComponent<DownlodAssetLoader>();
+			var downloaded = false;
+			DownloadManager.FetchAssetBundle("CommonGUI", d => downloaded = true);
+			Assert.True(EngineHost.RunUntil(() => downloaded, 300));
+
+			GameSystemView view = null;
+			var closed = 0;
+			LockInputManager.EnableGameplayInput();
+			GUIManager.ShowUI<GameSystemView>(new GameSystemModel(), () => closed++, true).Then(v => { view = v; }).Done(Part005.FileContext.Create(Application.persistentDataPath));
+
+			Assert.True(EngineHost.RunUntil(() => view != null, 100));
+			Assert.True(GUIManager.IsUITypeActive(typeof(GameSystemView)));
+			Assert.True(GUIManager.HasOpenedPopup);
+			// The presenter, created from the view's attribute, locked gameplay input once the view
+			// was connected.
+			Assert.True(LockInputManager.IsLocked);
+			Assert.True(EngineHost.RunUntil(() => view.CurrentState() == "Opened", 10));
+
+			view.OnCloseClicked();
+			Assert.True(EngineHost.RunUntil(() => view == null, 10));
+
+			Assert.Equal(1, closed);
+			Assert.False(GUIManager.IsUITypeActive(typeof(GameSystemView)));
+			Assert.False(GUIManager.HasOpenedPopup);
+			Assert.False(LockInputManager.IsLocked);
+		}
+
+		private static void Write(string relativePath, string content)
+		{
+			var path = Path.Combine(Application.persistentDataPath, "server", relativePath);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, content);
+		}
+	}
+}
