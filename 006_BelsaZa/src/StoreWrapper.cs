@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BelsaZa;
 using UnityEngine;
 
 /// <summary>
@@ -164,24 +163,12 @@ public static class StoreWrapper
     #region Store callbacks
 
     /// <summary>
-    /// The GUI takes no input while the store handles a purchase.
+    /// The store reports whether it is handling a purchase; it queues the others itself.
     /// </summary>
     public static void OnPurchaseInProgressStatusChanged(bool inProgress)
     {
-        if (sPurchaseInProgress == inProgress)
-        {
-            return;
-        }
-
         sPurchaseInProgress = inProgress;
-        if (inProgress)
-        {
-            GUIManager.DisableGUIInput();
-        }
-        else
-        {
-            GUIManager.EnableGUIInput();
-        }
+        Debug.Log("Store purchase in progress: " + sPurchaseInProgress);
     }
 
     public static void OnProductListReceived(List<StoreKitProduct> products)
