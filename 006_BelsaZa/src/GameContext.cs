@@ -18,9 +18,10 @@ using NotificationResponse = Taldavex.Requests.User.Notifications.NotificationRe
 
 public partial class GameContext : TaldavexContext
 {
-    // Release
-    public const string ServerAddress = "game-server.example";
-    const ushort ServerPort = 443;
+    // Release. The setting GAME_SERVER ("host:port", plain http) points the game at another server, such as the local stand-in.
+    public static string ServerAddress { get { return ServerSetting != null ? ServerSetting[0] : "game-server.example"; } }
+    static ushort ServerPort { get { return ServerSetting != null ? ushort.Parse(ServerSetting[1]) : (ushort)443; } }
+    static string[] ServerSetting { get { string s = Environment.GetEnvironmentVariable("GAME_SERVER"); return string.IsNullOrEmpty(s) ? null : s.Split(':'); } }
     const Taldavex.UnityContext.Capabilities ServerCapabilities = (Taldavex.UnityContext.Capabilities)(-1);
 
     public const string ReferredFriendsPrefix = "rf_";
@@ -42,7 +43,7 @@ public partial class GameContext : TaldavexContext
     /// On WebGL the capability bit with value 4 is cleared from the all-bits mask. On other
     /// platforms every bit stays set.
     /// </summary>
-    public GameContext (MonoBehaviour coroutineRunner) : base(coroutineRunner, ServerAddress, ServerPort, (Taldavex.UnityContext.Capabilities)((int)ServerCapabilities & ~(Application.platform == RuntimePlatform.WebGLPlayer ? 4 : 0)))
+    public GameContext (MonoBehaviour coroutineRunner) : base(coroutineRunner, ServerAddress, ServerPort, (Taldavex.UnityContext.Capabilities)((int)ServerCapabilities & ~(Application.platform == RuntimePlatform.WebGLPlayer ? 4 : 0) & ~(ServerSetting != null ? 1 : 0)))
     {
         Logger.Notice("Current revision: " + AppInfos.Revision);
         // The directory scan runs only while the keychain holds no ID. Once UpdateKnownID stores
