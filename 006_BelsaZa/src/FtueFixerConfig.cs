@@ -68,8 +68,8 @@ public class FtueFixerConfig : SwrveConfig
 	private List<FtueFixerData> mCasesData = new List<FtueFixerData>();
 
 	/// <summary>
-	/// Returns the item whose UID matches, or appends and returns a new empty item, so an unknown
-	/// uid grows the list instead of failing.
+	/// Returns the item whose UID matches, or appends and returns a new empty item of that uid, so
+	/// an unknown uid grows the list instead of failing.
 	/// </summary>
 	public override object GetInstance(string uid)
 	{
@@ -82,6 +82,7 @@ public class FtueFixerConfig : SwrveConfig
 		}
 
 		FtueFixerData newData = new FtueFixerData();
+		newData.mUID = uid;
 		this.mCasesData.Add(newData);
 		return newData;
 	}

@@ -155,9 +155,11 @@ public class WorldMapController : MonoBehaviour, IResourceTranslationController,
 
 			if (FTUEUtils.IsFtueCompleted)
 			{
+				TournamentUtils.InitTournament();
 				mMenuBarModel = new WorldmapMenuBarModel(this);
 				promises.Add(GUIManager.ShowUI<WorldmapMenuBarView>(mMenuBarModel, () => { }, false, mMenuBarContainer, true, false, true)
 					.Then(menuBarView => MenuBarView = menuBarView));
+				promises.Add(GUIManager.ShowUI<FortuneWheelButtonView>(new FortuneWheelButtonModel(null), () => { }, false, mMenuBarContainer, true, false, true));
 			}
 
 			return Deferred<object>.When(promises.ToArray());

@@ -836,6 +836,7 @@ namespace UnityEngine
 				CallAll("Update");
 				RunCoroutines(Phase.Normal);
 				RunInvokes();
+				Animation.SendDueEvents();
 				CallAll("LateUpdate");
 				RebuildGraphics();
 				RunCoroutines(Phase.EndOfFrame);

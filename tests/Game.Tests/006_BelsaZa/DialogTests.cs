@@ -1,0 +1,268 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Access;
+using ArticyEngine;
+using ArticyEngine.Structures;
+using CoreEngine.BundleManager;
+using Dialog;
+using Game.Tests.CoreEngine;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests.Part006
+{
+	/// <summary>
+	/// A dialog task: the story gives the dialog's lines, the case's locale table (from the case
+	/// bundle) their texts; the dialog scene's DialogController shows them one tap at a time through
+	/// the dialog state machines and, after the last, hands on to the next queued task.
+	/// </summary>
+	[Collection("Engine")]
+	public class DialogTests
+	{
+		const string Case = "Case_Station";
+
+		public DialogTests()
+		{
+			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "DialogTests", Guid.NewGuid().ToString("N")));
+			ObjectStore.Clear();
+			ArticyWrapper.Init(false);
+			Write("BMConfiger.json", "{\"bundleSuffix\":\"unity3d\",\"downloadThreadsCount\":1,\"downloadRetryTime\":1}");
+			Write("BundleData.json", "{\"" + Case + "_Core\":{\"size\":10,\"version\":{\"maj\":1,\"min\":0,\"rev\":0},\"resourceType\":\"Cases\"}}");
+			Write("Cases/" + Case + "_Core.unity3d", Case + "_en\tchr_rita=Rita Bennett\\nchr_deb=Debra\\n" +
+				"line_rita_1=Where were you last night?\\nline_deb_1=At the station.\\nline_rita_2=Until midnight?\n");
+		}
+
+		static ObjectData Add(uint id, ushort template, string technicalName, uint parent = Access.Interop.Native.Reference.EmptyId, params uint[] outputs)
+		{
+			var data = new ObjectData { ObjectId = id, PrototypeId = template, TechnicalName = technicalName, ParentId = parent };
+			data.Outputs.AddRange(outputs);
+			ObjectStore.Add(data);
+			return data;
+		}
+
+		static void AddLine(uint id, string technicalName, uint speaker, uint listener, params uint[] outputs)
+		{
+			var line = Add(id, SubDialogDialogueFragment.TemplateId, technicalName, 10, outputs);
+			line.Properties["Speaker"] = speaker;
+			line.Properties["Listeners"] = new[] { listener };
+		}
+
+		[Fact]
+		public void TheDialogShowsItsLinesInOrderAndThenHandsOnToTheNextTask()
+		{
+			// The story: two characters, a place, the dialog with three lines, then a second dialog.
+			Add(1, 0, "Chr_Rita").Properties["CharacterName"] = "Rita";
+			Add(2, 0, "Chr_Deb").Properties["CharacterName"] = "Deb";
+			Add(5, 0, "Place_Station").Name = "Police_Station";
+			var dialog = Add(10, BaseDialogue.TemplateId, "Dlg_Station", Access.Interop.Native.Reference.EmptyId, 11);
+			dialog.Properties["FragmentName"] = "Dialog_Station";
+			dialog.Properties["DialogType"] = 2;
+			dialog.Properties["Backgrounds"] = new uint[] { 5 };
+			Add(11, BaseDialogue.TemplateId, "Dlg_Next").Properties["FragmentName"] = "Dialog_Next";
+			AddLine(101, "Line_Rita_1", 1, 2, 102);
+			AddLine(102, "Line_Deb_1", 2, 1, 103);
+			AddLine(103, "Line_Rita_2", 1, 2);
+
+			TestGame.Start();
+			var events = new List<string>();
+			var previousHook = PlayMakerFSM.EventSent;
+			PlayMakerFSM.EventSent = (fsm, name) => events.Add(name);
+			try
+			{
+				var navigation = new GameObject("NavigationController").AddComponent<NavigationController>();
+				Set(navigation, "mPlayMakerFSM", navigation.gameObject.AddComponent<PlayMakerFSM>());
+				new GameObject("LanguageManager").AddComponent<LanguageManager>();
+				new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
+				BundleJobTests.StartBundleScene();
+				new GameObject("Loader").AddComponent<DownlodAssetLoader>();
+				var downloaded = false;
+				DownloadManager.FetchAssetBundle(Case + "_Core", d => downloaded = true);
+				Assert.True(EngineHost.RunUntil(() => downloaded, 300));
+
+				// As the case starts: the story, the case's locales, its tasks queued in order.
+				NavigationController.CurrentCase = Case;
+				ArticyWrapper.SetupRepository(Case, true);
+				LocalizationManager.LoadLocalesForCase(Case);
+				var tasks = GameData.Instance.GetAllTaskData();
+				tasks.Reverse();
+				NavigationController.SetupQueuedTasks(tasks);
+				Assert.True(NavigationController.LoadNextQueuedScene());
+				var first = Assert.IsType<DialogData>(NavigationController.CurrentTaskData);
+				Assert.Equal(new[] { "OnCheckForDownload" }, events);
+
+				// The navigation graph (scene data) loads the scene the task names.
+				DialogScene scene = null;
+				EngineHost.RegisterScene("DialogScene", () => scene = new DialogScene());
+				Scenes.DialogScene.LoadLevel().Done();
+				Assert.True(EngineHost.RunUntil(() => scene != null, 20));
+
+				// Rita (left) and Debra (right) take turns; each line is written out, then a tap moves on.
+				scene.ShowsThenTap(scene.Left, "Rita Bennett", "Where were you last night?");
+				scene.ShowsThenTap(scene.Right, "Debra", "At the station.");
+				scene.ShowsThenTap(scene.Left, "Rita Bennett", "Until midnight?");
+
+				// After the last line the dialog finishes: its fragment is completed and the next
+				// queued task is loaded.
+				Assert.True(EngineHost.RunUntil(() => NavigationController.CurrentTaskData != first, 60));
+				Assert.Equal("Dialog_Next", NavigationController.CurrentTaskData.TaskName);
+				Assert.True(ArticyWrapper.IsFragmentCompleted(first.Dialog));
+				Assert.Equal(new[] { "OnCheckForDownload", "OnCheckForDownload" }, events);
+				Assert.False(scene.NextButton.interactable);
+			}
+			finally
+			{
+				PlayMakerFSM.EventSent = previousHook;
+			}
+		}
+
+		private static void Write(string relativePath, string content)
+		{
+			var path = Path.Combine(Application.persistentDataPath, "server", relativePath);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, content);
+		}
+
+		/// <summary>
+		/// The objects of the dialog scene with their serialized values: the controller, the
+		/// settings, the fade, the two state machines and a character on each side.
+		/// </summary>
+		sealed class DialogScene
+		{
+			public readonly CharacterSide Left;
+			public readonly CharacterSide Right;
+			public readonly Button NextButton;
+
+			public DialogScene()
+			{
+				var root = new GameObject("DialogScene", typeof(RectTransform));
+				root.SetActive(false);
+
+				var settings = Child(root, "DialogSettings").AddComponent<DialogSettings>();
+				Set(settings, "_fadeTime", 0.1f);
+				Set(settings, "_maxScreenWidth", 2730f);
+				Set(settings, "_characterTweenTime", 0.1f);
+				Set(settings, "_characterLeaveTweenTime", 0.1f);
+				Set(settings, "_emotionTweenTime", 0.1f);
+				Set(settings, "_vignetteOutTweenTime", 0.1f);
+				Set(settings, "_harryName", "Harry");
+				Set(settings, "_dexterNames", new List<string> { "Dexter_Morgan" });
+				Set(settings, "_defaultName", "CH_Default");
+				Set(settings, "_genericCharactersNames", new List<string>());
+				Child(root, "Fade").AddComponent<FadeController>();
+
+				Left = new CharacterSide(root, "Left", -1f);
+				Right = new CharacterSide(root, "Right", 1f);
+
+				var machine = Child(root, "DialogStateMachine").AddComponent<DialogStateMachine>();
+				Set(machine, "startingState", DialogStates.Invalid);
+				machine.states = new List<DialogStates> { DialogStates.Base };
+				machine.statesValues = new List<DialogState> { Child(machine.gameObject, "Base").AddComponent<BaseDialogState>() };
+				machine.OnAfterDeserialize();
+				Set(machine, "mBackgroundCamera", Child(root, "BackgroundCamera").AddComponent<Camera>());
+				var background = Child(root, "Background").AddComponent<MeshRenderer>();
+				background.sharedMaterial = new Material((Shader)null);
+				Set(machine, "_background", background);
+				Set(machine, "mBackgroundRawImage", Child(root, "BackgroundImage").AddComponent<RawImage>());
+				Set(machine, "_taskDarkSide", Child(root, "DarkSide"));
+				Set(machine, "_leftCharacterController", Left.Controller);
+				Set(machine, "_rightCharacterController", Right.Controller);
+				Set(machine, "_leftVignettesController", Left.Vignettes);
+				Set(machine, "_rightVignettesController", Right.Vignettes);
+
+				var subMachine = Child(root, "SubDialogStateMachine").AddComponent<SubDialogStateMachine>();
+				Set(subMachine, "startingState", SubDialogStates.Invalid);
+				subMachine.states = new List<SubDialogStates> { SubDialogStates.SubDialog };
+				subMachine.statesValues = new List<DialogState> { Child(subMachine.gameObject, "SubDialog").AddComponent<SubDialogState>() };
+				subMachine.OnAfterDeserialize();
+
+				var controller = Child(root, "DialogController").AddComponent<DialogController>();
+				foreach (string label in new[] { "mDescription", "mLabel_Type", "mLabel_DialogType", "mLabel_BackgroundName" })
+				{
+					Set(controller, label, Child(root, label).AddComponent<Text>());
+				}
+				NextButton = Child(root, "Next").AddComponent<Button>();
+				Set(controller, "mNextButton", NextButton);
+				Set(controller, "mRightSkipButton", Child(root, "RightSkip").AddComponent<Button>());
+				Set(controller, "mLeftSkipButton", Child(root, "LeftSkip").AddComponent<Button>());
+				var skip = Child(root, "SkipIndicator").AddComponent<SkipIndicator>();
+				Set(skip, "mMobileCursor", Child(skip.gameObject, "Mobile"));
+				Set(skip, "mDesktopCursor", Child(skip.gameObject, "Desktop"));
+				Set(controller, "mSkipIndicator", skip);
+
+				root.SetActive(true);
+			}
+
+			/// <summary>
+			/// Waits until the side shows the speaker's name and the whole line, then taps it.
+			/// </summary>
+			public void ShowsThenTap(CharacterSide side, string name, string line)
+			{
+				Assert.True(EngineHost.RunUntil(() => side.Line.text == line && !side.Controller.isRevealing, 150), "line shown: " + side.Line.text);
+				Assert.Equal(name, side.Name.text);
+				EngineHost.RunFrames(2);
+				side.Controller.OnNext();
+			}
+		}
+
+		sealed class CharacterSide
+		{
+			public readonly CharacterCtrl Controller;
+			public readonly VignettesController Vignettes;
+			public readonly Text Name;
+			public readonly Text Line;
+
+			public CharacterSide(GameObject root, string side, float screenSide)
+			{
+				var slot = Child(root, side);
+				var go = Child(slot, side + "Character");
+				Controller = go.AddComponent<CharacterCtrl>();
+				foreach (string layer in new[] { "_body", "_emotion", "_emotionTransition", "_eyes", "_arm", "_red" })
+				{
+					var image = Child(go, layer).AddComponent<RawImage>();
+					Set(Controller, layer == "_red" ? "_redPosition" : layer + "Position", image.rectTransform);
+					Set(Controller, layer == "_red" ? "_redOverlay" : layer == "_emotionTransition" ? layer : layer + "Graphic", image);
+				}
+				var bubble = Child(go, "Bubble").AddComponent<Animation>();
+				bubble.clip = new AnimationClip { name = "BubbleOpen", length = 0.2f };
+				bubble.gameObject.SetActive(false);
+				Set(Controller, "_textBubble", bubble);
+				Name = Child(bubble.gameObject, "Name").AddComponent<Text>();
+				Line = Child(bubble.gameObject, "Text").AddComponent<Text>();
+				Set(Controller, "_characterName", Name);
+				Set(Controller, "_text", Line);
+				Vignettes = Child(go, "Vignettes").AddComponent<VignettesController>();
+				Set(Vignettes, "vignettesPrefabs", new Dialog.Vignette[0]);
+				Set(Controller, "_vignettesController", Vignettes);
+				Set(Controller, "_screenSide", screenSide);
+				Set(Controller, "mFacingEmotionFX", new GameObject[6]);
+				Set(Controller, "mBackEmotionFX", new GameObject[6]);
+			}
+		}
+
+		/// <summary>
+		/// Sets a serialized field, declared on the object's class or one of its bases.
+		/// </summary>
+		static void Set(object target, string name, object value)
+		{
+			for (Type type = target.GetType(); type != null; type = type.BaseType)
+			{
+				var field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
+				if (field != null)
+				{
+					field.SetValue(target, value);
+					return;
+				}
+			}
+			throw new MissingFieldException(target.GetType().Name, name);
+		}
+
+		static GameObject Child(GameObject parent, string name)
+		{
+			var go = new GameObject(name, typeof(RectTransform));
+			go.transform.SetParent(parent.transform, false);
+			return go;
+		}
+	}
+}
