@@ -26,6 +26,7 @@ namespace Game.Tests.CoreEngine
 		/// </summary>
 		internal static void ResetWithBundleServer(string testName)
 		{
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", testName, Guid.NewGuid().ToString("N")));
 			Write("BMConfiger.json", "{\"bundleSuffix\":\"unity3d\",\"downloadThreadsCount\":1,\"downloadRetryTime\":1}");
 			Write("BundleData.json",

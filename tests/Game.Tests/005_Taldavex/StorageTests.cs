@@ -32,6 +32,7 @@ namespace Game.Tests.Part005
 			string root = Path.Combine(Path.GetTempPath(), "game-tests", "005-storage");
 			if (Directory.Exists(root))
 				Directory.Delete(root, true);
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(root);
 			mCacheFolder = Path.Combine(Application.persistentDataPath, "entities");
 			mContext = FileContext.Create(mCacheFolder);

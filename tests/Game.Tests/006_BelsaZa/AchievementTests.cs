@@ -16,6 +16,7 @@ namespace Game.Tests.Part006
 	{
 		public AchievementTests()
 		{
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "AchievementTests", Guid.NewGuid().ToString("N")));
 			Application.platform = RuntimePlatform.WindowsEditor;
 		}

@@ -21,6 +21,7 @@ namespace Game.Tests.Part006
 		// "Sounds" scene, which applies the settings at its Start.
 		private void StartGame()
 		{
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(mRoot);
 			// A new process: the mixer plays until told otherwise.
 			MasterAudio.MixerMuted = false;

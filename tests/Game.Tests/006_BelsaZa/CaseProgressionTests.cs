@@ -19,6 +19,7 @@ namespace Game.Tests.Part006
 	{
 		public CaseProgressionTests()
 		{
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "CaseProgressionTests", Guid.NewGuid().ToString("N")));
 			ObjectStore.Clear();
 			ArticyWrapper.Init(false);

@@ -15,6 +15,7 @@ namespace Game.Tests.Part006
 	{
 		public CheatMenuTests()
 		{
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "CheatMenuTests", Guid.NewGuid().ToString("N")));
 		}
 

@@ -23,6 +23,7 @@ namespace Game.Tests.Part006
 	{
 		public CinematicTests()
 		{
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "CinematicTests", Guid.NewGuid().ToString("N")));
 			ObjectStore.Clear();
 			ArticyWrapper.Init(false);

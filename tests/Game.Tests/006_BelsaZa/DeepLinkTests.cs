@@ -18,6 +18,7 @@ namespace Game.Tests.Part006
 
 		public DeepLinkTests()
 		{
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "DeepLinkTests", Guid.NewGuid().ToString("N")));
 			Write("BMConfiger.json", "{\"bundleSuffix\":\"unity3d\",\"downloadThreadsCount\":1,\"downloadRetryTime\":1}");
 			Write("BundleData.json",

@@ -25,6 +25,7 @@ namespace Game.Tests.Part006
 
 		public DialogTests()
 		{
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "DialogTests", Guid.NewGuid().ToString("N")));
 			ObjectStore.Clear();
 			ArticyWrapper.Init(false);

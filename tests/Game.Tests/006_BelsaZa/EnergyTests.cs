@@ -21,6 +21,7 @@ namespace Game.Tests.Part006
 
 		public EnergyTests()
 		{
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "EnergyTests", Guid.NewGuid().ToString("N")));
 		}
 

@@ -17,6 +17,7 @@ namespace Game.Tests.Part006
 	{
 		public FacebookConnectTests()
 		{
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "FacebookConnectTests", Guid.NewGuid().ToString("N")));
 		}
 

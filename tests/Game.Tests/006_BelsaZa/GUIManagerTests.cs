@@ -17,6 +17,7 @@ namespace Game.Tests.Part006
 	{
 		public GUIManagerTests()
 		{
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "GUIManagerTests", Guid.NewGuid().ToString("N")));
 			Write("BMConfiger.json", "{\"bundleSuffix\":\"unity3d\",\"downloadThreadsCount\":1,\"downloadRetryTime\":1}");
 			Write("BundleData.json", "{\"CommonGUI\":{\"size\":10,\"version\":{\"maj\":1,\"min\":0,\"rev\":0},\"resourceType\":\"Common\"}}");

@@ -27,6 +27,7 @@ namespace Game.Tests.Part006
 
 		public LeaderboardTournamentTests()
 		{
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "LeaderboardTournamentTests", Guid.NewGuid().ToString("N")));
 			ObjectStore.Clear();
 			ArticyWrapper.Init(false);

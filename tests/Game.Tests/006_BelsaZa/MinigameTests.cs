@@ -27,6 +27,7 @@ namespace Game.Tests.Part006
 
 		public MinigameTests()
 		{
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "MinigameTests", Guid.NewGuid().ToString("N")));
 			ObjectStore.Clear();
 			ArticyWrapper.Init(false);

@@ -17,6 +17,7 @@ namespace Game.Tests.Part006
 			var root = Path.Combine(Path.GetTempPath(), "game-tests", "006-saveload");
 			if (Directory.Exists(root))
 				Directory.Delete(root, true);
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(root);
 		}
 
@@ -30,6 +31,7 @@ namespace Game.Tests.Part006
 		// Ends that start (its objects go, its files stay): the next one reads the files again.
 		static void Quit()
 		{
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(EngineHost.DataRoot);
 		}
 

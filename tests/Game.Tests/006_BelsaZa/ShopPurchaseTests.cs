@@ -15,6 +15,7 @@ namespace Game.Tests.Part006
 	{
 		public ShopPurchaseTests()
 		{
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "ShopPurchaseTests", Guid.NewGuid().ToString("N")));
 		}
 

@@ -16,6 +16,7 @@ namespace Game.Tests.Part006
 			var root = Path.Combine(Path.GetTempPath(), "game-tests", "006-start");
 			if (Directory.Exists(root))
 				Directory.Delete(root, true);
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(root);
 		}
 

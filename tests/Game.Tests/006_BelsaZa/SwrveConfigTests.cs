@@ -17,6 +17,7 @@ namespace Game.Tests.Part006
 	{
 		public SwrveConfigTests()
 		{
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "SwrveConfigTests", Guid.NewGuid().ToString("N")));
 		}
 

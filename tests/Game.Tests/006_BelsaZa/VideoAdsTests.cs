@@ -16,6 +16,7 @@ namespace Game.Tests.Part006
 	{
 		public VideoAdsTests()
 		{
+			Part006.TestGame.WaitForSaves();
 			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "VideoAdsTests", Guid.NewGuid().ToString("N")));
 		}
 
