@@ -5,6 +5,7 @@ using System.Reflection;
 using CoreEngine.BundleManager;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Part006.TestGame;
 
 namespace Game.Tests.CoreEngine
 {
@@ -26,8 +27,7 @@ namespace Game.Tests.CoreEngine
 		/// </summary>
 		internal static void ResetWithBundleServer(string testName)
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", testName, Guid.NewGuid().ToString("N")));
+			TestEngine.Reset(testName);
 			Write("BMConfiger.json", "{\"bundleSuffix\":\"unity3d\",\"downloadThreadsCount\":1,\"downloadRetryTime\":1}");
 			Write("BundleData.json",
 				"{\"heroes\":{\"size\":20,\"version\":{\"maj\":1,\"min\":2,\"rev\":0},\"resourceType\":\"Common\"}," +
@@ -138,18 +138,6 @@ namespace Game.Tests.CoreEngine
 				new ServerConfig.BundleSourceEntry { mActive = true, mLocation = ServerConfig.BundleLocation.URL, mPath = "file://$(PersistentDataPath)/$(Folder)/" },
 			};
 			return config;
-		}
-
-		internal static void SetField(object target, string name, object value)
-		{
-			target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-		}
-
-		private static void Write(string relativePath, string content)
-		{
-			var path = Path.Combine(Application.persistentDataPath, "server", relativePath);
-			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			File.WriteAllText(path, content);
 		}
 	}
 }

@@ -16,8 +16,7 @@ namespace Game.Tests.CoreEngine
 
 		public CoroutineTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "CoroutineTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("CoroutineTests");
 		}
 
 		[Fact]

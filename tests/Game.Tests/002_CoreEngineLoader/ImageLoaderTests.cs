@@ -45,8 +45,7 @@ namespace Game.Tests.CoreEngineLoader
 
 		public ImageLoaderTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "ImageLoaderTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("ImageLoaderTests");
 		}
 
 		[Fact]

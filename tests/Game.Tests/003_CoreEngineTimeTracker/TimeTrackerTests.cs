@@ -14,8 +14,7 @@ namespace Game.Tests.CoreEngineTimeTracker
 	{
 		public TimeTrackerTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "TimeTrackerTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("TimeTrackerTests");
 		}
 
 		[Fact]

@@ -12,8 +12,7 @@ namespace Game.Tests.CoreEngineUI
 	{
 		public UIMeshTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "UIMeshTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("UIMeshTests");
 		}
 
 		[Fact]

@@ -17,8 +17,7 @@ namespace Game.Tests.Part005
 
 		public PromiseTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "game-tests", "005-promises"));
+			TestEngine.Reset("PromiseTests");
 			mContext = FileContext.Create(Application.persistentDataPath);
 		}
 

@@ -53,8 +53,7 @@ namespace Game.Tests.Part005
 
 		public RequestTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "game-tests", "005-requests"));
+			TestEngine.Reset("RequestTests");
 			mServer.Start();
 			mContext = new TestContext(new GameObject("runner").AddComponent<Runner>(), mServer.Port);
 		}

@@ -29,11 +29,7 @@ namespace Game.Tests.Part005
 
 		public StorageTests()
 		{
-			string root = Path.Combine(Path.GetTempPath(), "game-tests", "005-storage");
-			if (Directory.Exists(root))
-				Directory.Delete(root, true);
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(root);
+			TestEngine.Reset("StorageTests");
 			mCacheFolder = Path.Combine(Application.persistentDataPath, "entities");
 			mContext = FileContext.Create(mCacheFolder);
 		}

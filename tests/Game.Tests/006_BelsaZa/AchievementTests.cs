@@ -16,14 +16,13 @@ namespace Game.Tests.Part006
 	{
 		public AchievementTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "AchievementTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("AchievementTests");
 			Application.platform = RuntimePlatform.WindowsEditor;
 		}
 
 		public void Dispose()
 		{
-			TestGame.WaitForSaves();
+			TestEngine.WaitForSaves();
 		}
 
 		[Fact]

@@ -15,13 +15,18 @@ namespace Game.Tests.Part006
 	[Collection("Engine")]
 	public class AudioSettingsTests
 	{
-		private readonly string mRoot = Path.Combine(Path.GetTempPath(), "GameTests", "AudioSettingsTests", Guid.NewGuid().ToString("N"));
+		private readonly string mRoot;
+
+		public AudioSettingsTests()
+		{
+			mRoot = TestEngine.Reset("AudioSettingsTests");
+		}
 
 		// A start of the game as far as the audio goes: the context, then the manager of the
 		// "Sounds" scene, which applies the settings at its Start.
 		private void StartGame()
 		{
-			Part006.TestGame.WaitForSaves();
+			TestEngine.WaitForSaves();
 			EngineHost.Reset(mRoot);
 			// A new process: the mixer plays until told otherwise.
 			MasterAudio.MixerMuted = false;

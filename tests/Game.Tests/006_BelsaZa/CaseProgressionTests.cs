@@ -19,15 +19,14 @@ namespace Game.Tests.Part006
 	{
 		public CaseProgressionTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "CaseProgressionTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("CaseProgressionTests");
 			ObjectStore.Clear();
 			ArticyWrapper.Init(false);
 		}
 
 		public void Dispose()
 		{
-			TestGame.WaitForSaves();
+			TestEngine.WaitForSaves();
 		}
 
 		static ObjectData Add(uint id, ushort template, params uint[] outputs)

@@ -15,8 +15,7 @@ namespace Game.Tests.Part006
 	{
 		public CheatMenuTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "CheatMenuTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("CheatMenuTests");
 		}
 
 		[Fact]
@@ -40,7 +39,7 @@ namespace Game.Tests.Part006
 			Assert.NotEqual(120, after.Cash.Get());
 			Assert.True(FTUEUtils.FTUEData.FTUECompleted.Get());
 			Assert.Equal(1, PlayerPrefs.GetInt("FTUECompleted"));
-			TestGame.WaitForSaves();
+			TestEngine.WaitForSaves();
 		}
 	}
 }

@@ -10,6 +10,7 @@ using Game.Tests.CoreEngine;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.Part006.TestGame;
 
 namespace Game.Tests.Part006
 {
@@ -23,8 +24,7 @@ namespace Game.Tests.Part006
 	{
 		public CinematicTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "CinematicTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("CinematicTests");
 			ObjectStore.Clear();
 			ArticyWrapper.Init(false);
 			Write("BMConfiger.json", "{\"bundleSuffix\":\"unity3d\",\"downloadThreadsCount\":1,\"downloadRetryTime\":1}");
@@ -55,12 +55,12 @@ namespace Game.Tests.Part006
 			try
 			{
 				var navigation = new GameObject("NavigationController").AddComponent<NavigationController>();
-				TestGame.SetField(navigation, "mPlayMakerFSM", navigation.gameObject.AddComponent<PlayMakerFSM>());
+				SetField(navigation, "mPlayMakerFSM", navigation.gameObject.AddComponent<PlayMakerFSM>());
 				// The download objects of the boot scenes, kept across scene loads.
 				UnityEngine.Object.DontDestroyOnLoad(BundleJobTests.StartBundleScene().gameObject);
 				var files = new GameObject("Files").AddComponent<FileDownloadManager>();
 				UnityEngine.Object.DontDestroyOnLoad(files.gameObject);
-				TestGame.SetField(files, "mServerConfig", BundleJobTests.MakeServerConfig());
+				SetField(files, "mServerConfig", BundleJobTests.MakeServerConfig());
 				Assert.True(EngineHost.RunUntil(() => files.Sources.Count == 1 && files.Sources[0].KnownFiles.Count == 1, 300));
 
 				NavigationController.CurrentCase = "Case_Intro";
@@ -92,13 +92,6 @@ namespace Game.Tests.Part006
 			}
 		}
 
-		private static void Write(string relativePath, string content)
-		{
-			var path = Path.Combine(Application.persistentDataPath, "server", relativePath);
-			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			File.WriteAllText(path, content);
-		}
-
 		/// <summary>
 		/// The objects of the cinematic scene with their serialized values.
 		/// </summary>
@@ -111,47 +104,26 @@ namespace Game.Tests.Part006
 				var root = new GameObject("CinematicScene");
 				root.SetActive(false);
 				var controller = Child(root, "CinematicController").AddComponent<CinematicController>();
-				Set(controller, "mMobileMovieStrat", new CinematicController.MobileMovieStrategy());
-				Set(controller, "mWebGLMovieStrat", new CinematicController.WebGLMovieStrategy());
-				Set(controller, "mSplashscreen", Child(root, "Splashscreen"));
-				Set(controller, "mAnimEnd", Child(root, "AnimEnd").AddComponent<ActionAnimEnd>());
+				SetField(controller, "mMobileMovieStrat", new CinematicController.MobileMovieStrategy());
+				SetField(controller, "mWebGLMovieStrat", new CinematicController.WebGLMovieStrategy());
+				SetField(controller, "mSplashscreen", Child(root, "Splashscreen"));
+				SetField(controller, "mAnimEnd", Child(root, "AnimEnd").AddComponent<ActionAnimEnd>());
 				var captions = Child(root, "Captions").AddComponent<Animation>();
 				captions.clip = new AnimationClip { name = "Captions", length = 1f };
-				Set(controller, "mCaptions", captions);
+				SetField(controller, "mCaptions", captions);
 				var bar = Child(root, "ProgressBar").AddComponent<SimpleProgressBar>();
-				Set(bar, "mProgressSprite", Child(bar.gameObject, "Fill").AddComponent<Image>());
-				Set(controller, "mProgressBar", bar);
+				SetField(bar, "mProgressSprite", Child(bar.gameObject, "Fill").AddComponent<Image>());
+				SetField(controller, "mProgressBar", bar);
 				var skip = Child(root, "SkipIndicator").AddComponent<SkipIndicator>();
-				Set(skip, "mMobileCursor", Child(skip.gameObject, "Mobile"));
-				Set(skip, "mDesktopCursor", Child(skip.gameObject, "Desktop"));
-				Set(controller, "mSkipIndicator", skip);
+				SetField(skip, "mMobileCursor", Child(skip.gameObject, "Mobile"));
+				SetField(skip, "mDesktopCursor", Child(skip.gameObject, "Desktop"));
+				SetField(controller, "mSkipIndicator", skip);
 				Player = Child(root, "MoviePlayer").AddComponent<MobileMovieTexture>();
-				Set(controller, "mMoviePlayerGO", Player.gameObject);
-				Set(controller, "mMoviePlane", Child(root, "MoviePlane"));
-				Set(controller, "mMovieImage", Child(root, "MovieImage"));
+				SetField(controller, "mMoviePlayerGO", Player.gameObject);
+				SetField(controller, "mMoviePlane", Child(root, "MoviePlane"));
+				SetField(controller, "mMovieImage", Child(root, "MovieImage"));
 				root.SetActive(true);
 			}
-		}
-
-		static void Set(object target, string name, object value)
-		{
-			for (Type type = target.GetType(); type != null; type = type.BaseType)
-			{
-				var field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-				if (field != null)
-				{
-					field.SetValue(target, value);
-					return;
-				}
-			}
-			throw new MissingFieldException(target.GetType().Name, name);
-		}
-
-		static GameObject Child(GameObject parent, string name)
-		{
-			var go = new GameObject(name, typeof(RectTransform));
-			go.transform.SetParent(parent.transform, false);
-			return go;
 		}
 	}
 }

@@ -3,6 +3,7 @@ using System.IO;
 using Game.Tests.CoreEngine;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Part006.TestGame;
 
 namespace Game.Tests.Part006
 {
@@ -18,8 +19,7 @@ namespace Game.Tests.Part006
 
 		public DeepLinkTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "DeepLinkTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("DeepLinkTests");
 			Write("BMConfiger.json", "{\"bundleSuffix\":\"unity3d\",\"downloadThreadsCount\":1,\"downloadRetryTime\":1}");
 			Write("BundleData.json",
 				"{\"CommonGUI\":{\"size\":10,\"version\":{\"maj\":1,\"min\":0,\"rev\":0},\"resourceType\":\"Common\"}," +
@@ -77,13 +77,6 @@ namespace Game.Tests.Part006
 			Link("HO_Kitchen");
 			Assert.False(DeepLinkData.MayReachTarget);
 			Assert.Equal(DeepLinkData.FailureEnum.IncompleteFTUE, DeepLinkData.LastError);
-		}
-
-		private static void Write(string relativePath, string content)
-		{
-			var path = Path.Combine(Application.persistentDataPath, "server", relativePath);
-			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			File.WriteAllText(path, content);
 		}
 	}
 }

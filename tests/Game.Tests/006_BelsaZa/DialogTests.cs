@@ -10,6 +10,7 @@ using Game.Tests.CoreEngine;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.Part006.TestGame;
 
 namespace Game.Tests.Part006
 {
@@ -25,8 +26,7 @@ namespace Game.Tests.Part006
 
 		public DialogTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "DialogTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("DialogTests");
 			ObjectStore.Clear();
 			ArticyWrapper.Init(false);
 			Write("BMConfiger.json", "{\"bundleSuffix\":\"unity3d\",\"downloadThreadsCount\":1,\"downloadRetryTime\":1}");
@@ -73,7 +73,7 @@ namespace Game.Tests.Part006
 			try
 			{
 				var navigation = new GameObject("NavigationController").AddComponent<NavigationController>();
-				Set(navigation, "mPlayMakerFSM", navigation.gameObject.AddComponent<PlayMakerFSM>());
+				SetField(navigation, "mPlayMakerFSM", navigation.gameObject.AddComponent<PlayMakerFSM>());
 				new GameObject("LanguageManager").AddComponent<LanguageManager>();
 				new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
 				BundleJobTests.StartBundleScene();
@@ -118,13 +118,6 @@ namespace Game.Tests.Part006
 			}
 		}
 
-		private static void Write(string relativePath, string content)
-		{
-			var path = Path.Combine(Application.persistentDataPath, "server", relativePath);
-			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			File.WriteAllText(path, content);
-		}
-
 		/// <summary>
 		/// The objects of the dialog scene with their serialized values: the controller, the
 		/// settings, the fade, the two state machines and a character on each side.
@@ -141,39 +134,39 @@ namespace Game.Tests.Part006
 				root.SetActive(false);
 
 				var settings = Child(root, "DialogSettings").AddComponent<DialogSettings>();
-				Set(settings, "_fadeTime", 0.1f);
-				Set(settings, "_maxScreenWidth", 2730f);
-				Set(settings, "_characterTweenTime", 0.1f);
-				Set(settings, "_characterLeaveTweenTime", 0.1f);
-				Set(settings, "_emotionTweenTime", 0.1f);
-				Set(settings, "_vignetteOutTweenTime", 0.1f);
-				Set(settings, "_harryName", "Harry");
-				Set(settings, "_dexterNames", new List<string> { "Dexter_Morgan" });
-				Set(settings, "_defaultName", "CH_Default");
-				Set(settings, "_genericCharactersNames", new List<string>());
+				SetField(settings, "_fadeTime", 0.1f);
+				SetField(settings, "_maxScreenWidth", 2730f);
+				SetField(settings, "_characterTweenTime", 0.1f);
+				SetField(settings, "_characterLeaveTweenTime", 0.1f);
+				SetField(settings, "_emotionTweenTime", 0.1f);
+				SetField(settings, "_vignetteOutTweenTime", 0.1f);
+				SetField(settings, "_harryName", "Harry");
+				SetField(settings, "_dexterNames", new List<string> { "Dexter_Morgan" });
+				SetField(settings, "_defaultName", "CH_Default");
+				SetField(settings, "_genericCharactersNames", new List<string>());
 				Child(root, "Fade").AddComponent<FadeController>();
 
 				Left = new CharacterSide(root, "Left", -1f);
 				Right = new CharacterSide(root, "Right", 1f);
 
 				var machine = Child(root, "DialogStateMachine").AddComponent<DialogStateMachine>();
-				Set(machine, "startingState", DialogStates.Invalid);
+				SetField(machine, "startingState", DialogStates.Invalid);
 				machine.states = new List<DialogStates> { DialogStates.Base };
 				machine.statesValues = new List<DialogState> { Child(machine.gameObject, "Base").AddComponent<BaseDialogState>() };
 				machine.OnAfterDeserialize();
-				Set(machine, "mBackgroundCamera", Child(root, "BackgroundCamera").AddComponent<Camera>());
+				SetField(machine, "mBackgroundCamera", Child(root, "BackgroundCamera").AddComponent<Camera>());
 				var background = Child(root, "Background").AddComponent<MeshRenderer>();
 				background.sharedMaterial = new Material((Shader)null);
-				Set(machine, "_background", background);
-				Set(machine, "mBackgroundRawImage", Child(root, "BackgroundImage").AddComponent<RawImage>());
-				Set(machine, "_taskDarkSide", Child(root, "DarkSide"));
-				Set(machine, "_leftCharacterController", Left.Controller);
-				Set(machine, "_rightCharacterController", Right.Controller);
-				Set(machine, "_leftVignettesController", Left.Vignettes);
-				Set(machine, "_rightVignettesController", Right.Vignettes);
+				SetField(machine, "_background", background);
+				SetField(machine, "mBackgroundRawImage", Child(root, "BackgroundImage").AddComponent<RawImage>());
+				SetField(machine, "_taskDarkSide", Child(root, "DarkSide"));
+				SetField(machine, "_leftCharacterController", Left.Controller);
+				SetField(machine, "_rightCharacterController", Right.Controller);
+				SetField(machine, "_leftVignettesController", Left.Vignettes);
+				SetField(machine, "_rightVignettesController", Right.Vignettes);
 
 				var subMachine = Child(root, "SubDialogStateMachine").AddComponent<SubDialogStateMachine>();
-				Set(subMachine, "startingState", SubDialogStates.Invalid);
+				SetField(subMachine, "startingState", SubDialogStates.Invalid);
 				subMachine.states = new List<SubDialogStates> { SubDialogStates.SubDialog };
 				subMachine.statesValues = new List<DialogState> { Child(subMachine.gameObject, "SubDialog").AddComponent<SubDialogState>() };
 				subMachine.OnAfterDeserialize();
@@ -181,16 +174,16 @@ namespace Game.Tests.Part006
 				var controller = Child(root, "DialogController").AddComponent<DialogController>();
 				foreach (string label in new[] { "mDescription", "mLabel_Type", "mLabel_DialogType", "mLabel_BackgroundName" })
 				{
-					Set(controller, label, Child(root, label).AddComponent<Text>());
+					SetField(controller, label, Child(root, label).AddComponent<Text>());
 				}
 				NextButton = Child(root, "Next").AddComponent<Button>();
-				Set(controller, "mNextButton", NextButton);
-				Set(controller, "mRightSkipButton", Child(root, "RightSkip").AddComponent<Button>());
-				Set(controller, "mLeftSkipButton", Child(root, "LeftSkip").AddComponent<Button>());
+				SetField(controller, "mNextButton", NextButton);
+				SetField(controller, "mRightSkipButton", Child(root, "RightSkip").AddComponent<Button>());
+				SetField(controller, "mLeftSkipButton", Child(root, "LeftSkip").AddComponent<Button>());
 				var skip = Child(root, "SkipIndicator").AddComponent<SkipIndicator>();
-				Set(skip, "mMobileCursor", Child(skip.gameObject, "Mobile"));
-				Set(skip, "mDesktopCursor", Child(skip.gameObject, "Desktop"));
-				Set(controller, "mSkipIndicator", skip);
+				SetField(skip, "mMobileCursor", Child(skip.gameObject, "Mobile"));
+				SetField(skip, "mDesktopCursor", Child(skip.gameObject, "Desktop"));
+				SetField(controller, "mSkipIndicator", skip);
 
 				root.SetActive(true);
 			}
@@ -222,48 +215,24 @@ namespace Game.Tests.Part006
 				foreach (string layer in new[] { "_body", "_emotion", "_emotionTransition", "_eyes", "_arm", "_red" })
 				{
 					var image = Child(go, layer).AddComponent<RawImage>();
-					Set(Controller, layer == "_red" ? "_redPosition" : layer + "Position", image.rectTransform);
-					Set(Controller, layer == "_red" ? "_redOverlay" : layer == "_emotionTransition" ? layer : layer + "Graphic", image);
+					SetField(Controller, layer == "_red" ? "_redPosition" : layer + "Position", image.rectTransform);
+					SetField(Controller, layer == "_red" ? "_redOverlay" : layer == "_emotionTransition" ? layer : layer + "Graphic", image);
 				}
 				var bubble = Child(go, "Bubble").AddComponent<Animation>();
 				bubble.clip = new AnimationClip { name = "BubbleOpen", length = 0.2f };
 				bubble.gameObject.SetActive(false);
-				Set(Controller, "_textBubble", bubble);
+				SetField(Controller, "_textBubble", bubble);
 				Name = Child(bubble.gameObject, "Name").AddComponent<Text>();
 				Line = Child(bubble.gameObject, "Text").AddComponent<Text>();
-				Set(Controller, "_characterName", Name);
-				Set(Controller, "_text", Line);
+				SetField(Controller, "_characterName", Name);
+				SetField(Controller, "_text", Line);
 				Vignettes = Child(go, "Vignettes").AddComponent<VignettesController>();
-				Set(Vignettes, "vignettesPrefabs", new Dialog.Vignette[0]);
-				Set(Controller, "_vignettesController", Vignettes);
-				Set(Controller, "_screenSide", screenSide);
-				Set(Controller, "mFacingEmotionFX", new GameObject[6]);
-				Set(Controller, "mBackEmotionFX", new GameObject[6]);
+				SetField(Vignettes, "vignettesPrefabs", new Dialog.Vignette[0]);
+				SetField(Controller, "_vignettesController", Vignettes);
+				SetField(Controller, "_screenSide", screenSide);
+				SetField(Controller, "mFacingEmotionFX", new GameObject[6]);
+				SetField(Controller, "mBackEmotionFX", new GameObject[6]);
 			}
-		}
-
-		/// <summary>
-		/// Sets a serialized field, declared on the object's class or one of its bases.
-		/// </summary>
-		static void Set(object target, string name, object value)
-		{
-			for (Type type = target.GetType(); type != null; type = type.BaseType)
-			{
-				var field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
-				if (field != null)
-				{
-					field.SetValue(target, value);
-					return;
-				}
-			}
-			throw new MissingFieldException(target.GetType().Name, name);
-		}
-
-		static GameObject Child(GameObject parent, string name)
-		{
-			var go = new GameObject(name, typeof(RectTransform));
-			go.transform.SetParent(parent.transform, false);
-			return go;
 		}
 	}
 }

@@ -21,13 +21,12 @@ namespace Game.Tests.Part006
 
 		public EnergyTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "EnergyTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("EnergyTests");
 		}
 
 		public void Dispose()
 		{
-			TestGame.WaitForSaves();
+			TestEngine.WaitForSaves();
 		}
 
 		// One hidden-object scene of the case, the task the player starts.

@@ -17,8 +17,7 @@ namespace Game.Tests.Part006
 	{
 		public FacebookConnectTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "FacebookConnectTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("FacebookConnectTests");
 		}
 
 		[Fact]
@@ -28,12 +27,12 @@ namespace Game.Tests.Part006
 			new GameObject("NavigationController").AddComponent<NavigationController>();
 			new GameObject("SocialController").AddComponent<SocialController>().m_IsFacebookEnabled = true;
 			var social = ScriptableObject.CreateInstance<SocialConfig>();
-			SetField(social, "mFacebookConnectCashGain", 50);
+			TestGame.SetField(social, "mFacebookConnectCashGain", 50);
 			for (int i = 0; i < 6; i++)
 			{
-				SetField(social, "mTwBypassMinuteLenght" + i, 10 * (i + 1));
+				TestGame.SetField(social, "mTwBypassMinuteLenght" + i, 10 * (i + 1));
 			}
-			StartSwrveScene(social, ScriptableObject.CreateInstance<HappyHoursConfig>(), ScriptableObject.CreateInstance<EnergyImageMapping>());
+			TestGame.StartSwrveScene(social, ScriptableObject.CreateInstance<HappyHoursConfig>(), ScriptableObject.CreateInstance<EnergyImageMapping>());
 			var user = TaldavexSingleton.Context.CurrentUser.Get();
 			int cashBefore = user.Cash.Get();
 
@@ -48,19 +47,6 @@ namespace Game.Tests.Part006
 			Assert.False(user.FacebookConnectRewardBeenGranted.Get());
 			Assert.Equal(cashBefore, user.Cash.Get());
 			Assert.False(user.GetMetricsData().ConnectedFacebookOnce.Get());
-		}
-
-		private static void StartSwrveScene(params SwrveConfig[] configs)
-		{
-			new GameObject("SwrveWrapper").AddComponent<SwrveWrapper>();
-			var manager = new GameObject("SwrveDataManager").AddComponent<SwrveDataManager>();
-			manager.SwrveConfigs = new List<SwrveConfig>(configs);
-			Assert.True(EngineHost.RunUntil(SwrveDataManager.IsDataReceived, 100));
-		}
-
-		private static void SetField(object target, string name, object value)
-		{
-			target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
 		}
 	}
 }

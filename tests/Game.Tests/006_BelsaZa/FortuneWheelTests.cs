@@ -18,8 +18,7 @@ namespace Game.Tests.Part006
 	{
 		public FortuneWheelTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "FortuneWheelTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("FortuneWheelTests");
 		}
 
 		[Fact]

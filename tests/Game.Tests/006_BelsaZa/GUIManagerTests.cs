@@ -5,6 +5,7 @@ using CoreEngine.BundleManager;
 using Game.Tests.CoreEngine;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Part006.TestGame;
 
 namespace Game.Tests.Part006
 {
@@ -17,8 +18,7 @@ namespace Game.Tests.Part006
 	{
 		public GUIManagerTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "GUIManagerTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("GUIManagerTests");
 			Write("BMConfiger.json", "{\"bundleSuffix\":\"unity3d\",\"downloadThreadsCount\":1,\"downloadRetryTime\":1}");
 			Write("BundleData.json", "{\"CommonGUI\":{\"size\":10,\"version\":{\"maj\":1,\"min\":0,\"rev\":0},\"resourceType\":\"Common\"}}");
 			Write("Common/CommonGUI.unity3d", "GameSystemView\n");
@@ -53,13 +53,6 @@ namespace Game.Tests.Part006
 			Assert.False(GUIManager.IsUITypeActive(typeof(GameSystemView)));
 			Assert.False(GUIManager.HasOpenedPopup);
 			Assert.False(LockInputManager.IsLocked);
-		}
-
-		private static void Write(string relativePath, string content)
-		{
-			var path = Path.Combine(Application.persistentDataPath, "server", relativePath);
-			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			File.WriteAllText(path, content);
 		}
 	}
 }

@@ -22,8 +22,7 @@ namespace Game.Tests.Part006
 
 		public HiddenObjectSceneTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "HiddenObjectSceneTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("HiddenObjectSceneTests");
 			PlayMakerFSM.EventSent = null;
 		}
 

@@ -27,8 +27,7 @@ namespace Game.Tests.Part006
 
 		public LeaderboardTournamentTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "LeaderboardTournamentTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("LeaderboardTournamentTests");
 			ObjectStore.Clear();
 			ArticyWrapper.Init(false);
 		}

@@ -17,8 +17,7 @@ namespace Game.Tests.Part006
 	{
 		public LocalizationTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "LocalizationTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("LocalizationTests");
 			// LocalLoader reads the folder once per process (Unity's streaming-assets path never
 			// changes within one), so the tables go where it reads.
 			string folder = (string)typeof(LocalLoader).GetField("mLocalPath", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);

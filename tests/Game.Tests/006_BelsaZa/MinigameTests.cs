@@ -11,6 +11,7 @@ using Minigames.FindObject;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.Part006.TestGame;
 
 namespace Game.Tests.Part006
 {
@@ -27,8 +28,7 @@ namespace Game.Tests.Part006
 
 		public MinigameTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "MinigameTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("MinigameTests");
 			ObjectStore.Clear();
 			ArticyWrapper.Init(false);
 		}
@@ -52,9 +52,9 @@ namespace Game.Tests.Part006
 			// The remote config: the energy reward, and the level's preset that places no decoy
 			// around or over the object.
 			var economy = ScriptableObject.CreateInstance<EconomyConfig>();
-			Set(economy, "mMinigameEnergyMaxReward", EnergyReward);
+			SetField(economy, "mMinigameEnergyMaxReward", EnergyReward);
 			var presets = ScriptableObject.CreateInstance<FindObjectPresets>();
-			Set(presets, "mPresets", new List<FindObjectPresets.Preset> { new FindObjectPresets.Preset { mUID = "Minigame.FindObject.Easy", _numberOfDecoys = 0, _answerDepth = 0 } });
+			SetField(presets, "mPresets", new List<FindObjectPresets.Preset> { new FindObjectPresets.Preset { mUID = "Minigame.FindObject.Easy", _numberOfDecoys = 0, _answerDepth = 0 } });
 			var user = TestGame.Start(economy, presets);
 			var energy = user.Energy.Get();
 
@@ -65,7 +65,7 @@ namespace Game.Tests.Part006
 			{
 				var navigation = new GameObject("NavigationController").AddComponent<NavigationController>();
 				var navigationFsm = navigation.gameObject.AddComponent<PlayMakerFSM>();
-				TestGame.SetField(navigation, "mPlayMakerFSM", navigationFsm);
+				SetField(navigation, "mPlayMakerFSM", navigationFsm);
 				PlayMakerFSM.EventSent = (fsm, name) => { if (fsm == navigationFsm) navigationEvents.Add(name); };
 				AssetLoader.RegisterAssetLoaderHandler(prefabs);
 
@@ -124,7 +124,7 @@ namespace Game.Tests.Part006
 			var controller = Child(root, "MinigameSceneController").AddComponent<MinigameSceneController>();
 			foreach (string field in new[] { "mMinigameTopPanelContainer", "mCountdownContainer", "mScorescreenContainer", "mBackgroundBlackFilter", "mBackgroundWhiteFilter" })
 			{
-				Set(controller, field, Child(root, field));
+				SetField(controller, field, Child(root, field));
 			}
 			root.SetActive(true);
 			return controller;
@@ -214,8 +214,8 @@ namespace Game.Tests.Part006
 				var drawing = new Texture2D(64, 64);
 				drawing.SetPixels32(new Color32[64 * 64]);
 				var instance = prefab.AddComponent<FindObjectInstance>();
-				Set(instance, "mMinigame", game);
-				Set(instance, "mRLD", new FindObjectMinigame.RLD
+				SetField(instance, "mMinigame", game);
+				SetField(instance, "mRLD", new FindObjectMinigame.RLD
 				{
 					mUID = "Minigame.FindObject.Easy",
 					_answerObject = Sprite.Create(drawing, new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f)),
@@ -229,16 +229,16 @@ namespace Game.Tests.Part006
 			{
 				var view = Prefab("MinigameTopPanelView").AddComponent<MinigameTopPanelView>();
 				var bar = Child(view.gameObject, "RewardBar").AddComponent<SimpleProgressBar>();
-				Set(bar, "mProgressSprite", Child(bar.gameObject, "Fill").AddComponent<Image>());
-				Set(view, "mRewardProgressBar", bar);
+				SetField(bar, "mProgressSprite", Child(bar.gameObject, "Fill").AddComponent<Image>());
+				SetField(view, "mRewardProgressBar", bar);
 				var rewardUpdate = Child(view.gameObject, "RewardUpdate").AddComponent<Animation>();
 				rewardUpdate.clip = new AnimationClip { name = "MinigameRewardUpdate", length = 0.3f };
-				Set(view, "mRewardUpdateAnimation", rewardUpdate);
+				SetField(view, "mRewardUpdateAnimation", rewardUpdate);
 				var reward = Child(view.gameObject, "Reward");
 				reward.AddComponent<Canvas>();
-				Set(view, "mRewardText", reward.AddComponent<Text>());
-				Set(view, "_titleText", Child(view.gameObject, "Title").AddComponent<Text>());
-				Set(view, "mStateMachine", view.gameObject.AddComponent<PlayMakerFSM>());
+				SetField(view, "mRewardText", reward.AddComponent<Text>());
+				SetField(view, "_titleText", Child(view.gameObject, "Title").AddComponent<Text>());
+				SetField(view, "mStateMachine", view.gameObject.AddComponent<PlayMakerFSM>());
 				view.mBackground = Child(view.gameObject, "Background");
 			}
 
@@ -247,41 +247,20 @@ namespace Game.Tests.Part006
 				var view = Prefab("WhiteCountdownView").AddComponent<WhiteCountdownView>();
 				var countdown = view.gameObject.AddComponent<Animation>();
 				countdown.clip = new AnimationClip { name = "WhiteCountdownBackground", length = 1f };
-				Set(view, "mCountdownAnimation", countdown);
+				SetField(view, "mCountdownAnimation", countdown);
 			}
 
 			void ScoreScreen()
 			{
 				var view = Prefab("ScoreScreen_MinigameView").AddComponent<ScoreScreen_MinigameView>();
-				Set(view, "mEnergyTextDummy", Child(view.gameObject, "EnergyDummy"));
-				Set(view, "mClueName", Child(view.gameObject, "ClueName").AddComponent<Text>());
-				Set(view, "mClue", Child(view.gameObject, "Clue").AddComponent<Image>());
-				Set(view, "mCloseButton", Child(view.gameObject, "Close").AddComponent<Button>());
-				Set(view, "mShareButton", Child(view.gameObject, "Share").AddComponent<Button>());
-				Set(view, "mStarParticles", Child(view.gameObject, "Stars"));
-				Set(view, "mEnergyIcon", Child(view.gameObject, "EnergyIcon"));
+				SetField(view, "mEnergyTextDummy", Child(view.gameObject, "EnergyDummy"));
+				SetField(view, "mClueName", Child(view.gameObject, "ClueName").AddComponent<Text>());
+				SetField(view, "mClue", Child(view.gameObject, "Clue").AddComponent<Image>());
+				SetField(view, "mCloseButton", Child(view.gameObject, "Close").AddComponent<Button>());
+				SetField(view, "mShareButton", Child(view.gameObject, "Share").AddComponent<Button>());
+				SetField(view, "mStarParticles", Child(view.gameObject, "Stars"));
+				SetField(view, "mEnergyIcon", Child(view.gameObject, "EnergyIcon"));
 			}
-		}
-
-		static void Set(object target, string name, object value)
-		{
-			for (Type type = target.GetType(); type != null; type = type.BaseType)
-			{
-				var field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-				if (field != null)
-				{
-					field.SetValue(target, value);
-					return;
-				}
-			}
-			throw new MissingFieldException(target.GetType().Name, name);
-		}
-
-		static GameObject Child(GameObject parent, string name)
-		{
-			var go = new GameObject(name, typeof(RectTransform));
-			go.transform.SetParent(parent.transform, false);
-			return go;
 		}
 	}
 }

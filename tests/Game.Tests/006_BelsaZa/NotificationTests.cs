@@ -20,8 +20,7 @@ namespace Game.Tests.Part006
 
 		public NotificationTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "NotificationTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("NotificationTests");
 			// A fresh device: nothing scheduled yet.
 			ELANManager.CancelAllNotifications();
 		}

@@ -21,8 +21,7 @@ namespace Game.Tests.Part006
 
 		public RetentionTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "RetentionTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("RetentionTests");
 		}
 
 		private static SaveData.UserData Start()

@@ -14,11 +14,7 @@ namespace Game.Tests.Part006
 	{
 		public SaveLoadTests()
 		{
-			var root = Path.Combine(Path.GetTempPath(), "game-tests", "006-saveload");
-			if (Directory.Exists(root))
-				Directory.Delete(root, true);
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(root);
+			TestEngine.Reset("SaveLoadTests");
 		}
 
 		// A start of the game as far as the save goes: the singleton that owns the context.
@@ -31,7 +27,7 @@ namespace Game.Tests.Part006
 		// Ends that start (its objects go, its files stay): the next one reads the files again.
 		static void Quit()
 		{
-			Part006.TestGame.WaitForSaves();
+			TestEngine.WaitForSaves();
 			EngineHost.Reset(EngineHost.DataRoot);
 		}
 

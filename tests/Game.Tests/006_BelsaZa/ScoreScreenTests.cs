@@ -31,8 +31,7 @@ namespace Game.Tests.Part006
 
 		public ScoreScreenTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "ScoreScreenTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("ScoreScreenTests");
 			ObjectStore.Clear();
 			ArticyWrapper.Init(false);
 		}

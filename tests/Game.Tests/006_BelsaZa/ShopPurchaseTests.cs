@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using BelsaZa;
 using UnityEngine;
@@ -15,8 +16,7 @@ namespace Game.Tests.Part006
 	{
 		public ShopPurchaseTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "ShopPurchaseTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("ShopPurchaseTests");
 		}
 
 		[Fact]
@@ -44,6 +44,49 @@ namespace Game.Tests.Part006
 
 			Assert.Equal("com.game.cashpack1", failedProduct);
 			// The card's purchase callback ran for the failure: the market is free again.
+			Assert.False(MarketController.IsMarketBusy);
+			Assert.Equal(cashBefore, user.Cash.Get());
+			Assert.False(user.HasPlayerAlreadyBought.Get());
+		}
+
+		[Fact]
+		public void PaidPackWhoseReceiptTheServerRefusesGrantsNoCash()
+		{
+			Application.platform = RuntimePlatform.Android;
+			new GameObject("TaldavexSingleton").AddComponent<TaldavexSingleton>();
+			var user = TaldavexSingleton.Context.CurrentUser.Get();
+			int cashBefore = user.Cash.Get();
+			new GameObject("PurchaseWatcher").AddComponent<PurchaseWatcher>();
+			EngineHost.Step();
+
+			string failedProduct = null, failedError = null;
+			Action<string, string> onFailed = (productId, error) => { failedProduct = productId; failedError = error; };
+			StoreWrapper.PurchaseFailedEvent += onFailed;
+			var warnings = new List<string>();
+			EngineHost.LogSink = (type, text) => { if (type == LogType.Warning) lock (warnings) warnings.Add(text); };
+			// The store answers paid; only the receipt check stands between the purchase and the cash.
+			GoogleIAB.TestPurchaseAnswer = (sku, payload) => new GooglePurchase { productId = sku, originalJson = "{\"productId\":\"" + sku + "\"}", signature = "test-signature", developerPayload = payload, purchaseState = GooglePurchase.GooglePurchaseState.Purchased };
+			var pack = new MarketItem.Item { mUID = "CashPack2", mProductId = "com.game.cashpack2", mType = "Cash", mResource_1 = "Cash", mQuantity_1 = 100 };
+			var market = new MarketPopUpModel(ResourceType.Cash);
+			var card = new MarketItemCardModel(pack, market.OnItemBought, market.OnItemBoughtWithDexterDollars, () => { });
+			try
+			{
+				card.TriggerItemBought();
+				// The receipt goes to the local game server; its answer comes back on a later frame.
+				Assert.True(EngineHost.RunUntil(() => failedProduct != null, 300));
+			}
+			finally
+			{
+				GoogleIAB.TestPurchaseAnswer = null;
+				EngineHost.LogSink = null;
+				StoreWrapper.PurchaseFailedEvent -= onFailed;
+			}
+
+			Assert.Equal("com.game.cashpack2", failedProduct);
+			// A refused receipt fails with no store error, unlike the store's own unpaid answer; the
+			// server answered (no request failure was logged).
+			Assert.Equal(string.Empty, failedError);
+			Assert.DoesNotContain("receipt validation fail", warnings);
 			Assert.False(MarketController.IsMarketBusy);
 			Assert.Equal(cashBefore, user.Cash.Get());
 			Assert.False(user.HasPlayerAlreadyBought.Get());

@@ -13,11 +13,7 @@ namespace Game.Tests.Part006
 	{
 		public StartTests()
 		{
-			var root = Path.Combine(Path.GetTempPath(), "game-tests", "006-start");
-			if (Directory.Exists(root))
-				Directory.Delete(root, true);
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(root);
+			TestEngine.Reset("StartTests");
 		}
 
 		[Fact]

@@ -17,16 +17,15 @@ namespace Game.Tests.Part006
 	{
 		public SwrveConfigTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "SwrveConfigTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("SwrveConfigTests");
 		}
 
 		[Fact]
 		public void ReceivedValuesReachTheFieldsOfTheConfigThatGetReturns()
 		{
 			var hoLaunch = ScriptableObject.CreateInstance<HoLaunchConfig>();
-			SetField(hoLaunch, "mHoToPulseBooster", 3);
-			StartSwrveScene(hoLaunch);
+			TestGame.SetField(hoLaunch, "mHoToPulseBooster", 3);
+			TestGame.StartSwrveScene(hoLaunch);
 
 			Receive(new Dictionary<string, Dictionary<string, string>>
 			{
@@ -42,7 +41,7 @@ namespace Game.Tests.Part006
 		[Fact]
 		public void ResourcesOfTheConfigsItemClassBecomeItsItemsByUid()
 		{
-			StartSwrveScene(ScriptableObject.CreateInstance<WallConfig>());
+			TestGame.StartSwrveScene(ScriptableObject.CreateInstance<WallConfig>());
 
 			Receive(new Dictionary<string, Dictionary<string, string>>
 			{
@@ -56,18 +55,6 @@ namespace Game.Tests.Part006
 			Assert.Equal(0, SwrveConfig.Get<WallConfig>().GetStarWallCost("Other"));
 		}
 
-		/// <summary>
-		/// The wrapper and the data manager on their scene objects; returns once the first
-		/// resources (none, as no remote service answers) have been received.
-		/// </summary>
-		private static void StartSwrveScene(params SwrveConfig[] configs)
-		{
-			new GameObject("SwrveWrapper").AddComponent<SwrveWrapper>();
-			var manager = new GameObject("SwrveDataManager").AddComponent<SwrveDataManager>();
-			manager.SwrveConfigs = new List<SwrveConfig>(configs);
-			Assert.True(EngineHost.RunUntil(SwrveDataManager.IsDataReceived, 100));
-		}
-
 		private static void Receive(Dictionary<string, Dictionary<string, string>> resources)
 		{
 			var received = 0;
@@ -76,11 +63,6 @@ namespace Game.Tests.Part006
 			SceneSingleton<SwrveDataManager>.Instance.onResult(resources, string.Empty);
 			SwrveDataManager.DataReceived -= onReceived;
 			Assert.Equal(1, received);
-		}
-
-		private static void SetField(object target, string name, object value)
-		{
-			target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
 		}
 	}
 }

@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
-using System.Threading;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -26,27 +27,54 @@ namespace Game.Tests.Part006
 					all.Add((SwrveConfig)ScriptableObject.CreateInstance(type));
 				}
 			}
-			new GameObject("SwrveWrapper").AddComponent<SwrveWrapper>();
-			new GameObject("SwrveDataManager").AddComponent<SwrveDataManager>().SwrveConfigs = all;
-			Assert.True(EngineHost.RunUntil(SwrveDataManager.IsDataReceived, 100));
+			StartSwrveScene(all.ToArray());
 
 			new GameObject("TaldavexSingleton").AddComponent<TaldavexSingleton>();
 			return TaldavexSingleton.Context.CurrentUser.Get();
 		}
 
 		/// <summary>
-		/// The game writes the user's save on a pool thread (GameContext.SaveUser), reading the
-		/// current context there: a test lets those writes end before the engine is reset.
+		/// The wrapper and the data manager on their scene objects; returns once the first
+		/// resources (none, as no remote service answers) have been received.
 		/// </summary>
-		public static void WaitForSaves()
+		public static void StartSwrveScene(params SwrveConfig[] configs)
 		{
-			SpinWait.SpinUntil(() => ThreadPool.PendingWorkItemCount == 0, 5000);
-			Thread.Sleep(100);
+			new GameObject("SwrveWrapper").AddComponent<SwrveWrapper>();
+			var manager = new GameObject("SwrveDataManager").AddComponent<SwrveDataManager>();
+			manager.SwrveConfigs = new List<SwrveConfig>(configs);
+			Assert.True(EngineHost.RunUntil(SwrveDataManager.IsDataReceived, 100));
 		}
 
+		// A file the local bundle and file server hands out, under the persistent path's "server" folder.
+		public static void Write(string relativePath, string content)
+		{
+			var path = Path.Combine(Application.persistentDataPath, "server", relativePath);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, content);
+		}
+
+		/// <summary>
+		/// Sets a serialized field, declared on the object's class or one of its bases.
+		/// </summary>
 		public static void SetField(object target, string name, object value)
 		{
-			target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+			for (Type type = target.GetType(); type != null; type = type.BaseType)
+			{
+				var field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+				if (field != null)
+				{
+					field.SetValue(target, value);
+					return;
+				}
+			}
+			throw new MissingFieldException(target.GetType().Name, name);
+		}
+
+		public static GameObject Child(GameObject parent, string name)
+		{
+			var go = new GameObject(name, typeof(RectTransform));
+			go.transform.SetParent(parent.transform, false);
+			return go;
 		}
 	}
 }

@@ -16,8 +16,7 @@ namespace Game.Tests.Part006
 	{
 		public VideoAdsTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "VideoAdsTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("VideoAdsTests");
 		}
 
 		[Fact]
@@ -26,8 +25,8 @@ namespace Game.Tests.Part006
 			new GameObject("TaldavexSingleton").AddComponent<TaldavexSingleton>();
 			new GameObject("SupersonicWrapper").AddComponent<SupersonicWrapper>();
 			var videoAds = ScriptableObject.CreateInstance<VideoAdsConfig>();
-			SetField(videoAds, "mMarketEnergyQuantity", 2);
-			StartSwrveScene(videoAds, ScriptableObject.CreateInstance<SupersonicSwitchConfig>());
+			TestGame.SetField(videoAds, "mMarketEnergyQuantity", 2);
+			TestGame.StartSwrveScene(videoAds, ScriptableObject.CreateInstance<SupersonicSwitchConfig>());
 			var user = TaldavexSingleton.Context.CurrentUser.Get();
 
 			// The player may see two market videos today, but none is loaded.
@@ -45,19 +44,6 @@ namespace Game.Tests.Part006
 			Assert.Equal(1, closed);
 			Assert.Equal(0, UnityAdsHelper.GetViewCount(ContextualAds.Market));
 			Assert.Equal(0, user.TotalViewCount.Get());
-		}
-
-		private static void StartSwrveScene(params SwrveConfig[] configs)
-		{
-			new GameObject("SwrveWrapper").AddComponent<SwrveWrapper>();
-			var manager = new GameObject("SwrveDataManager").AddComponent<SwrveDataManager>();
-			manager.SwrveConfigs = new List<SwrveConfig>(configs);
-			Assert.True(EngineHost.RunUntil(SwrveDataManager.IsDataReceived, 100));
-		}
-
-		private static void SetField(object target, string name, object value)
-		{
-			target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
 		}
 	}
 }

@@ -20,15 +20,14 @@ namespace Game.Tests.Part006
 	{
 		public WorldMapTests()
 		{
-			Part006.TestGame.WaitForSaves();
-			EngineHost.Reset(Path.Combine(Path.GetTempPath(), "GameTests", "WorldMapTests", Guid.NewGuid().ToString("N")));
+			TestEngine.Reset("WorldMapTests");
 			ObjectStore.Clear();
 			ArticyWrapper.Init(false);
 		}
 
 		public void Dispose()
 		{
-			TestGame.WaitForSaves();
+			TestEngine.WaitForSaves();
 		}
 
 		static void AddStory(uint id, ushort template, string property, string value)
