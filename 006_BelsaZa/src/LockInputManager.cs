@@ -3,9 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The game's input locks. GUI input is the input of the open GUI views; gameplay input is read
-/// through IsLocked; hidden objects can be locked all at once or all but one; a target filter
-/// names the one target left to take input. The flags callers pass with GUI input and target
-/// filters are taken but have no effect here.
+/// through IsLocked; hidden objects can be locked all at once or all but one. The flags callers
+/// pass with GUI input, and the target filters, are taken but have no effect here.
 /// </summary>
 public static class LockInputManager
 {
@@ -13,7 +12,6 @@ public static class LockInputManager
 	private static bool mIsBroadcastEnabled = true;
 	private static bool mAreHiddenObjectsLocked;
 	private static MonoBehaviour mFilteredHiddenObject;
-	private static GameObject mFilteredTarget;
 
 	public static bool IsLocked
 	{
@@ -52,7 +50,6 @@ public static class LockInputManager
 
 	public static void FilterInputOnTarget(GameObject target, bool flag = false)
 	{
-		mFilteredTarget = target;
 	}
 
 	public static void FilterInputOnTarget(Component target, bool flag = false)
@@ -62,7 +59,6 @@ public static class LockInputManager
 
 	public static void RemoveFilterInputOnTarget()
 	{
-		mFilteredTarget = null;
 	}
 
 	public static void LockAllHiddenObjects()

@@ -37,10 +37,8 @@ public abstract class MonoSingletonPrefab<T> : MonoBehaviour where T : MonoSingl
 	/// </summary>
 	protected void PrepareDictionary<TKey, TValue>(Dictionary<TKey, TValue> dictionary, out List<TKey> keys, out List<TValue> values)
 	{
-		List<TKey> keyList = new List<TKey>(dictionary.Keys);
-		List<TValue> valueList = new List<TValue>(dictionary.Values);
-		keys = keyList;
-		values = valueList;
+		keys = new List<TKey>(dictionary.Keys);
+		values = new List<TValue>(dictionary.Values);
 	}
 
 	/// <summary>

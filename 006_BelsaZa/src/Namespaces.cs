@@ -2,7 +2,6 @@
 // Names that are also types (ArticyWrapper, ResourcesHelper, Helper, TimeTracker, Scenes, GameData, the Taldavex.Request/Response classes…) are not declared here;
 // their using lines were mended in place instead.
 
-namespace AchievementsEntities { }
 namespace Adds { }
 namespace AdvertisingApi { }
 namespace AppCore { }
@@ -99,7 +98,6 @@ namespace Match_3.Gameplay.Tournament { }
 namespace Match_3.Offers { }
 namespace Match_3.SeasonPass { }
 namespace Match_3.Themes { }
-namespace Minigames.Internal { }
 namespace Minigames.TemplateMinigame.MinigameInstance { }
 namespace Minigames.TemplateMinigame.MinigamePrefabLoader { }
 namespace Prot { }
@@ -144,7 +142,6 @@ namespace Taldavex.Platform { }
 namespace Taldavex.Requests.Game { }
 namespace Taldavex.Requests.Social.Friends.DataContainers { }
 namespace Taldavex.Requests.Social.Models { }
-namespace Taldavex.Requests.User { }
 namespace Taldavex.Responses.Game { }
 namespace Taldavex.Responses.Social { }
 namespace Taldavex.SaveReconciliation { }
@@ -174,7 +171,6 @@ namespace TaldavexTypedMetadata { }
 namespace TaldavexZENTELIX { }
 namespace TaskParams { }
 namespace UI.GMGUI { }
-namespace UIFX { }
 namespace UserAccounts { }
 namespace boomlagoon.JSON { }
 namespace dexter.settings { }

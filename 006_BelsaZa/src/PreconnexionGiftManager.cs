@@ -16,10 +16,7 @@ public static class PreconnexionGiftManager
         SocialController.Login(SocialNetwork.Facebook, (SocialResult result) =>
         {
             onResult(result);
-            if (string.IsNullOrEmpty(result.Error))
-            {
-                SocialHelper.ProcessFacebookLoginResult(result);
-            }
+            SocialHelper.ProcessFacebookLoginResult(result);
         });
     }
 }

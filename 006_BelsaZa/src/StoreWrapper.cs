@@ -17,7 +17,6 @@ public static class StoreWrapper
     private static bool sTouched;
     private static RuntimePlatform sTouchedPlatform;
     private static bool sTouchedInEditor;
-    private static bool sPurchaseInProgress;
 
     public static event Action<string, int, string, string> PurchaseSuccessfulEvent = delegate { };
     public static event Action<string> PurchaseRefundedEvent = delegate { };
@@ -167,8 +166,7 @@ public static class StoreWrapper
     /// </summary>
     public static void OnPurchaseInProgressStatusChanged(bool inProgress)
     {
-        sPurchaseInProgress = inProgress;
-        Debug.Log("Store purchase in progress: " + sPurchaseInProgress);
+        Debug.Log("Store purchase in progress: " + inProgress);
     }
 
     public static void OnProductListReceived(List<StoreKitProduct> products)

@@ -16,12 +16,6 @@ namespace com.amazon.device.iap.cpt
 
 		public static AmazonIapV2Impl Instance { get { return sInstance; } }
 
-		/// <summary>
-		/// For tests only (nothing in the game sets it): when set, a purchase answers the response
-		/// it returns instead of FAILED.
-		/// </summary>
-		public static Func<SkuInput, PurchaseResponse> TestPurchaseAnswer;
-
 		event Action<GetProductDataResponse> mProductDataListeners;
 		event Action<PurchaseResponse> mPurchaseListeners;
 		event Action<GetPurchaseUpdatesResponse> mPurchaseUpdatesListeners;
@@ -53,18 +47,9 @@ namespace com.amazon.device.iap.cpt
 
 		public void Purchase(SkuInput skuInput)
 		{
-			Func<SkuInput, PurchaseResponse> answer = TestPurchaseAnswer;
-			PurchaseResponse response;
-			if (answer != null)
-			{
-				response = answer(skuInput);
-			}
-			else
-			{
-				response = new PurchaseResponse();
-				response.Status = StatusFailed;
-				response.AmazonUserData = new AmazonUserData();
-			}
+			PurchaseResponse response = new PurchaseResponse();
+			response.Status = StatusFailed;
+			response.AmazonUserData = new AmazonUserData();
 			mPurchaseListeners?.Invoke(response);
 		}
 

@@ -11,9 +11,6 @@ namespace UnionAssets.FLE
 	{
 	}
 
-	/// <summary>
-	/// A component keeping listeners by event name.
-	/// </summary>
 	public class EventDispatcher : MonoBehaviour
 	{
 		readonly Dictionary<string, List<EventHandlerFunction>> mListeners = new Dictionary<string, List<EventHandlerFunction>>();

@@ -65,9 +65,6 @@ namespace Access
 			return technicalName != null && sByTechnicalName.TryGetValue(technicalName, out data) ? data : null;
 		}
 
-		/// <summary>
-		/// Every object, ordered by id.
-		/// </summary>
 		public static List<ObjectData> All
 		{
 			get
@@ -118,9 +115,6 @@ namespace Access
 
 namespace Access.Interop.Native
 {
-	/// <summary>
-	/// A handle to an object of the store by id; uint.MaxValue is the empty reference.
-	/// </summary>
 	public class Reference
 	{
 		public const uint EmptyId = uint.MaxValue;
@@ -144,9 +138,6 @@ namespace Access.Interop.Native
 
 namespace Access.Base
 {
-	/// <summary>
-	/// A property value that points to another object.
-	/// </summary>
 	public class Reference
 	{
 		public Reference(Access.Interop.Native.Reference reference)
@@ -172,25 +163,16 @@ namespace AccessCSAPI
 
 namespace ArticyEngine
 {
-	/// <summary>
-	/// An object of the story database.
-	/// </summary>
 	public interface IArticyObject
 	{
 		Reference Ref { get; }
 	}
 
-	/// <summary>
-	/// The references held by a strip property.
-	/// </summary>
 	public interface IReferenceList : IEnumerable<Reference>
 	{
 		int Count { get; }
 	}
 
-	/// <summary>
-	/// A property holding a list of references to other objects.
-	/// </summary>
 	public class ReferenceStrip
 	{
 		readonly ReferenceList mList;
@@ -214,9 +196,6 @@ namespace ArticyEngine
 			return mList.Items.ConvertAll(r => new Access.Base.Reference(r));
 		}
 
-		/// <summary>
-		/// Builds one T per reference with T's constructor taking a Reference.
-		/// </summary>
 		public List<T> Deserialize<T>()
 		{
 			ConstructorInfo ctor = typeof(T).GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(Reference) }, null);

@@ -180,9 +180,6 @@ namespace DG.Tweening
 		internal abstract void CaptureStart();
 		internal abstract void SetValue(float t);
 
-		/// <summary>
-		/// Eases a linear position (0..1) into the tween factor.
-		/// </summary>
 		internal static float Evaluate(Ease ease, float t)
 		{
 			switch (ease)
@@ -275,9 +272,6 @@ namespace DG.Tweening
 			return new Init_();
 		}
 
-		/// <summary>
-		/// Drops every tween at once, with no callbacks.
-		/// </summary>
 		public static void Clear(bool destroy = false)
 		{
 			foreach (Tween t in sTweens)
@@ -334,11 +328,7 @@ namespace DG.Tweening
 		public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
 		{
 			Color start = new Color(0f, 0f, 0f, 0f);
-			return Add(new Tweener(() => start = getter(), t => setter(new Color(
-				start.r + (endValue.r - start.r) * t,
-				start.g + (endValue.g - start.g) * t,
-				start.b + (endValue.b - start.b) * t,
-				start.a + (endValue.a - start.a) * t)), duration));
+			return Add(new Tweener(() => start = getter(), t => setter(Color.LerpUnclamped(start, endValue, t)), duration));
 		}
 
 		/// <summary>

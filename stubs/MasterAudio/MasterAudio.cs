@@ -37,9 +37,6 @@ namespace DarkTonic.MasterAudio
 			sGroupVolumes[sType] = volumeLevel;
 		}
 
-		/// <summary>
-		/// Starts the playlist on every controller.
-		/// </summary>
 		public static void StartPlaylist(string playlistName)
 		{
 			foreach (PlaylistController pl in PlaylistController.Instances)

@@ -30,9 +30,6 @@ public static class Sharing
 
 public static class ClipboardUtils
 {
-	/// <summary>
-	/// What was copied last.
-	/// </summary>
 	public static string Text { get; private set; }
 
 	public static void Copy(string text)

@@ -211,7 +211,7 @@ namespace CoreEngine.BundleManager
 		////////////////////////////////////////////////////////////////////////////////////////////////////////////////
 		#endregion
 		#region Private Interface
-		internal Download( BundleData bundle, string url, DownloadStrategy owner, ServerConfig.BundleLocation bundleLocation, Func<bool> hasConnection = null, DownloadState uncachedDlState = DownloadState.None)
+		internal Download( BundleData bundle, string url, DownloadStrategy owner, ServerConfig.BundleLocation bundleLocation, Func<bool> hasConnection = null, DownloadState uncachedDlState = DownloadState.NotDownloaded)
 		{
 			mBundleLocation = bundleLocation;
 			ID = bundle.Name;

@@ -179,7 +179,7 @@ namespace CoreEngine.BundleManager
             return NullDownload.Instance;
         }
         /// <summary>
-        /// A strategy's entry is used only once its state has left None. Each strategy
+        /// A strategy's entry is used only once its state has left NotDownloaded. Each strategy
         /// must return a non-null download here.
         /// </summary>
         public static IDownload GetDownloadByName(string bundleName)
@@ -187,7 +187,7 @@ namespace CoreEngine.BundleManager
             foreach (var strategy in Instance.mDownloadStrategies)
             {
                 var downloaded = strategy.GetDownloadByName(bundleName);
-                if (downloaded.CurrentState != DownloadState.None)
+                if (downloaded.CurrentState != DownloadState.NotDownloaded)
                 {
                     return downloaded;
                 }

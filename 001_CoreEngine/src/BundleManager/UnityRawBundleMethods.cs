@@ -3,12 +3,12 @@ using UnityEngine;
 namespace CoreEngine.BundleManager
 {
 	/// <summary>
-	/// Raw bundles through the engine's own WWW downloads and Caching.
+	/// Raw bundles through the engine's own WWW downloads.
 	/// </summary>
-	public class UnityRawBundleMethods : RawBundleMethods
+	public class UnityRawBundleMethods
 	{
 		/// <summary>
-		/// A bundle request over one WWW: cached by version, or plain when made from a url alone.
+		/// A plain bundle request over one WWW.
 		/// </summary>
 		public class Downloader : RawDownloader
 		{
@@ -17,11 +17,6 @@ namespace CoreEngine.BundleManager
 			public Downloader(string url)
 			{
 				mRequest = new WWW(url);
-			}
-
-			public Downloader(string url, int version)
-			{
-				mRequest = WWW.LoadFromCacheOrDownload(url, version);
 			}
 
 			public override bool keepWaiting
@@ -53,41 +48,6 @@ namespace CoreEngine.BundleManager
 			{
 				mRequest.Dispose();
 			}
-		}
-
-		public override bool ready
-		{
-			get { return Caching.ready; }
-		}
-
-		public override bool IsVersionCached(string url, int version)
-		{
-			return Caching.IsVersionCached(url, version);
-		}
-
-		public override bool MarkAsUsed(string url, int version)
-		{
-			return Caching.MarkAsUsed(url, version);
-		}
-
-		public override bool CleanCache()
-		{
-			return Caching.CleanCache();
-		}
-
-		public override void Unload(AssetBundle bundle, bool unloadAllLoadedObjects)
-		{
-			bundle.Unload(unloadAllLoadedObjects);
-		}
-
-		public override RawDownloader LoadFromCacheOrDownload(string url, int version)
-		{
-			return new Downloader(url, version);
-		}
-
-		public override RawDownloader Download(string url)
-		{
-			return new Downloader(url);
 		}
 	}
 }

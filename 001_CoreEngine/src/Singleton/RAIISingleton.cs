@@ -8,40 +8,15 @@ namespace CoreEngine
 	/// </summary>
 	public abstract class RAIISingleton<T> : RAIISingletonScope<T> where T : MonoBehaviour
 	{
-		private static T mInstance;
-
-		public static T Instance
+		public static new T Instance
 		{
 			get
 			{
-				if (mInstance == null)
+				if (!HasInstance)
 				{
 					new GameObject(typeof(T).Name).AddComponent<T>();
 				}
-				return mInstance;
-			}
-		}
-
-		public static bool HasInstance
-		{
-			get { return mInstance != null; }
-		}
-
-		public virtual void Awake()
-		{
-			if (mInstance != null && mInstance != this)
-			{
-				Destroy(gameObject);
-				return;
-			}
-			mInstance = this as T;
-		}
-
-		public virtual void OnDestroy()
-		{
-			if (mInstance == this)
-			{
-				mInstance = null;
+				return SceneSingleton<T>.Instance;
 			}
 		}
 	}

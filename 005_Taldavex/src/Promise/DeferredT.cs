@@ -209,20 +209,48 @@ namespace Taldavex.Promise
                 mWaitOn = forward;
         }
 
-        private static Exceptional<U> Try<U>(Func<U> f)
+        /// <summary>
+        /// A promise settled with what map makes of this one's outcome; a throw in map rejects it.
+        /// </summary>
+        private Deferred<U> Map<U>(string name, StackFrame trace, Func<Exceptional<T>, Exceptional<U>> map)
         {
-            return FunctionalExtensions.TryRun(f);
+            var next = Chain<U>(name, trace);
+            AddCallback(r =>
+            {
+                var mapped = FunctionalExtensions.TryRun(() => map(r));
+                next.Complete(mapped.IsLeft ? Exceptional<U>.Exception(mapped.LeftValue) : mapped.RightValue);
+            });
+            return next;
+        }
+
+        /// <summary>
+        /// A promise that, once this one resolves, follow makes track the promise it starts from the value; a rejection or a throw rejects it.
+        /// </summary>
+        private Deferred<U> Await<U>(Action<Deferred<U>, T> follow)
+        {
+            var outer = Chain<U>("ThenAsync", null);
+            AddCallback(r =>
+            {
+                if (r.IsLeft)
+                {
+                    outer.Reject(r.LeftValue);
+                    return;
+                }
+                try
+                {
+                    follow(outer, r.RightValue);
+                }
+                catch (Exception ex)
+                {
+                    outer.Reject(ex);
+                }
+            });
+            return outer;
         }
 
         public IPromise<T> Then(Action onResolved)
         {
-            var next = Chain<T>("Then", null);
-            AddCallback(r => next.Complete(r.IsLeft ? r : Try(() =>
-            {
-                onResolved();
-                return r.RightValue;
-            })));
-            return next;
+            return Then((T value) => onResolved());
         }
 
         IPromise IPromise.Then(Action onResolved)
@@ -232,13 +260,11 @@ namespace Taldavex.Promise
 
         public IPromise<T> Then(Action<T> onResolved)
         {
-            var next = Chain<T>("Then", null);
-            AddCallback(r => next.Complete(r.IsLeft ? r : Try(() =>
+            return Then<T>(value =>
             {
-                onResolved(r.RightValue);
-                return r.RightValue;
-            })));
-            return next;
+                onResolved(value);
+                return value;
+            });
         }
 
         /// <summary>
@@ -257,11 +283,7 @@ namespace Taldavex.Promise
 
         public IPromise<U> Then<U>(Func<T, U> onResolved, StackFrame trace = null)
         {
-            var next = Chain<U>("Then", trace);
-            AddCallback(r => next.Complete(r.IsLeft
-                ? Exceptional<U>.Exception(r.LeftValue)
-                : Try(() => onResolved(r.RightValue))));
-            return next;
+            return Map<U>("Then", trace, r => r.ApplyRight(onResolved));
         }
 
         public IPromise ThenAsync(Func<IPromise> next)
@@ -276,58 +298,24 @@ namespace Taldavex.Promise
 
         public IPromise ThenAsync(Func<T, IPromise> next)
         {
-            var outer = Chain<object>("ThenAsync", null);
-            AddCallback(r =>
-            {
-                if (r.IsLeft)
-                {
-                    outer.Reject(r.LeftValue);
-                    return;
-                }
-                try
-                {
-                    outer.Follow(next(r.RightValue));
-                }
-                catch (Exception ex)
-                {
-                    outer.Reject(ex);
-                }
-            });
-            return outer;
+            return Await<object>((outer, value) => outer.Follow(next(value)));
         }
 
         public IPromise<U> ThenAsync<U>(Func<T, IPromise<U>> next)
         {
-            var outer = Chain<U>("ThenAsync", null);
-            AddCallback(r =>
-            {
-                if (r.IsLeft)
-                {
-                    outer.Reject(r.LeftValue);
-                    return;
-                }
-                try
-                {
-                    outer.Follow(next(r.RightValue));
-                }
-                catch (Exception ex)
-                {
-                    outer.Reject(ex);
-                }
-            });
-            return outer;
+            return Await<U>((outer, value) => outer.Follow(next(value)));
         }
 
         public IPromise<T> Catch(Action<Exception> onRejected = null)
         {
-            var next = Chain<T>("Catch", null);
-            AddCallback(r => next.Complete(!r.IsLeft ? r : Try(() =>
+            return Map<T>("Catch", null, r =>
             {
+                if (!r.IsLeft)
+                    return r;
                 if (onRejected != null)
                     onRejected(r.LeftValue);
-                return default(T);
-            })));
-            return next;
+                return Exceptional<T>.Value(default(T));
+            });
         }
 
         IPromise IPromise.Catch(Action<Exception> onRejected)
@@ -337,17 +325,11 @@ namespace Taldavex.Promise
 
         public IPromise<T> Finally(Action onSettled)
         {
-            var next = Chain<T>("Finally", null);
-            AddCallback(r =>
+            return Map<T>("Finally", null, r =>
             {
-                var ran = Try(() =>
-                {
-                    onSettled();
-                    return r;
-                });
-                next.Complete(ran.IsLeft ? Exceptional<T>.Exception(ran.LeftValue) : r);
+                onSettled();
+                return r;
             });
-            return next;
         }
 
         IPromise IPromise.Finally(Action onSettled)
@@ -357,13 +339,7 @@ namespace Taldavex.Promise
 
         public IPromise<U> Finally<U>(Func<Exceptional<T>, Exceptional<U>> onSettled)
         {
-            var next = Chain<U>("Finally", null);
-            AddCallback(r =>
-            {
-                var mapped = Try(() => onSettled(r));
-                next.Complete(mapped.IsLeft ? Exceptional<U>.Exception(mapped.LeftValue) : mapped.RightValue);
-            });
-            return next;
+            return Map("Finally", null, onSettled);
         }
 
         public void Done(IContext ctx, float waitForSeconds = 0, string executionName = null, StackFrame trace = null)

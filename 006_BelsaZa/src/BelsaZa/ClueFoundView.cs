@@ -18,19 +18,12 @@ namespace BelsaZa
         [SerializeField]
         private Image mClue;
 
-        private string mClueName;
-        private string mSpriteName;
-
         private ClueFoundPresenter Presenter { get { return mPresenter as ClueFoundPresenter; } }
 
         public string ClueName
         {
-            get { return mClueName; }
-            set
-            {
-                mClueName = value;
-                mClueNameText.text = value;
-            }
+            get { return mClueNameText.text; }
+            set { mClueNameText.text = value; }
         }
 
         public Image Clue
@@ -40,13 +33,12 @@ namespace BelsaZa
         }
 
         /// <summary>
-        /// The sprite name is the one the clue takes when pinned to the board.
+        /// The sprite name, the one the clue takes when pinned to the board, is not used here.
         /// </summary>
         public void Init(string clueName, Sprite clueSprite, string spriteName)
         {
             ClueName = clueName;
             mClue.sprite = clueSprite;
-            mSpriteName = spriteName;
         }
 
         // Called by button

@@ -11,7 +11,6 @@ namespace BelsaZa
     public sealed class FortuneWheelButtonModel : IFortuneWheelButtonModel
     {
         private IFortuneWheelTutorialSceneController mTutorialController;
-        private Action mOnWheelReset = () => { };
         private Action mOnWheelCloseCompleted = () => { };
 
         public FortuneWheelButtonModel(IFortuneWheelTutorialSceneController tutorialController)
@@ -19,11 +18,10 @@ namespace BelsaZa
             mTutorialController = tutorialController;
         }
 
-        public event Action OnWheelReset
-        {
-            add { mOnWheelReset += value; }
-            remove { mOnWheelReset -= value; }
-        }
+        /// <summary>
+        /// Nothing here resets the wheel, so the event is never raised.
+        /// </summary>
+        public event Action OnWheelReset;
 
         public DateTime LastPressTime
         {
@@ -70,7 +68,6 @@ namespace BelsaZa
 
         public void Dispose()
         {
-            mOnWheelReset = () => { };
             mOnWheelCloseCompleted = () => { };
         }
     }

@@ -4,7 +4,8 @@ namespace UIFX
 {
 	/// <summary>
 	/// Plays one flash each time it is enabled, then disables itself. The flash lasts as long as
-	/// mAnimation, played on this object's Animation, or mDuration when there is no clip.
+	/// mAnimation, played on this object's Animation, or mDuration when there is no clip. The
+	/// material given is not kept: nothing here draws.
 	/// </summary>
 	public class Flash : MonoBehaviour
 	{
@@ -13,12 +14,10 @@ namespace UIFX
 		public AnimationClip mAnimation;
 		[SerializeField] private float mDuration = 0.5f;
 
-		private Material mMaterial;
 		private float mTime;
 
 		public void SetMaterial(Material material)
 		{
-			mMaterial = material;
 		}
 
 		private void OnEnable()

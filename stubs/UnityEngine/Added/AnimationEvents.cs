@@ -7,21 +7,11 @@ namespace UnityEngine
 	{
 		public float time { get; set; }
 		public string functionName { get; set; }
-		public string stringParameter { get; set; }
-		public float floatParameter { get; set; }
-		public int intParameter { get; set; }
-		public Object objectReferenceParameter { get; set; }
 	}
 
 	public sealed partial class AnimationClip
 	{
-		readonly List<AnimationEvent> mEvents = new List<AnimationEvent>();
-
-		public AnimationEvent[] events
-		{
-			get { return mEvents.ToArray(); }
-			set { mEvents.Clear(); if (value != null) mEvents.AddRange(value); mEvents.Sort((a, b) => a.time.CompareTo(b.time)); }
-		}
+		internal readonly List<AnimationEvent> mEvents = new List<AnimationEvent>();
 
 		public void AddEvent(AnimationEvent evt) { mEvents.Add(evt); mEvents.Sort((a, b) => a.time.CompareTo(b.time)); }
 	}
@@ -44,7 +34,7 @@ namespace UnityEngine
 			else if (wasPlaying && mEndedAt != endedBefore) to = length;
 			else { mEventTime = -1f; return due; }
 			if (!wasPlaying || from > to) from = -1f;
-			foreach (AnimationEvent e in clip.events)
+			foreach (AnimationEvent e in clip.mEvents)
 				if (e.time > from && e.time <= to) due.Add(e);
 			mEventTime = mPlaying ? to : -1f;
 			return due;
@@ -63,10 +53,7 @@ namespace UnityEngine
 				if (!a.isActiveAndEnabled) continue;
 				foreach (AnimationState s in a.mStates.ToArray())
 					foreach (AnimationEvent e in s.DueEvents())
-					{
-						object arg = e.objectReferenceParameter != null ? (object)e.objectReferenceParameter : e.stringParameter;
-						a.gameObject.SendMessage(e.functionName, arg, SendMessageOptions.DontRequireReceiver);
-					}
+						a.gameObject.SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}

@@ -39,10 +39,7 @@ namespace UnityEngine
 		public static string dataPath { get { return EngineHost.PathUnder("data"); } }
 
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static string version { get; set; } = "1.0";
-		public static string bundleIdentifier { get; set; } = "com.game.standin";
-		public static string unityVersion { get { return "5.3.4f1"; } }
 
 		public static string loadedLevelName { get { return Runtime.sLoadedLevelName; } }
 		public static int loadedLevel { get { return Runtime.sLoadedLevel; } }
@@ -50,14 +47,11 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { Runtime.LoadLevel(name, false); }
 		public static void LoadLevel(int index) { Runtime.LoadLevel(EngineHost.SceneName(index), false); }
 		public static void LoadLevelAdditive(string name) { Runtime.LoadLevel(name, true); }
-		public static void LoadLevelAdditive(int index) { Runtime.LoadLevel(EngineHost.SceneName(index), true); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Runtime.LoadLevelAsync(name, false); }
-		public static AsyncOperation LoadLevelAsync(int index) { return Runtime.LoadLevelAsync(EngineHost.SceneName(index), false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Runtime.LoadLevelAsync(name, true); }
-		public static AsyncOperation LoadLevelAdditiveAsync(int index) { return Runtime.LoadLevelAsync(EngineHost.SceneName(index), true); }
 
 		public static void Quit() { Runtime.Quit(); }
-		public static void OpenURL(string url) { EngineHost.OpenedUrls.Add(url); Debug.Log("Application.OpenURL: " + url); }
+		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 		public static void ExternalCall(string functionName, params object[] args) { Debug.Log("Application.ExternalCall: " + functionName); }
 	}
 }

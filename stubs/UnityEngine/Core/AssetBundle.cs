@@ -55,12 +55,8 @@ namespace UnityEngine
 			if (!File.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
 			return FromBytes(File.ReadAllBytes(path), path);
 		}
-		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return AssetBundleCreateRequest.Make(FromBytes(binary, null)); }
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return AssetBundleCreateRequest.Make(LoadFromFile(path)); }
 
-		public Object mainAsset { get { return mNames.Count > 0 ? Load(mNames[0]) : null; } }
 		public bool Contains(string name) { return !mUnloaded && Find(name) != null; }
-		public string[] GetAllAssetNames() { return mNames.ToArray(); }
 
 		string Find(string name)
 		{
@@ -70,7 +66,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Object Load(string name) { return Load(name, typeof(Object)); }
 		public Object Load(string name, Type type)
 		{
 			string n = mUnloaded ? null : Find(name);
@@ -84,11 +79,7 @@ namespace UnityEngine
 			if (o != null) mLoaded[key] = o;
 			return o;
 		}
-		public Object LoadAsset(string name) { return Load(name); }
-		public Object LoadAsset(string name, Type type) { return Load(name, type); }
 		public AssetBundleRequest LoadAsync(string name, Type type) { return AssetBundleRequest.Make(Load(name, type)); }
-		public AssetBundleRequest LoadAssetAsync(string name) { return LoadAsync(name, typeof(Object)); }
-		public AssetBundleRequest LoadAssetAsync(string name, Type type) { return LoadAsync(name, type); }
 
 		public void Unload(bool unloadAllLoadedObjects)
 		{
@@ -110,7 +101,6 @@ namespace UnityEngine
 	{
 		AssetBundle mBundle;
 		internal static AssetBundleCreateRequest Make(AssetBundle b) { AssetBundleCreateRequest r = new AssetBundleCreateRequest(); r.mBundle = b; r.CompleteNextFrame(null); return r; }
-		public AssetBundle assetBundle { get { return isDone ? mBundle : null; } }
 	}
 
 	public sealed partial class Caching
@@ -127,7 +117,6 @@ namespace UnityEngine
 		public static bool ready { get { return true; } }
 		public static bool enabled { get; set; } = true;
 		public static long maximumAvailableDiskSpace { get; set; } = 4L * 1024 * 1024 * 1024;
-		public static int expirationDelay { get; set; } = 150 * 24 * 3600;
 		public static long spaceOccupied { get { lock (sLock) { long s = 0; foreach (long v in sSizes.Values) s += v; return s; } } }
 		public static long spaceFree { get { return Math.Max(0L, maximumAvailableDiskSpace - spaceOccupied); } }
 
@@ -141,9 +130,6 @@ namespace UnityEngine
 
 	public sealed partial class Resources
 	{
-		public static Object Load(string path) { return null; }
-		public static Object Load(string path, Type systemTypeInstance) { return null; }
-		public static T Load<T>(string path) where T : Object { return null; }
 		public static AsyncOperation UnloadUnusedAssets() { AsyncOperation op = new AsyncOperation(); op.CompleteNextFrame(null); return op; }
 	}
 }

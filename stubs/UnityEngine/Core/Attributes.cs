@@ -71,9 +71,7 @@ namespace UnityEngine.Serialization
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public partial class FormerlySerializedAsAttribute : Attribute
 	{
-		readonly string mOldName;
-		public FormerlySerializedAsAttribute(string oldName) { mOldName = oldName; }
-		public string oldName { get { return mOldName; } }
+		public FormerlySerializedAsAttribute(string oldName) { }
 	}
 }
 

@@ -18,8 +18,6 @@ namespace UnityEngine
 		internal override void SetName(string value) { if (mGameObject != null) mGameObject.name = value; else base.SetName(value); }
 
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return mGameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
 		public void GetComponents<T>(List<T> results) { mGameObject.GetComponents(results); }
 		public Component[] GetComponents(Type type) { return mGameObject.GetComponents(type); }
@@ -35,8 +33,6 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return mGameObject.GetComponentsInChildren(type, includeInactive); }
 		public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
 		public Component GetComponentInParent(Type type) { return mGameObject.GetComponentInParent(type); }
-		public T[] GetComponentsInParent<T>() { return mGameObject.GetComponentsInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive) { return mGameObject.GetComponentsInParent<T>(includeInactive); }
 
 		public void SendMessage(string methodName) { mGameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { mGameObject.SendMessage(methodName, value); }
@@ -46,10 +42,6 @@ namespace UnityEngine
 		public void SendMessageUpwards(string methodName, object value) { mGameObject.SendMessageUpwards(methodName, value); }
 		public void SendMessageUpwards(string methodName, SendMessageOptions options) { mGameObject.SendMessageUpwards(methodName, options); }
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { mGameObject.SendMessageUpwards(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { mGameObject.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { mGameObject.BroadcastMessage(methodName, parameter); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { mGameObject.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { mGameObject.BroadcastMessage(methodName, parameter, options); }
 	}
 
 	public partial class Behaviour : Component
@@ -67,12 +59,10 @@ namespace UnityEngine
 	{
 		internal bool mAwoken, mStarted, mOnEnableCalled;
 
-		public bool useGUILayout { get; set; } = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Runtime.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value) { return Runtime.StartCoroutineByName(this, methodName, value); }
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(IEnumerator routine) { Runtime.StopCoroutine(this, routine); }
 		public void StopCoroutine(Coroutine routine) { Runtime.StopCoroutine(this, routine); }
 		public void StopCoroutine(string methodName) { Runtime.StopCoroutine(this, methodName); }
@@ -80,10 +70,7 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time) { Runtime.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Runtime.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Runtime.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Runtime.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return Runtime.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Runtime.IsInvoking(this, methodName); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}
@@ -91,11 +78,6 @@ namespace UnityEngine
 	public partial class ScriptableObject : Object
 	{
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-		public static ScriptableObject CreateInstance(string className)
-		{
-			Type t = Runtime.FindType(className);
-			return t != null ? CreateInstance(t) : null;
-		}
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);

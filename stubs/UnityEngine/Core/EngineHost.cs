@@ -16,7 +16,6 @@ namespace UnityEngine
 		public static bool LogToConsole { get; set; } = true;
 		public static Action<LogType, string> LogSink { get; set; }
 		public static bool QuitRequested { get; internal set; }
-		public static List<string> OpenedUrls { get; } = new List<string>();
 
 		public static string DataRoot
 		{
@@ -39,7 +38,6 @@ namespace UnityEngine
 			Time.Reset();
 			Caching.CleanCache();
 			QuitRequested = false;
-			OpenedUrls.Clear();
 			Application.platform = RuntimePlatform.LinuxPlayer;
 			Application.isEditor = false;
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -79,7 +77,6 @@ namespace UnityEngine
 		internal static int SceneIndex(string name) { return sScenes.FindIndex(s => s.Key == name); }
 		internal static string SceneName(int index) { return index >= 0 && index < sScenes.Count ? sScenes[index].Key : "#" + index; }
 
-		public static void SendApplicationPause(bool paused) { Runtime.Broadcast("OnApplicationPause", paused); }
 		public static void SendApplicationFocus(bool focused) { Runtime.Broadcast("OnApplicationFocus", focused); }
 
 		// The vertices a UI graphic produced (OnFillVBO) at its last rebuild, which happens after LateUpdate of a frame.

@@ -44,7 +44,6 @@ namespace UnityEngine
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public int layer { get { return mLayer; } set { mLayer = value; } }
 		public string tag { get { return mTag; } set { mTag = string.IsNullOrEmpty(value) ? "Untagged" : value; } }
-		public bool isStatic { get; set; }
 		public bool CompareTag(string tag) { return mTag == tag; }
 
 		public void SetActive(bool value)
@@ -119,15 +118,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-		public T[] GetComponentsInParent<T>(bool includeInactive) { return Cast<T>(GetComponentsInParent(typeof(T), includeInactive)); }
-		public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
-		{
-			List<Component> r = new List<Component>();
-			for (Transform t = mTransform; t != null; t = t.mParent)
-				if (includeInactive || t.mGameObject.activeInHierarchy) r.AddRange(t.mGameObject.GetComponents(type));
-			return r.ToArray();
-		}
 
 		internal static T[] Cast<T>(Component[] a) { T[] r = new T[a.Length]; for (int i = 0; i < a.Length; i++) r[i] = (T)(object)a[i]; return r; }
 
@@ -150,9 +140,6 @@ namespace UnityEngine
 			if (!any && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
 			bool any = false;

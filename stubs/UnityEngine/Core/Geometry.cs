@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Rect, Bounds, Ray and Ray2D.
+// Stand-in for UnityEngine.Rect, Bounds and Ray.
 using System;
 
 namespace UnityEngine
@@ -10,7 +10,6 @@ namespace UnityEngine
 		public Rect(Vector2 position, Vector2 size) { mX = position.x; mY = position.y; mW = size.x; mH = size.y; }
 		public Rect(Rect source) { this = source; }
 		public static Rect zero { get { return new Rect(0, 0, 0, 0); } }
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
 		public void Set(float x, float y, float width, float height) { mX = x; mY = y; mW = width; mH = height; }
 		public float x { get { return mX; } set { mX = value; } }
 		public float y { get { return mY; } set { mY = value; } }
@@ -27,7 +26,6 @@ namespace UnityEngine
 		public float yMax { get { return mH + mY; } set { mH = value - mY; } }
 		public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
 		public bool Contains(Vector3 p) { return Contains((Vector2)p); }
-		public bool Overlaps(Rect o) { return o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax; }
 		public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
 		public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }
 		public bool Equals(Rect o) { return mX.Equals(o.mX) && mY.Equals(o.mY) && mW.Equals(o.mW) && mH.Equals(o.mH); }
@@ -48,7 +46,6 @@ namespace UnityEngine
 		public void SetMinMax(Vector3 mn, Vector3 mx) { mExtents = (mx - mn) * 0.5f; mCenter = mn + mExtents; }
 		public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
 		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-		public void Expand(float amount) { mExtents += new Vector3(amount, amount, amount) * 0.5f; }
 		public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
 		public bool Intersects(Bounds o) { Vector3 a = min, b = max, c = o.min, d = o.max; return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z; }
 		public static bool operator ==(Bounds a, Bounds b) { return a.center == b.center && a.extents == b.extents; }
@@ -65,16 +62,6 @@ namespace UnityEngine
 		public Ray(Vector3 origin, Vector3 direction) { mOrigin = origin; mDirection = direction.normalized; }
 		public Vector3 origin { get { return mOrigin; } set { mOrigin = value; } }
 		public Vector3 direction { get { return mDirection; } set { mDirection = value.normalized; } }
-		public Vector3 GetPoint(float distance) { return mOrigin + mDirection * distance; }
 		public override string ToString() { return string.Format("Origin: {0}, Dir: {1}", mOrigin, mDirection); }
-	}
-
-	public partial struct Ray2D
-	{
-		Vector2 mOrigin, mDirection;
-		public Ray2D(Vector2 origin, Vector2 direction) { mOrigin = origin; mDirection = direction.normalized; }
-		public Vector2 origin { get { return mOrigin; } set { mOrigin = value; } }
-		public Vector2 direction { get { return mDirection; } set { mDirection = value.normalized; } }
-		public Vector2 GetPoint(float distance) { return mOrigin + mDirection * distance; }
 	}
 }

@@ -20,18 +20,5 @@ namespace UnityEngine
 			if (min == max) return min;
 			lock (sLock) return min < max ? sRng.Next(min, max) : max + 1 + sRng.Next(0, min - max);
 		}
-		public static Vector2 insideUnitCircle
-		{
-			get { float a = (float)(Next() * Math.PI * 2), r = Mathf.Sqrt((float)Next()); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); }
-		}
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				float z = (float)(Next() * 2 - 1), a = (float)(Next() * Math.PI * 2), r = Mathf.Sqrt(1f - z * z);
-				return new Vector3(r * Mathf.Cos(a), r * Mathf.Sin(a), z);
-			}
-		}
-		public static Vector3 insideUnitSphere { get { return onUnitSphere * (float)Math.Pow(Next(), 1.0 / 3.0); } }
 	}
 }

@@ -77,22 +77,6 @@ namespace UnityEngine
 			sObjects.Insert(pos, t.mGameObject);
 		}
 
-		internal static Type FindType(string name)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(name, false);
-				if (t != null) return t;
-			}
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type[] types;
-				try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
-				foreach (Type t in types) if (t != null && t.Name == name) return t;
-			}
-			return null;
-		}
-
 		// ---- messages by reflection ----
 		static readonly Dictionary<(Type, string, int), MethodInfo> sMethodCache = new Dictionary<(Type, string, int), MethodInfo>();
 
@@ -701,10 +685,6 @@ namespace UnityEngine
 		{
 			sInvokes.RemoveAll(e => e.Owner == (object)owner && (method == null || e.Method == method));
 		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return sInvokes.Exists(e => e.Owner == (object)owner && (method == null || e.Method == method));
-		}
 		static void RunInvokes()
 		{
 			foreach (InvokeEntry e in sInvokes.ToArray())
@@ -827,7 +807,6 @@ namespace UnityEngine
 				{
 					sFixedAccumulator -= Time.fixedDeltaTime;
 					fixedSteps++;
-					Time.sFixedTime += Time.fixedDeltaTime;
 					CallAll("FixedUpdate");
 					RunCoroutines(Phase.FixedUpdate);
 				}

@@ -21,8 +21,6 @@ namespace UnityEngine
 		public virtual int height { get { return mHeight; } set { mHeight = value; } }
 		public TextureWrapMode wrapMode { get; set; }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public int anisoLevel { get; set; } = 1;
-		public float mipMapBias { get; set; }
 	}
 
 	public sealed partial class Texture2D : Texture
@@ -35,20 +33,17 @@ namespace UnityEngine
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear)
 		{
 			this.format = format;
-			mipmapCount = mipmap ? 1 + (int)Math.Floor(Math.Log(Math.Max(1, Math.Max(width, height)), 2)) : 1;
 			Allocate(width, height);
 			Fill(new Color32(205, 205, 205, 205));
 		}
 
 		public TextureFormat format { get; private set; }
-		public int mipmapCount { get; private set; }
 
 		void Allocate(int w, int h) { mWidth = Math.Max(0, w); mHeight = Math.Max(0, h); mPixels = new Color32[mWidth * mHeight]; }
 		void Fill(Color32 c) { for (int i = 0; i < mPixels.Length; i++) mPixels[i] = c; }
 
-		static Texture2D sWhite, sBlack;
+		static Texture2D sWhite;
 		public static Texture2D whiteTexture { get { if (sWhite == null) { sWhite = new Texture2D(4, 4); sWhite.Fill(new Color32(255, 255, 255, 255)); } return sWhite; } }
-		public static Texture2D blackTexture { get { if (sBlack == null) { sBlack = new Texture2D(4, 4); sBlack.Fill(new Color32(0, 0, 0, 255)); } return sBlack; } }
 
 		int Index(int x, int y)
 		{
@@ -58,10 +53,7 @@ namespace UnityEngine
 		}
 
 		public Color GetPixel(int x, int y) { return mPixels.Length == 0 ? new Color() : (Color)mPixels[Index(x, y)]; }
-		public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * mWidth), (int)(v * mHeight)); }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < mWidth && y < mHeight) mPixels[y * mWidth + x] = color; }
-		public Color[] GetPixels() { return GetPixels(0, 0, mWidth, mHeight); }
-		public Color[] GetPixels(int miplevel) { return GetPixels(); }
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
 		{
 			Color[] r = new Color[blockWidth * blockHeight];
@@ -70,27 +62,15 @@ namespace UnityEngine
 			return r;
 		}
 		public Color32[] GetPixels32() { return (Color32[])mPixels.Clone(); }
-		public Color32[] GetPixels32(int miplevel) { return GetPixels32(); }
-		public void SetPixels(Color[] colors) { SetPixels(0, 0, mWidth, mHeight, colors); }
-		public void SetPixels(Color[] colors, int miplevel) { SetPixels(colors); }
-		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-		{
-			for (int j = 0; j < blockHeight; j++)
-				for (int i = 0; i < blockWidth; i++) mPixels[(y + j) * mWidth + x + i] = colors[j * blockWidth + i];
-		}
 		public void SetPixels32(Color32[] colors)
 		{
 			if (colors.Length < mPixels.Length) throw new UnityException("Texture2D.SetPixels32: size of data to be filled was larger than the size of data available in the source array.");
 			Array.Copy(colors, mPixels, mPixels.Length);
 		}
-		public void SetPixels32(Color32[] colors, int miplevel) { SetPixels32(colors); }
 
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
-		public bool Resize(int width, int height) { Allocate(width, height); return true; }
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { this.format = format; Allocate(width, height); return true; }
 
 		// Nothing is rendered in the stand-in, so the read region becomes transparent black.
 		public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public sealed partial class Time
 	{
-		internal static float sTime, sUnscaledTime, sDeltaTime, sUnscaledDeltaTime, sLevelLoadTime, sFixedTime;
+		internal static float sTime, sUnscaledTime, sDeltaTime, sUnscaledDeltaTime, sLevelLoadTime;
 		internal static float sSmoothDeltaTime;
 		internal static int sFrameCount;
 		internal static readonly Stopwatch sClock = Stopwatch.StartNew();
@@ -18,7 +18,6 @@ namespace UnityEngine
 		public static float smoothDeltaTime { get { return sSmoothDeltaTime; } }
 		public static float realtimeSinceStartup { get { return (float)sClock.Elapsed.TotalSeconds; } }
 		public static float timeSinceLevelLoad { get { return sTime - sLevelLoadTime; } }
-		public static float fixedTime { get { return sFixedTime; } }
 		public static int frameCount { get { return sFrameCount; } }
 		public static float timeScale { get { return sTimeScale; } set { sTimeScale = value < 0f ? 0f : value; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -26,7 +25,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			sTime = sUnscaledTime = sDeltaTime = sUnscaledDeltaTime = sLevelLoadTime = sFixedTime = sSmoothDeltaTime = 0f;
+			sTime = sUnscaledTime = sDeltaTime = sUnscaledDeltaTime = sLevelLoadTime = sSmoothDeltaTime = 0f;
 			sFrameCount = 0;
 			sTimeScale = 1f;
 			fixedDeltaTime = 0.02f;

@@ -54,7 +54,6 @@ namespace UnityEngine
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.mParent) if (t == p) return true; return false; }
-		public void DetachChildren() { foreach (Transform c in mChildren.ToArray()) c.SetParent(null, true); }
 
 		public Transform Find(string n)
 		{
@@ -113,9 +112,6 @@ namespace UnityEngine
 		public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
 		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
-		public Vector3 InverseTransformVector(Vector3 v) { return worldToLocalMatrix.MultiplyVector(v); }
 
 		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.World ? translation : TransformDirection(translation); }
@@ -138,18 +134,12 @@ namespace UnityEngine
 			if (relativeTo == Space.Self) localRotation = mLocalRotation * Quaternion.AngleAxis(angle, axis);
 			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 		}
-		public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp) { rotation = Quaternion.LookRotation(worldPosition - position, worldUp); }
 
 		internal void CopyLocalFrom(Transform o) { mLocalPosition = o.mLocalPosition; mLocalRotation = o.mLocalRotation; mLocalScale = o.mLocalScale; }
 	}
 
 	public partial class RectTransform : Transform
 	{
-		public enum Axis { Horizontal = 0, Vertical = 1 }
-		public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
-
 		Vector2 mAnchorMin = new Vector2(0.5f, 0.5f), mAnchorMax = new Vector2(0.5f, 0.5f);
 		Vector2 mSizeDelta = new Vector2(100f, 100f), mPivot = new Vector2(0.5f, 0.5f);
 
@@ -201,25 +191,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			int i = (int)axis;
-			Vector2 sd = mSizeDelta;
-			sd[i] = size - ParentSize()[i] * (mAnchorMax[i] - mAnchorMin[i]);
-			mSizeDelta = sd;
-		}
-		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-		{
-			int axis = (edge == Edge.Top || edge == Edge.Bottom) ? 1 : 0;
-			bool end = edge == Edge.Top || edge == Edge.Right;
-			float a = end ? 1f : 0f;
-			Vector2 v = mAnchorMin; v[axis] = a; mAnchorMin = v;
-			v = mAnchorMax; v[axis] = a; mAnchorMax = v;
-			Vector2 sd = mSizeDelta; sd[axis] = size; mSizeDelta = sd;
-			Vector2 ap = anchoredPosition;
-			ap[axis] = end ? -inset - size * (1f - mPivot[axis]) : inset + size * mPivot[axis];
-			anchoredPosition = ap;
-		}
 
 		public void GetLocalCorners(Vector3[] corners)
 		{

@@ -22,7 +22,7 @@ namespace UnityEngine
 		string mError;
 		byte[] mBytes = new byte[0];
 		Dictionary<string, string> mResponseHeaders = new Dictionary<string, string>();
-		float mProgress, mUploadProgress;
+		float mProgress;
 		readonly CancellationTokenSource mCancel = new CancellationTokenSource();
 		Texture2D mTexture;
 		AssetBundle mAssetBundle;
@@ -71,7 +71,6 @@ namespace UnityEngine
 						}
 				if (postData != null && rq.Content.Headers.ContentType == null)
 					rq.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
-				mUploadProgress = 1f;
 				using (HttpResponseMessage resp = await sClient.SendAsync(rq, mCancel.Token).ConfigureAwait(false))
 				{
 					Dictionary<string, string> rh = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -98,7 +97,6 @@ namespace UnityEngine
 		{
 			if (mCacheVersion >= 0 && mError == null) Caching.Record(mUrl, mCacheVersion, mBytes.Length);
 			mProgress = 1f;
-			mUploadProgress = 1f;
 			mDone = true;
 			Interlocked.Decrement(ref sPending);
 		}
@@ -107,8 +105,6 @@ namespace UnityEngine
 		bool Done { get { return mDone && Time.frameCount > mReadyFrame; } }
 		public bool isDone { get { return Done; } }
 		public float progress { get { return Done ? 1f : mProgress; } }
-		public float uploadProgress { get { return mUploadProgress; } }
-		public int bytesDownloaded { get { lock (mLock) return Done ? mBytes.Length : 0; } }
 		public string error { get { lock (mLock) return Done ? mError : null; } }
 		public byte[] bytes { get { lock (mLock) return Done ? mBytes : new byte[0]; } }
 		public int size { get { return bytes.Length; } }
@@ -132,7 +128,6 @@ namespace UnityEngine
 				return mTexture;
 			}
 		}
-		public Texture2D textureNonReadable { get { return texture; } }
 		public void LoadImageIntoTexture(Texture2D tex) { if (tex != null && Done) tex.LoadImage(bytes); }
 
 		public AssetBundle assetBundle
@@ -165,8 +160,6 @@ namespace UnityEngine
 			}
 			return sb.ToString();
 		}
-		public static string UnEscapeURL(string s) { return UnEscapeURL(s, Encoding.UTF8); }
-		public static string UnEscapeURL(string s, Encoding e) { return s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' ')); }
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return LoadFromCacheOrDownload(url, version, 0u); }
 		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc)
@@ -177,31 +170,16 @@ namespace UnityEngine
 
 	public sealed partial class WWWForm
 	{
-		readonly List<byte[]> mFields = new List<byte[]>();
-		readonly List<string> mNames = new List<string>(), mFileNames = new List<string>(), mTypes = new List<string>();
-		readonly string mBoundary = "----StandInBoundary" + Guid.NewGuid().ToString("N").Substring(0, 16);
-		bool mMultipart;
+		readonly List<string> mNames = new List<string>(), mValues = new List<string>();
 
-		public void AddField(string fieldName, string value) { AddField(fieldName, value, Encoding.UTF8); }
-		public void AddField(string fieldName, string value, Encoding e) { mNames.Add(fieldName); mFileNames.Add(null); mTypes.Add("text/plain; charset=\"utf-8\""); mFields.Add(e.GetBytes(value ?? "")); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, null); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-		{
-			mMultipart = true;
-			mNames.Add(fieldName);
-			mFileNames.Add(fileName ?? fieldName + ".dat");
-			mTypes.Add(mimeType ?? "application/octet-stream");
-			mFields.Add(contents ?? new byte[0]);
-		}
+		public void AddField(string fieldName, string value) { mNames.Add(fieldName); mValues.Add(value ?? ""); }
 
 		public Dictionary<string, string> headers
 		{
 			get
 			{
 				Dictionary<string, string> h = new Dictionary<string, string>();
-				h["Content-Type"] = mMultipart ? "multipart/form-data; boundary=\"" + mBoundary + "\"" : "application/x-www-form-urlencoded";
+				h["Content-Type"] = "application/x-www-form-urlencoded";
 				return h;
 			}
 		}
@@ -211,27 +189,12 @@ namespace UnityEngine
 			get
 			{
 				MemoryStream ms = new MemoryStream();
-				if (!mMultipart)
+				for (int i = 0; i < mNames.Count; i++)
 				{
-					for (int i = 0; i < mFields.Count; i++)
-					{
-						string part = (i > 0 ? "&" : "") + WWW.EscapeURL(mNames[i]) + "=" + WWW.EscapeURL(Encoding.UTF8.GetString(mFields[i]));
-						byte[] b = Encoding.UTF8.GetBytes(part);
-						ms.Write(b, 0, b.Length);
-					}
-					return ms.ToArray();
+					string part = (i > 0 ? "&" : "") + WWW.EscapeURL(mNames[i]) + "=" + WWW.EscapeURL(mValues[i]);
+					byte[] b = Encoding.UTF8.GetBytes(part);
+					ms.Write(b, 0, b.Length);
 				}
-				for (int i = 0; i < mFields.Count; i++)
-				{
-					string head = "--" + mBoundary + "\r\nContent-Type: " + mTypes[i] + "\r\nContent-disposition: form-data; name=\"" + mNames[i] + "\"" +
-						(mFileNames[i] != null ? "; filename=\"" + mFileNames[i] + "\"" : "") + "\r\n\r\n";
-					byte[] hb = Encoding.UTF8.GetBytes(head);
-					ms.Write(hb, 0, hb.Length);
-					ms.Write(mFields[i], 0, mFields[i].Length);
-					ms.Write(new byte[] { 13, 10 }, 0, 2);
-				}
-				byte[] end = Encoding.UTF8.GetBytes("--" + mBoundary + "--\r\n");
-				ms.Write(end, 0, end.Length);
 				return ms.ToArray();
 			}
 		}

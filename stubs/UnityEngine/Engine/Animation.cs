@@ -62,7 +62,6 @@ namespace UnityEngine
 
 		// The engine measures a clip from its curves; a host that builds a clip may also set it.
 		public float length { get { return mLength; } set { mLength = value; } }
-		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
 		public bool legacy { get; set; }
 
@@ -133,7 +132,6 @@ namespace UnityEngine
 		readonly List<AnimationState> mQueue = new List<AnimationState>();
 		AnimationClip mClip;
 
-		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 		public AnimationClip clip
 		{
@@ -176,9 +174,7 @@ namespace UnityEngine
 			mStates.Add(new AnimationState(this, clip, newName));
 		}
 		public void RemoveClip(string clipName) { mStates.RemoveAll(s => s.name == clipName); mQueue.RemoveAll(s => s.name == clipName); }
-		public void RemoveClip(AnimationClip clip) { mStates.RemoveAll(s => s.clip == clip); mQueue.RemoveAll(s => s.clip == clip); }
 		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
-		public int GetClipCount() { return mStates.Count; }
 
 		public bool Play() { return mClip != null && Play(mClip.name); }
 		public bool Play(PlayMode mode) { return mClip != null && Play(mClip.name, mode); }
@@ -208,21 +204,15 @@ namespace UnityEngine
 
 		public void Stop() { mQueue.Clear(); foreach (AnimationState s in mStates) s.Halt(); }
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { mQueue.Remove(s); s.Halt(); } }
-		public void Rewind() { foreach (AnimationState s in mStates) s.time = 0f; }
 		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
 		public void Sample() { Advance(); }
 	}
 
-	public partial class RuntimeAnimatorController : Object { }
 	public partial class Avatar : Object { }
 
 	public partial struct AnimatorStateInfo
 	{
 		internal string mName;
-		internal float mNormalizedTime;
-		public int shortNameHash { get { return Animator.StringToHash(mName ?? ""); } }
-		public int fullPathHash { get { return Animator.StringToHash("Base Layer." + (mName ?? "")); } }
-		public float normalizedTime { get { return mNormalizedTime; } }
 		public bool IsName(string name)
 		{
 			if (mName == null) return false;
@@ -235,7 +225,6 @@ namespace UnityEngine
 		readonly Dictionary<int, bool> mBools = new Dictionary<int, bool>();
 		readonly Dictionary<int, string> mStates = new Dictionary<int, string>();
 
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public AnimatorCullingMode cullingMode { get; set; }
 
 		// A stable hash of the name (FNV-1a), so string and hash forms reach the same parameter.

@@ -29,10 +29,6 @@ namespace UnityEngine
 			}
 			set { mTime = value; mStamp = Time.time; }
 		}
-		public bool isPlaying
-		{
-			get { return mPlaying && (loop || clip == null || clip.length <= 0f || time < clip.length); }
-		}
 		public void Play() { mTime = 0f; mStamp = Time.time; mPlaying = true; }
 		public void Stop() { mPlaying = false; mTime = 0f; }
 	}

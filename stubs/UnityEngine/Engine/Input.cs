@@ -25,11 +25,8 @@ namespace UnityEngine
 
 	public partial struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -47,7 +44,6 @@ namespace UnityEngine
 			return sNoTouches[index];
 		}
 
-		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
 		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static bool GetMouseButton(int button) { return false; }
@@ -60,7 +56,6 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
 	}
 
 	public sealed partial class SleepTimeout
@@ -80,7 +75,7 @@ namespace UnityEngine
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 		public static Resolution currentResolution
 		{
-			get { Resolution r = new Resolution(); r.width = sWidth; r.height = sHeight; r.refreshRate = 60; return r; }
+			get { Resolution r = new Resolution(); r.width = sWidth; r.height = sHeight; return r; }
 		}
 	}
 }

@@ -17,20 +17,11 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask mask) { return mask.mMask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask m = new LayerMask(); m.mMask = intVal; return m; }
 
-		// Host hook: the project's layer names (its layer settings are not in the tree).
-		public static void SetLayerName(int layer, string layerName) { lock (sNames) sNames[layer] = layerName; }
 
-		public static string LayerToName(int layer) { lock (sNames) return layer >= 0 && layer < 32 ? sNames[layer] ?? "" : ""; }
 		public static int NameToLayer(string layerName)
 		{
 			lock (sNames) for (int i = 0; i < 32; i++) if (sNames[i] != null && sNames[i] == layerName) return i;
 			return -1;
-		}
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-			return mask;
 		}
 	}
 
@@ -49,7 +40,6 @@ namespace UnityEngine
 		public Vector2 point { get; set; }
 		public Vector2 normal { get; set; }
 		public float distance { get; set; }
-		public float fraction { get; set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
@@ -93,7 +83,6 @@ namespace UnityEngine
 	{
 		public bool isTrigger { get; set; }
 		public Vector2 offset { get; set; }
-		public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
 
 		internal virtual bool IsCircle { get { return false; } }
 		internal virtual void GetCircle(out Vector2 center, out float radius) { center = Vector2.zero; radius = 0f; }
@@ -222,7 +211,6 @@ namespace UnityEngine
 
 	public sealed partial class Physics2D
 	{
-		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = -5;
 		public const int AllLayers = -1;
 
@@ -267,7 +255,7 @@ namespace UnityEngine
 				Vector3 p = o + d * t;
 				if (!c.OverlapPoint(p)) continue;
 				RaycastHit2D h = new RaycastHit2D();
-				h.collider = c; h.point = p; h.distance = t; h.fraction = float.IsInfinity(distance) ? 0f : t / distance;
+				h.collider = c; h.point = p; h.distance = t;
 				hits.Add(h);
 			}
 			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
@@ -279,8 +267,6 @@ namespace UnityEngine
 	{
 		public const int DefaultRaycastLayers = -5;
 
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
 
 		// The nearest enabled collider whose bounds the ray enters within the distance.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)

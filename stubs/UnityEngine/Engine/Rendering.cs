@@ -103,7 +103,6 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
 		public int sortingLayerID { get { return mSortingLayerID; } set { mSortingLayerID = value; } }
-		public string sortingLayerName { get { return SortingLayers.IDToName(mSortingLayerID); } set { mSortingLayerID = SortingLayers.NameToID(value); } }
 		public Material sharedMaterial { get { return mSharedMaterial; } set { mSharedMaterial = value; } }
 
 		// As in the engine, reading material gives this renderer its own copy of the shared one.
@@ -244,7 +243,6 @@ namespace UnityEngine
 		}
 
 		public void SetFloat(string name, float value) { mFloats = With(mFloats, name, value); }
-		public float GetFloat(string name) { float v; return mFloats.TryGetValue(name, out v) ? v : 0f; }
 		public void SetColor(string name, Color value) { mColors = With(mColors, name, value); }
 		public Color GetColor(string name) { Color v; return mColors.TryGetValue(name, out v) ? v : Color.white; }
 		public void SetTexture(string name, Texture value) { mTextures = With(mTextures, name, value); }
@@ -275,7 +273,6 @@ namespace UnityEngine
 
 		// Temporary textures are reused when a released one of the same size and format is free.
 		public static RenderTexture GetTemporary(int width, int height) { return GetTemporary(width, height, 0, RenderTextureFormat.Default); }
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return GetTemporary(width, height, depthBuffer, RenderTextureFormat.Default); }
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format)
 		{
 			lock (sPool)
@@ -300,9 +297,7 @@ namespace UnityEngine
 	{
 		public static void Blit(Texture source, RenderTexture dest) { }
 		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
-		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
 		public static void Blit(Texture source, Material mat) { }
-		public static void Blit(Texture source, Material mat, int pass) { }
 	}
 
 	public sealed partial class GL

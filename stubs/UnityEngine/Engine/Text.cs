@@ -8,17 +8,11 @@ namespace UnityEngine
 
 	public partial struct TextGenerationSettings
 	{
-		public Color color;
 		public int fontSize;
 		public float lineSpacing;
 		public bool richText;
-		public float scaleFactor;
-		public TextAnchor textAnchor;
-		public int resizeTextMinSize;
-		public int resizeTextMaxSize;
 		public HorizontalWrapMode horizontalOverflow;
 		public Vector2 generationExtents;
-		public Vector2 pivot;
 	}
 
 	// Without glyph data, a character is taken as half the font size wide and a line as the font

@@ -15,19 +15,9 @@ namespace UnityEngine.EventSystems
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
-	public abstract partial class AbstractEventData
+	public partial class BaseEventData
 	{
-		protected bool m_Used;
-		public virtual bool used { get { return m_Used; } }
-		public virtual void Reset() { m_Used = false; }
-		public virtual void Use() { m_Used = true; }
-	}
-
-	public partial class BaseEventData : AbstractEventData
-	{
-		readonly EventSystem mEventSystem;
-		public BaseEventData(EventSystem eventSystem) { mEventSystem = eventSystem; }
-		protected EventSystem eventSystem { get { return mEventSystem; } }
+		public BaseEventData(EventSystem eventSystem) { }
 	}
 
 	public partial class PointerEventData : BaseEventData
@@ -63,7 +53,6 @@ namespace UnityEngine.EventSystems
 	public abstract partial class UIBehaviour : MonoBehaviour
 	{
 		public virtual bool IsActive() { return isActiveAndEnabled; }
-		public bool IsDestroyed() { return this == null; }
 	}
 
 	public partial class EventSystem : UIBehaviour
@@ -102,7 +91,6 @@ namespace UnityEngine.EventSystems
 	{
 		public abstract Camera eventCamera { get; }
 		public virtual int sortOrderPriority { get { return int.MinValue; } }
-		public virtual int renderOrderPriority { get { return int.MinValue; } }
 		public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
 	}
 

@@ -13,7 +13,6 @@ namespace UnityEngine.Events
 		internal readonly List<Delegate> mListeners = new List<Delegate>();
 
 		public void RemoveAllListeners() { mListeners.Clear(); }
-		public int GetPersistentEventCount() { return 0; }
 		internal void Add(Delegate d) { if (d != null) mListeners.Add(d); }
 		internal void Remove(Delegate d) { mListeners.RemoveAll(x => x.Equals(d)); }
 		// Listeners added while the event runs wait for the next invocation, as in the engine.
@@ -33,7 +32,6 @@ namespace UnityEngine.Events
 	public abstract partial class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 		public void Invoke(T0 arg0) { foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
 	}
 }

@@ -9,11 +9,9 @@ namespace UnityEngine.UI
 		static Material sDefaultGraphicMaterial;
 		[SerializeField] protected Material m_Material;
 		[SerializeField] protected Color m_Color = Color.white;
-		[SerializeField] bool m_RaycastTarget = true;
 		[SerializeField] protected Texture m_Texture;
-		internal bool mVerticesDirty = true, mLayoutDirty = true, mMaterialDirty = true;
+		internal bool mVerticesDirty = true;
 		internal readonly List<UIVertex> mVertices = new List<UIVertex>();
-		internal Color mCrossFadeColor = Color.white;
 
 		protected Graphic() { Runtime.MarkGraphicDirty(this); }
 
@@ -21,29 +19,17 @@ namespace UnityEngine.UI
 		public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
 		public virtual Material material { get { return m_Material != null ? m_Material : defaultMaterial; } set { if (m_Material == value) return; m_Material = value; SetMaterialDirty(); } }
 		public virtual Material materialForRendering { get { return material; } }
-		public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>(); } }
 		public virtual void SetNativeSize() { }
 
 		public virtual Color color { get { return m_Color; } set { if (m_Color == value) return; m_Color = value; SetVerticesDirty(); } }
-		public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 		public virtual Texture mainTexture { get { return m_Texture != null ? m_Texture : Texture2D.whiteTexture; } }
 		public int depth { get { return -1; } }
 
-		public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
-		public virtual void SetLayoutDirty() { mLayoutDirty = true; }
+		public virtual void SetLayoutDirty() { }
 		public virtual void SetVerticesDirty() { mVerticesDirty = true; Runtime.MarkGraphicDirty(this); }
-		public virtual void SetMaterialDirty() { mMaterialDirty = true; }
+		public virtual void SetMaterialDirty() { }
 
-		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true); }
-		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
-		{
-			Color c = mCrossFadeColor;
-			if (useRGB) { c.r = targetColor.r; c.g = targetColor.g; c.b = targetColor.b; }
-			if (useAlpha) c.a = targetColor.a;
-			mCrossFadeColor = c;
-		}
-		public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { mCrossFadeColor.a = alpha; }
 
 		protected virtual void OnFillVBO(List<UIVertex> vbo)
 		{
@@ -85,7 +71,5 @@ namespace UnityEngine.UI
 
 	public abstract partial class MaskableGraphic : Graphic
 	{
-		[SerializeField] bool m_Maskable = true;
-		public bool maskable { get { return m_Maskable; } set { m_Maskable = value; } }
 	}
 }

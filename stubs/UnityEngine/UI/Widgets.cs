@@ -83,13 +83,7 @@ namespace UnityEngine.UI
 			s.fontSize = fontSize;
 			s.lineSpacing = lineSpacing;
 			s.richText = supportRichText;
-			s.color = color;
-			s.textAnchor = alignment;
-			s.resizeTextMinSize = resizeTextMinSize;
-			s.resizeTextMaxSize = resizeTextMaxSize;
 			s.horizontalOverflow = horizontalOverflow;
-			s.scaleFactor = 1f;
-			s.pivot = rectTransform.pivot;
 			return s;
 		}
 	}
@@ -253,7 +247,6 @@ namespace UnityEngine.UI
 			set { SetNormalizedPosition(value.x, 0); SetNormalizedPosition(value.y, 1); }
 		}
 
-		public void StopMovement() { mVelocity = Vector2.zero; }
 
 		public virtual void OnBeginDrag(PointerEventData eventData) { mDragging = true; mVelocity = Vector2.zero; }
 		public virtual void OnDrag(PointerEventData eventData)
@@ -335,7 +328,6 @@ namespace UnityEngine.UI
 	{
 		public enum FitMode { Unconstrained = 0, MinSize = 1, PreferredSize = 2 }
 		public FitMode horizontalFit { get; set; }
-		public FitMode verticalFit { get; set; }
 	}
 
 	public partial class Mask : UIBehaviour

@@ -1,4 +1,4 @@
-using UnityEngine;
+using CoreEngine;
 
 namespace Assets.Scripts.Utils
 {
@@ -6,22 +6,7 @@ namespace Assets.Scripts.Utils
     /// A MonoBehaviour that exists once: Instance creates it, on a new object kept across scene
     /// loads, the first time it is read.
     /// </summary>
-    public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T>
+    public abstract class MonoSingleton<T> : PersistentRAIISingleton<T> where T : MonoSingleton<T>
     {
-        private static T mInstance;
-
-        public static T Instance
-        {
-            get
-            {
-                if (mInstance == null)
-                {
-                    var go = new GameObject(typeof(T).Name);
-                    DontDestroyOnLoad(go);
-                    mInstance = go.AddComponent<T>();
-                }
-                return mInstance;
-            }
-        }
     }
 }
