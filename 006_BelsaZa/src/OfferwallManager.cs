@@ -10,9 +10,23 @@ public static class OfferwallManager
 {
     private const string CreditsKey = "credits";
 
+    // The wrapper the offer wall was asked to start on; it is started once per wrapper.
+    private static SupersonicWrapper sInitializedWrapper;
+
+    /// <summary>
+    /// The first ask starts the offer wall on the wrapper; it is ready once the SDK says so.
+    /// </summary>
     public static bool IsOfferWallAvailable
     {
-        get { return SupersonicWrapper.Instance != null && SupersonicWrapper.Instance.IsOfferwallReady; }
+        get
+        {
+            if (SupersonicWrapper.Instance != null && sInitializedWrapper != SupersonicWrapper.Instance)
+            {
+                sInitializedWrapper = SupersonicWrapper.Instance;
+                SupersonicWrapper.InitOfferwall();
+            }
+            return SupersonicWrapper.Instance != null && SupersonicWrapper.Instance.IsOfferwallReady;
+        }
     }
 
     public static void ShowOfferwall(Action onClose)

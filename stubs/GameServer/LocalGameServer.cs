@@ -289,6 +289,10 @@ namespace GameServer
 		private static long Version(JObject entity)
 		{
 			var version = entity["Version"];
+			// The client's save keeps its numbers as JSON text ("Version":"3").
+			long parsed;
+			if (version != null && version.Type == JTokenType.String && long.TryParse((string)version, out parsed))
+				return parsed;
 			return version != null && version.Type == JTokenType.Integer ? (long)version : 0L;
 		}
 
