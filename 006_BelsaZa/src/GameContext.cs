@@ -41,7 +41,8 @@ public partial class GameContext : TaldavexContext
 
     /// <summary>
     /// On WebGL the capability bit with value 4 is cleared from the all-bits mask. On other
-    /// platforms every bit stays set.
+    /// platforms every bit stays set, except that with GAME_SERVER set the Secure bit (1) is
+    /// cleared too, as that server is spoken to over plain http.
     /// </summary>
     public GameContext (MonoBehaviour coroutineRunner) : base(coroutineRunner, ServerAddress, ServerPort, (Taldavex.UnityContext.Capabilities)((int)ServerCapabilities & ~(Application.platform == RuntimePlatform.WebGLPlayer ? 4 : 0) & ~(ServerSetting != null ? 1 : 0)))
     {

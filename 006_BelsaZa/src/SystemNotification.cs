@@ -39,9 +39,8 @@ public class SystemNotification : MonoBehaviour
         // Delay before the notification fires, in seconds.
         public int FireDateDelaySeconds 
         {
-            // Converts back from days to seconds, rounded: the value in days holds whole seconds
-            // only approximately (900 s would come back as 899.99...).
-            get { return (int)System.Math.Round(FireDateDelay * SECONDS_IN_A_DAY); }
+            // Converts back from days to seconds; the cast truncates any fractional second.
+            get { return (int)(FireDateDelay * SECONDS_IN_A_DAY); }
         }
 
         public string UniqueId

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Experience needed per level: Level1 to Level10 as given (XpLevelManager reads them by property name), then the growth and fixed steps of the later bands.
+/// Experience needed per level: Level1 to Level10 as given (XpLevelManager reads them by property name), then the growth and fixed steps of the later bands; and the energy the level-up screen shows flying to the bar (LevelUpView).
 /// </summary>
 public class XpLevelConfig : SwrveConfig
 {
@@ -64,4 +64,8 @@ public class XpLevelConfig : SwrveConfig
 	[SerializeField, SwrveResource("Lv351AndMoreXpFixer")]
 	private int mLv351AndMoreXpFixer;
 	public int Lv351AndMoreXpFixer { get { return this.mLv351AndMoreXpFixer; } }
+
+	[SerializeField, SwrveResource("EnergyGainOnLevelUp")]
+	private int mEnergyGainOnLevelUp;
+	public int EnergyGainOnLevelUp { get { return this.mEnergyGainOnLevelUp; } }
 }

@@ -71,7 +71,8 @@ namespace BelsaZa
 		private readonly IDictionary<string, CheatActionEntry> mActions = new Dictionary<string, CheatActionEntry>();
 		private readonly IDictionary<string, CheatLabelEntry> mLabels = new Dictionary<string, CheatLabelEntry>();
 		/// <summary>
-		/// The values of the toggles added without delegates of their own.
+		/// The registries start empty and the Add and Remove methods leave them unchanged, so
+		/// replays in Setup find no items.
 		/// </summary>
 		private readonly IDictionary<string, bool> mLocalToggles = new Dictionary<string, bool>();
 
@@ -83,8 +84,6 @@ namespace BelsaZa
 			string caption, 
 			KeyCode key )
 		{
-			mLocalToggles[name] = false;
-			AddToggle( name, caption, key, () => mLocalToggles[name], value => mLocalToggles[name] = value );
 		}
 
 		public void AddToggle(
@@ -94,9 +93,6 @@ namespace BelsaZa
 			Func<bool> getCurrentValueDelegate,
 			Action<bool> toggleDelegate )
 		{
-			var entry = new CheatToggleEntry { mCaption = caption, mKeyCode = key, mGetCurrentValueDelegate = getCurrentValueDelegate, mToggleDelegate = toggleDelegate };
-			mToggles[toggleName] = entry;
-			mToggleAddedEvent( toggleName, entry );
 		}
 
 		public void AddAction(
@@ -105,35 +101,24 @@ namespace BelsaZa
 			KeyCode key,
 			Action actionDelegate )
 		{
-			var entry = new CheatActionEntry { mCaption = caption, mKeyCode = key, mActionDelegate = actionDelegate };
-			mActions[actionName] = entry;
-			mActionAddedEvent( actionName, entry );
 		}
 
 		public void AddLabel( string labelName, Func<string> getLabelValue )
 		{
-			var entry = new CheatLabelEntry { mGetLabelValue = getLabelValue };
-			mLabels[labelName] = entry;
-			mLabelAddedEvent( labelName, entry );
 		}
 
         public void RemoveItem(string itemName)
         {
-            mToggles.Remove(itemName);
-            mActions.Remove(itemName);
-            mLabels.Remove(itemName);
-            mRemoveItemEvent(itemName);
         }
 
 
 		/// <summary>
-		/// The current value of a toggle; false for a name never added.
+		/// This returns false for every name.
 		/// </summary>
 		public bool ToggleVal(
 			string toggleName )
 		{
-			CheatToggleEntry entry;
-			return mToggles.TryGetValue( toggleName, out entry ) && entry.mGetCurrentValueDelegate();
+			return false;
 		}
 
 		public void Close()

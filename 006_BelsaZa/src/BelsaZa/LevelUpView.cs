@@ -138,7 +138,7 @@ namespace BelsaZa
 
 			ResourceTranslationFXGenerator.LaunchAnimationSequence(
 				ResourceType.Energy,
-				EnergyGainOnLevelUp(),
+				SwrveConfig.Get<XpLevelConfig>().EnergyGainOnLevelUp,
 				mEnergyIcon.transform.position,
 				mAnimDestination,
 				null,

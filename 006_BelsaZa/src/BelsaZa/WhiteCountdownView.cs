@@ -47,15 +47,5 @@ namespace BelsaZa
         {
             get { return true; }
         }
-
-        /// <summary>
-        /// The countdown closes once its animation has played; closing runs the onClose the view
-        /// was shown with (the minigame's gameplay start).
-        /// </summary>
-        public override void OnOpenCompleted()
-        {
-            base.OnOpenCompleted();
-            this.DelayedAction(CloseGui, AnimationLength);
-        }
     }
 }

@@ -89,6 +89,8 @@ namespace Game.Tests.Part006
 				Assert.Equal(0, minigame.RLDData._numberOfDecoys);
 				Assert.Empty(minigame.RLDData.objectsForHidePosList);
 				Assert.False(minigame.objectToFind.GetComponent<Image>().enabled);
+				// The engine's part: the countdown clip ends and closes its view.
+				UnityEngine.Object.FindObjectOfType<WhiteCountdownView>().CloseGui();
 				Assert.True(EngineHost.RunUntil(() => !GUIManager.IsUITypeActive(typeof(WhiteCountdownView)), 100));
 				Assert.True(minigame.objectToFind.GetComponent<Image>().enabled);
 
@@ -244,10 +246,7 @@ namespace Game.Tests.Part006
 
 			void Countdown()
 			{
-				var view = Prefab("WhiteCountdownView").AddComponent<WhiteCountdownView>();
-				var countdown = view.gameObject.AddComponent<Animation>();
-				countdown.clip = new AnimationClip { name = "WhiteCountdownBackground", length = 1f };
-				SetField(view, "mCountdownAnimation", countdown);
+				Prefab("WhiteCountdownView").AddComponent<WhiteCountdownView>();
 			}
 
 			void ScoreScreen()

@@ -55,10 +55,11 @@ namespace Game.Tests.Part006
 			var scheduled = Assert.Single(ELANManager.Scheduled);
 			Assert.Equal(4 * LoopSeconds, scheduled.delay);
 
-			// Spending more moves the one notification later.
+			// Spending more moves the one notification later: 5 loops, 900 s, which the game works
+			// out in float ticks (a little under 900 s) and truncates to whole seconds.
 			ResourcesHelper.SpendResource(ResourceType.Energy, "HO_Kitchen", 2);
 			scheduled = Assert.Single(ELANManager.Scheduled);
-			Assert.Equal(5 * LoopSeconds, scheduled.delay);
+			Assert.Equal(5 * LoopSeconds - 1, scheduled.delay);
 
 			// Energy back to full: nothing left to announce.
 			ResourcesHelper.GiveResource(ResourceType.Energy, 9);

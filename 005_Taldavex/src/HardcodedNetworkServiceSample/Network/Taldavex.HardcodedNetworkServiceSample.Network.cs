@@ -131,7 +131,7 @@ namespace Taldavex.HardcodedNetworkServiceSample.Network
             {
                 var output = new ShowSessionResponse();
                 output.Session = (String)json["session"];
-                output.Ttl = (int)(long)json["ttl"];
+                output.Ttl = (int)json["ttl"];
                 return output;
             }
 
