@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using UnityEngine;
@@ -13,17 +14,43 @@ namespace Game.Tests
 			string root = Path.Combine(Path.GetTempPath(), "GameTests", testName, Guid.NewGuid().ToString("N"));
 			WaitForSaves();
 			EngineHost.Reset(root);
+			sGameFlow.Value = sGameFlow.Value ?? new object();
 			return root;
 		}
 
 		/// <summary>
 		/// The game writes the user's save on a pool thread (GameContext.SaveUser), reading the
-		/// current context there: a test lets those writes end before the engine is reset.
+		/// current context there: a test lets those writes end before the engine is reset. Work the
+		/// game queues carries the test's execution context, so a pool thread is saving while it
+		/// runs in that context.
 		/// </summary>
 		public static void WaitForSaves()
 		{
-			SpinWait.SpinUntil(() => ThreadPool.PendingWorkItemCount == 0, 5000);
-			Thread.Sleep(100);
+			int self = Environment.CurrentManagedThreadId;
+			SpinWait.SpinUntil(() =>
+			{
+				lock (sSaving)
+				{
+					return ThreadPool.PendingWorkItemCount == 0 && !sSaving.Exists(thread => thread != self);
+				}
+			}, 5000);
 		}
+
+		static readonly List<int> sSaving = new List<int>();
+
+		static readonly AsyncLocal<object> sGameFlow = new AsyncLocal<object>(change =>
+		{
+			if (change.ThreadContextChanged)
+			{
+				lock (sSaving)
+				{
+					sSaving.Remove(Environment.CurrentManagedThreadId);
+					if (change.CurrentValue != null)
+					{
+						sSaving.Add(Environment.CurrentManagedThreadId);
+					}
+				}
+			}
+		});
 	}
 }

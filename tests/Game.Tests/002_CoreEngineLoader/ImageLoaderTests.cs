@@ -11,22 +11,6 @@ namespace Game.Tests.CoreEngineLoader
 	[Collection("Engine")]
 	public class ImageLoaderTests
 	{
-		private class DictionaryCache : AbstractCache<ImageLoaderElement>
-		{
-			private readonly Dictionary<string, ImageLoaderElement> mItems = new Dictionary<string, ImageLoaderElement>();
-
-			public override ImageLoaderElement Get(string id)
-			{
-				ImageLoaderElement item;
-				return mItems.TryGetValue(id, out item) ? item : null;
-			}
-
-			public override void Put(string id, ImageLoaderElement data)
-			{
-				mItems[id] = data;
-			}
-		}
-
 		private class Callback : AbstractImageLoaderCallback
 		{
 			public readonly List<Texture2D> Loaded = new List<Texture2D>();
@@ -54,7 +38,7 @@ namespace Game.Tests.CoreEngineLoader
 			var file = Path.Combine(Application.persistentDataPath, "avatar.png");
 			File.WriteAllBytes(file, new Texture2D(16, 4).EncodeToPNG());
 			var url = new Uri(file).AbsoluteUri;
-			var loader = new ImageLoader(new DictionaryCache());
+			var loader = new ImageLoader(new LruCache<ImageLoaderElement>());
 			var callback = new Callback();
 
 			loader.LoadAsync(url, callback);

@@ -13,12 +13,12 @@ namespace Game.Tests.Part005
 	[Collection("Engine")]
 	public class PromiseTests
 	{
-		readonly FileContext mContext;
+		readonly GameContext mContext;
 
 		public PromiseTests()
 		{
 			TestEngine.Reset("PromiseTests");
-			mContext = FileContext.Create(Application.persistentDataPath);
+			mContext = Part006.TestGame.Context();
 		}
 
 		// One value per frame; the promisified routine resolves with the last one.

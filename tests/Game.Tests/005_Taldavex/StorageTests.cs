@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests.Part005
 {
 	/// <summary>
-	/// FileUtil's safe and encrypted saves and the encrypted FileCache, under the engine's persistent path.
+	/// FileUtil's encrypted saves and the encrypted FileCache, under the engine's persistent path, through the game's context.
 	/// </summary>
 	[Collection("Engine")]
 	public class StorageTests
@@ -24,30 +24,14 @@ namespace Game.Tests.Part005
 			public Datum<bool> TutorialDone { get { return GetOrCreateCachedDatum(1, "TutorialDone", () => false); } }
 		}
 
-		readonly FileContext mContext;
+		readonly GameContext mContext;
 		readonly string mCacheFolder;
 
 		public StorageTests()
 		{
 			TestEngine.Reset("StorageTests");
 			mCacheFolder = Path.Combine(Application.persistentDataPath, "entities");
-			mContext = FileContext.Create(mCacheFolder);
-		}
-
-		[Fact]
-		public void DamagedMainFileFallsBackToBak()
-		{
-			// The copy a save leaves in ".bak" when it stops after swapping the files.
-			mContext.SaveEncrypted("{\"level\":1}", "slot.bak", mContext.EncryptionKey);
-			mContext.SaveEncrypted("{\"level\":2}", "slot", mContext.EncryptionKey);
-			string main = mContext.GetAbsolutePath("slot");
-			string text = File.ReadAllText(main);
-			File.WriteAllText(main, text.Substring(0, text.Length / 2));
-
-			var loaded = mContext.LoadEncryptedJson("slot", mContext.EncryptionKey);
-
-			Assert.False(loaded.IsLeft);
-			Assert.Equal(1L, loaded.RightValue["level"]);
+			mContext = Part006.TestGame.Context();
 		}
 
 		[Fact]

@@ -27,6 +27,7 @@ namespace Game.Tests.Part006
 		[Fact]
 		public void ShowUIOpensTheViewWithItsPresenterAndClosingDisposesThePresenter()
 		{
+			Context();
 			BundleJobTests.StartBundleScene();
 			new GameObject("Loader").AddComponent<DownlodAssetLoader>();
 			var downloaded = false;
@@ -36,7 +37,7 @@ namespace Game.Tests.Part006
 			GameSystemView view = null;
 			var closed = 0;
 			LockInputManager.EnableGameplayInput();
-			GUIManager.ShowUI<GameSystemView>(new GameSystemModel(), () => closed++, true).Then(v => { view = v; }).Done(Part005.FileContext.Create(Application.persistentDataPath));
+			GUIManager.ShowUI<GameSystemView>(new GameSystemModel(), () => closed++, true).Then(v => { view = v; }).Done();
 
 			Assert.True(EngineHost.RunUntil(() => view != null, 100));
 			Assert.True(GUIManager.IsUITypeActive(typeof(GameSystemView)));

@@ -17,13 +17,6 @@ namespace Game.Tests.Part006
 			TestEngine.Reset("SaveLoadTests");
 		}
 
-		// A start of the game as far as the save goes: the singleton that owns the context.
-		static GameContext Start()
-		{
-			new GameObject("TaldavexSingleton").AddComponent<TaldavexSingleton>();
-			return TaldavexSingleton.Context;
-		}
-
 		// Ends that start (its objects go, its files stay): the next one reads the files again.
 		static void Quit()
 		{
@@ -48,7 +41,7 @@ namespace Game.Tests.Part006
 		[Fact]
 		public void SavedUserIsReadBackEncryptedByTheNextStart()
 		{
-			var ctx = Start();
+			var ctx = TestGame.Context();
 			SaveLevelCashAndCase(ctx, 7, 120, "Chapter_2");
 			string file = SaveFile(ctx);
 			Quit();
@@ -56,7 +49,7 @@ namespace Game.Tests.Part006
 			Assert.True(File.Exists(file));
 			Assert.DoesNotContain("Chapter_2", File.ReadAllText(file));
 
-			var user = Start().CurrentUser.Get();
+			var user = TestGame.Context().CurrentUser.Get();
 			Assert.Equal(7, user.Level.Get());
 			Assert.Equal(120, user.Cash.Get());
 			Assert.Equal("Chapter_2", user.GetCaseData("Case_01").Progression.Get());
@@ -65,7 +58,7 @@ namespace Game.Tests.Part006
 		[Fact]
 		public void DamagedSaveFallsBackToItsBackupThenToANewUser()
 		{
-			var ctx = Start();
+			var ctx = TestGame.Context();
 			SaveLevelCashAndCase(ctx, 5, 40, "Chapter_1");
 			string file = SaveFile(ctx);
 			Quit();
@@ -73,7 +66,7 @@ namespace Game.Tests.Part006
 			// A save cut short leaves the previous file as ".bak"; the damaged file is skipped for it.
 			File.Copy(file, file + ".bak");
 			File.WriteAllText(file, "not a save");
-			var user = Start().CurrentUser.Get();
+			var user = TestGame.Context().CurrentUser.Get();
 			Assert.Equal(5, user.Level.Get());
 			Assert.Equal("Chapter_1", user.GetCaseData("Case_01").Progression.Get());
 			Quit();
@@ -81,7 +74,7 @@ namespace Game.Tests.Part006
 			// With both unreadable the game starts over with a new user.
 			File.WriteAllText(file, "not a save");
 			File.WriteAllText(file + ".bak", "not a save either");
-			user = Start().CurrentUser.Get();
+			user = TestGame.Context().CurrentUser.Get();
 			Assert.Equal(1, user.Level.Get());
 			Assert.Equal(0, user.Cash.Get());
 			Assert.Equal(string.Empty, user.GetCaseData("Case_01").Progression.Get());

@@ -29,8 +29,16 @@ namespace Game.Tests.Part006
 			}
 			StartSwrveScene(all.ToArray());
 
+			return Context().CurrentUser.Get();
+		}
+
+		/// <summary>
+		/// The game's context as the game builds it: the TaldavexSingleton scene object makes its GameContext.
+		/// </summary>
+		public static GameContext Context()
+		{
 			new GameObject("TaldavexSingleton").AddComponent<TaldavexSingleton>();
-			return TaldavexSingleton.Context.CurrentUser.Get();
+			return TaldavexSingleton.Context;
 		}
 
 		/// <summary>
