@@ -1,9 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using CoreEngine;
 using CoreEngine.Loader;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.CoreEngineLoader
@@ -11,22 +11,6 @@ namespace Game.Tests.CoreEngineLoader
 	[Collection("Engine")]
 	public class ImageLoaderTests
 	{
-		private class Callback : AbstractImageLoaderCallback
-		{
-			public readonly List<Texture2D> Loaded = new List<Texture2D>();
-			public readonly List<string> Errors = new List<string>();
-
-			public override void OnSuccess(string url, Texture2D texture)
-			{
-				Loaded.Add(texture);
-			}
-
-			public override void OnFailure(string url, string error)
-			{
-				Errors.Add(error);
-			}
-		}
-
 		public ImageLoaderTests()
 		{
 			TestEngine.Reset("ImageLoaderTests");
@@ -39,18 +23,18 @@ namespace Game.Tests.CoreEngineLoader
 			File.WriteAllBytes(file, new Texture2D(16, 4).EncodeToPNG());
 			var url = new Uri(file).AbsoluteUri;
 			var loader = new ImageLoader(new LruCache<ImageLoaderElement>());
-			var callback = new Callback();
+			var first = new GameObject("Avatar").AddComponent<RawImage>();
+			var second = new GameObject("Avatar").AddComponent<RawImage>();
 
-			loader.LoadAsync(url, callback);
-			Assert.True(EngineHost.RunUntil(() => callback.Loaded.Count == 1, 100));
+			loader.LoadAsync(url, new SimpleRawImageDownloadCallback(first));
+			Assert.True(EngineHost.RunUntil(() => first.texture != null, 100));
 			File.Delete(file);
-			loader.LoadAsync(url, callback);
-			Assert.True(EngineHost.RunUntil(() => callback.Loaded.Count == 2, 100));
+			loader.LoadAsync(url, new SimpleRawImageDownloadCallback(second));
+			Assert.True(EngineHost.RunUntil(() => second.texture != null, 100));
 
-			Assert.Equal(16, callback.Loaded[0].width);
-			Assert.Equal(4, callback.Loaded[0].height);
-			Assert.Same(callback.Loaded[0], callback.Loaded[1]);
-			Assert.Empty(callback.Errors);
+			Assert.Equal(16, first.texture.width);
+			Assert.Equal(4, first.texture.height);
+			Assert.Same(first.texture, second.texture);
 		}
 	}
 }

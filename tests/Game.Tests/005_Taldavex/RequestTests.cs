@@ -15,15 +15,6 @@ namespace Game.Tests.Part005
 	[Collection("Engine")]
 	public class RequestTests
 	{
-		class Profile : DataEntity
-		{
-			public Profile(string entityId, IDictionary<string, object> data = null) : base(entityId, data)
-			{
-			}
-
-			public Datum<long> Coins { get { return GetOrCreateCachedDatum(0, "Coins", () => 0L); } }
-		}
-
 		readonly GameContext mContext;
 
 		public RequestTests()
@@ -43,12 +34,12 @@ namespace Game.Tests.Part005
 		[Fact]
 		public void StoredEntityIsReadBack()
 		{
-			var profile = new Profile("usr_store");
+			var profile = new StorageTests.Profile("usr_store");
 			profile.Coins.Set(42L);
 
 			var saved = Await(Storage.SendTrySaveRequest(mContext, profile));
 			var read = Await(Storage.SendGetEntitiesRequest(mContext, new[] { "usr_store" }));
-			var back = DataEntity.Deserialize<Profile>("usr_store", (Dictionary<string, object>)read["usr_store"]);
+			var back = DataEntity.Deserialize<StorageTests.Profile>("usr_store", (Dictionary<string, object>)read["usr_store"]);
 
 			Assert.True(saved.Saved);
 			Assert.Equal(42L, back.Coins.Get());
