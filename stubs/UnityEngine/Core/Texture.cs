@@ -5,12 +5,7 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-	public enum TextureFormat
-	{
-		Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12, RGBA4444 = 13,
-		BGRA32 = 14, RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20, PVRTC_RGB2 = 30,
-		PVRTC_RGBA2 = 31, PVRTC_RGB4 = 32, PVRTC_RGBA4 = 33, ETC_RGB4 = 34, ATC_RGB4 = 35, ATC_RGBA8 = 36, ETC2_RGB = 45, ETC2_RGBA8 = 47
-	}
+	public enum TextureFormat { RGB24, RGBA32, ARGB32 }
 	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
 
