@@ -45,7 +45,7 @@ namespace Game.Tests
 				lock (sSaving)
 				{
 					sSaving.Remove(Environment.CurrentManagedThreadId);
-					if (change.CurrentValue != null)
+					if (change.CurrentValue != null && Thread.CurrentThread.IsThreadPoolThread)
 					{
 						sSaving.Add(Environment.CurrentManagedThreadId);
 					}
