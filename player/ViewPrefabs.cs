@@ -26,6 +26,14 @@ namespace Player
 					BootScenes.Set(menu, "mOSShareButton", BootScenes.Child(view, "OSShareButton"));
 				}
 			},
+			{ "GenericMessageView", view =>
+				{
+					Component popup = view.GetComponent("GenericMessageView");
+					BootScenes.Set(popup, "mPictureField", BootScenes.Child(view, "Picture").AddComponent<UnityEngine.UI.Image>());
+					BootScenes.Set(popup, "mTitleField", BootScenes.Child(view, "Title").AddComponent<UnityEngine.UI.Text>());
+					BootScenes.Set(popup, "mMessageField", BootScenes.Child(view, "Message").AddComponent<UnityEngine.UI.Text>());
+				}
+			},
 		};
 
 		readonly HashSet<Object> mFilled = new HashSet<Object>();

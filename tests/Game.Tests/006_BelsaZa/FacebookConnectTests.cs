@@ -9,8 +9,8 @@ using Xunit;
 namespace Game.Tests.Part006
 {
 	/// <summary>
-	/// Facebook connect from its popup model, with the Facebook sign-in answering that nobody
-	/// logged in.
+	/// Facebook connect from its popup model, built with the shipped social config, with the
+	/// Facebook sign-in answering that nobody logged in.
 	/// </summary>
 	[Collection("Engine")]
 	public class FacebookConnectTests
@@ -26,13 +26,8 @@ namespace Game.Tests.Part006
 			new GameObject("TaldavexSingleton").AddComponent<TaldavexSingleton>();
 			new GameObject("NavigationController").AddComponent<NavigationController>();
 			new GameObject("SocialController").AddComponent<SocialController>().m_IsFacebookEnabled = true;
-			var social = ScriptableObject.CreateInstance<SocialConfig>();
-			TestGame.SetField(social, "mFacebookConnectCashGain", 50);
-			for (int i = 0; i < 6; i++)
-			{
-				TestGame.SetField(social, "mTwBypassMinuteLenght" + i, 10 * (i + 1));
-			}
-			TestGame.StartSwrveScene(social, ScriptableObject.CreateInstance<HappyHoursConfig>(), ScriptableObject.CreateInstance<EnergyImageMapping>());
+			// The remote configs as the start ships them, the social config among them.
+			TestGame.StartSwrveScene(Player.BootScenes.AllConfigs().ToArray());
 			var user = TaldavexSingleton.Context.CurrentUser.Get();
 			int cashBefore = user.Cash.Get();
 

@@ -1,12 +1,19 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using BelsaZa;
+using CoreEngine.TimeTracker;
+using DarkTonic.MasterAudio;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Part006
 {
 	/// <summary>
 	/// The game's start as the player runs it: splash, PreInit, AppInit (boot bundles from the local
-	/// bundle folder), then the main menu with its view, on a fresh data root.
+	/// bundle folder), then the main menu with its view, on a fresh data root; then what the boot
+	/// scenes hold: the load-time tracker, the audio object, the local notifications, the error popup.
 	/// </summary>
 	[Collection("Engine")]
 	public class StartTests
@@ -14,18 +21,83 @@ namespace Game.Tests.Part006
 		public StartTests()
 		{
 			TestEngine.Reset("StartTests");
+			// A fresh device: nothing scheduled yet.
+			ELANManager.CancelAllNotifications();
 		}
 
 		[Fact]
-		public void StartReachesTheMainMenuAndWritesTheSave()
+		public void StartReachesTheMainMenuWithTheTrackerAudioAndNotificationsOfItsScenes()
 		{
 			Assert.True(Player.BootScenes.Run(1000));
 
 			Assert.Equal("MainMenu", Application.loadedLevelName);
-			Assert.True(BelsaZa.GUIManager.IsUITypeActive(typeof(BelsaZa.MainMenuView)));
+			Assert.True(GUIManager.IsUITypeActive(typeof(MainMenuView)));
 			string userId = TaldavexSingleton.Context.CurrentSettings.Get().CurrentUserId.Get();
 			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "usr_" + userId)));
 			Assert.True(FTUEUtils.IsFtueCompleted);
+
+			// The tracker is active with the app's version, and its first report goes out after 45 s.
+			TimeTrackerUtil.StartTracking("MainMenu");
+			TimeTrackerUtil.StopTracking("MainMenu");
+			var tag = (Dictionary<string, object>)Assert.Single((List<object>)MiniJSON.Json.Deserialize(TimeTracker.GetJsonReport()));
+			Assert.Equal("MainMenu", tag["Tag"]);
+			Assert.Equal(AppInfos.FullVersionNumber, tag["Version"]);
+			EngineHost.RunFrames((int)(46 / EngineHost.FrameDeltaTime));
+			Assert.Equal("[]", TimeTracker.GetJsonReport());
+
+			// The Sounds scene's audio object outlived the loads: the menu music pauses with the
+			// app's focus and comes back a second after it returns.
+			Assert.True(AudioSettingsManager.IsInitialized);
+			var music = PlaylistController.InstanceByName("PlaylistController_Main");
+			Assert.Equal("Menu_Music", music.PlaylistName);
+			EngineHost.SendApplicationFocus(false);
+			Assert.False(music.HasPlaylist);
+			EngineHost.SendApplicationFocus(true);
+			EngineHost.RunFrames((int)(1.5f / EngineHost.FrameDeltaTime));
+			Assert.Equal("Menu_Music", music.PlaylistName);
+
+			// Spent energy is announced when it is full again, until the options turn notifications off.
+			Assert.Empty(ELANManager.Scheduled);
+			ResourcesHelper.SpendResource(ResourceType.Energy, "HO_Kitchen", 1);
+			Assert.Single(ELANManager.Scheduled);
+			new OptionsModel().ToggleNotifications(false);
+			Assert.Empty(ELANManager.Scheduled);
+		}
+
+		[Fact]
+		public void AFailedDownloadOpensTheErrorPopupAndItsButtonClosesIt()
+		{
+			Assert.True(Player.BootScenes.Run(1000));
+
+			// The navigation's download watcher hears that a bundle failed, as its wait state reports it.
+			GameObject.Find("NavigationController").GetComponent<DownloadWatcher>().SendEvent("onDownloadFailed");
+			Assert.True(EngineHost.RunUntil(() => GUIManager.IsUITypeActive(typeof(GenericMessageView)), 100));
+			var popup = Object.FindObjectOfType<GenericMessageView>();
+			Assert.Equal(LocalizationManager.GetLocal("POPUP_ERROR_TITLE"), popup.Title);
+			Assert.Equal(LocalizationManager.GetLocal("POPUP_ERROR_LOADING"), popup.Message);
+
+			popup.OnCloseClicked();
+			Assert.True(EngineHost.RunUntil(() => !GUIManager.IsUITypeActive(typeof(GenericMessageView)), 100));
+			Assert.True(GUIManager.IsUITypeActive(typeof(MainMenuView)));
+		}
+
+		[Fact]
+		public void AStartOnAFrenchDeviceShowsTheFrenchSplashText()
+		{
+			Application.systemLanguage = SystemLanguage.French;
+			// LocalLoader reads the folder of the first data root of the process (the app's own never
+			// changes): the shipped locales go there too.
+			string folder = (string)typeof(LocalLoader).GetField("mLocalPath", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Directory.CreateDirectory(folder);
+			foreach (string file in Directory.GetFiles(Path.Combine(System.AppContext.BaseDirectory, "StreamingAssets", "Locales")))
+			{
+				File.Copy(file, Path.Combine(folder, Path.GetFileName(file)), true);
+			}
+
+			Assert.True(Player.BootScenes.Run(1000));
+
+			Assert.Equal("fr", LocalizationManager.CurrentLanguage);
+			Assert.Equal("Tous droits réservés.", GameObject.Find("LegalNotifA").GetComponent<Text>().text);
 		}
 	}
 }
