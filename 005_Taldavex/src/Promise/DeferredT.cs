@@ -9,8 +9,8 @@ namespace Taldavex.Promise
 {
     /// <summary>
     /// A promise settled by hand with Resolve, Reject or Complete, from any thread. Callbacks run
-    /// when the promise is stepped (MoveNext) after it settled, or at once when added to a settled
-    /// promise, so with a context they run on the thread that steps it. A promise made by a chain
+    /// only when the promise is stepped (MoveNext) after it settled, even those added once it
+    /// settled, so with a context they run on the thread that steps it. A promise made by a chain
     /// method steps the promise it waits on, so stepping the end of a chain drives all of it.
     /// </summary>
     public class Deferred<T> : IPromise<T>
@@ -166,17 +166,8 @@ namespace Taldavex.Promise
 
         private void AddCallback(Action<Exceptional<T>> callback)
         {
-            Exceptional<T> result;
             lock (Lock)
-            {
-                result = mResult;
-                if (result == null)
-                {
-                    mCallbacks.Add(callback);
-                    return;
-                }
-            }
-            callback(result);
+                mCallbacks.Add(callback);
         }
 
         private Deferred<U> Chain<U>(string name, StackFrame trace)

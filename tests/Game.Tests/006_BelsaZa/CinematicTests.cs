@@ -84,6 +84,7 @@ namespace Game.Tests.Part006
 				Assert.False(scene.Player.gameObject.activeSelf);
 				Assert.Equal("Dialog_After_Intro", NavigationController.CurrentTaskData.TaskName);
 				Assert.True(ArticyWrapper.IsFragmentCompleted(cinematic.Cinematic));
+				Assert.True(EngineHost.RunUntil(() => events.Count == 2, 60));
 				Assert.Equal(new[] { "OnCheckForDownload", "OnCheckForDownload" }, events);
 			}
 			finally

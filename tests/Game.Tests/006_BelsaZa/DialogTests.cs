@@ -91,6 +91,7 @@ namespace Game.Tests.Part006
 				NavigationController.SetupQueuedTasks(tasks);
 				Assert.True(NavigationController.LoadNextQueuedScene());
 				var first = Assert.IsType<DialogData>(NavigationController.CurrentTaskData);
+				Assert.True(EngineHost.RunUntil(() => events.Count == 1, 60));
 				Assert.Equal(new[] { "OnCheckForDownload" }, events);
 
 				// The navigation graph (scene data) loads the scene the task names.
@@ -109,6 +110,7 @@ namespace Game.Tests.Part006
 				Assert.True(EngineHost.RunUntil(() => NavigationController.CurrentTaskData != first, 60));
 				Assert.Equal("Dialog_Next", NavigationController.CurrentTaskData.TaskName);
 				Assert.True(ArticyWrapper.IsFragmentCompleted(first.Dialog));
+				Assert.True(EngineHost.RunUntil(() => events.Count == 2, 60));
 				Assert.Equal(new[] { "OnCheckForDownload", "OnCheckForDownload" }, events);
 				Assert.False(scene.NextButton.interactable);
 			}

@@ -105,6 +105,7 @@ namespace Game.Tests.Part006
 				score.OnCloseClicked();
 				Assert.Equal("Dialog_After", NavigationController.CurrentTaskData.TaskName);
 				Assert.True(ArticyWrapper.IsFragmentCompleted(task.Minigame));
+				Assert.True(EngineHost.RunUntil(() => navigationEvents.Count == 2, 60));
 				Assert.Equal(new[] { "OnCheckForDownload", "OnCheckForDownload" }, navigationEvents);
 			}
 			finally
