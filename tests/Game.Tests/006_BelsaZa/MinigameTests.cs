@@ -135,9 +135,9 @@ namespace Game.Tests.Part006
 		/// The prefabs of the case and GUI bundles this level uses, with their serialized values,
 		/// served by name as the bundle loader serves them.
 		/// </summary>
-		sealed class Prefabs : IAssetLoaderHandler
+		internal sealed class Prefabs : IAssetLoaderHandler
 		{
-			readonly Dictionary<string, UnityEngine.Object> mAssets = new Dictionary<string, UnityEngine.Object>();
+			internal readonly Dictionary<string, UnityEngine.Object> mAssets = new Dictionary<string, UnityEngine.Object>();
 			readonly GameObject mHolder = new GameObject("Prefabs");
 
 			public Prefabs()
@@ -188,7 +188,7 @@ namespace Game.Tests.Part006
 				public override int Priority { get; set; }
 			}
 
-			GameObject Prefab(string name)
+			public GameObject Prefab(string name)
 			{
 				var prefab = Child(mHolder, name);
 				mAssets[name] = prefab;
