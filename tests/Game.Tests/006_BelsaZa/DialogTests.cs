@@ -4,6 +4,7 @@ using System.IO;
 using Access;
 using ArticyEngine;
 using ArticyEngine.Structures;
+using BelsaZa;
 using CoreEngine.BundleManager;
 using Dialog;
 using Game.Tests.CoreEngine;
@@ -120,6 +121,128 @@ namespace Game.Tests.Part006
 			}
 		}
 
+		[Fact]
+		public void AKillDialogRunsItsLinesThenTheStabThenItsScoreScreen()
+		{
+			// The story: the killer and the victim, the kill dialog (a line, then the kill), the
+			// object the kill leaves as its clue.
+			Add(1, 0, "Chr_Rita").Properties["CharacterName"] = "Rita";
+			Add(2, 0, "Chr_Deb").Properties["CharacterName"] = "Deb";
+			Add(5, 0, "Place_Station").Name = "Police_Station";
+			Add(6, 0, "Obj_Rope");
+			var dialog = Add(10, KillDialog.TemplateId, "Kill_Station", Access.Interop.Native.Reference.EmptyId, 11);
+			dialog.Properties["FragmentName"] = "PD_Rope_Kill";
+			dialog.Properties["Backgrounds"] = new uint[] { 5 };
+			dialog.Properties["TodoReference"] = 6u;
+			Add(11, BaseDialogue.TemplateId, "Dlg_Next").Properties["FragmentName"] = "Dialog_Next";
+			AddLine(101, "Line_Rita_1", 1, 2, 102);
+			var kill = Add(102, KillAnimDialogueFragment.TemplateId, "Kill_Rope", 10);
+			kill.Properties["Speaker"] = 1u;
+			kill.Properties["Listeners"] = new[] { 2u };
+
+			var economy = ScriptableObject.CreateInstance<EconomyConfig>();
+			SetField(economy, "mMinigameEnergyMaxReward", 12);
+			var user = TestGame.Start(economy);
+			// A player past the first tutorials, who gets no stab tutorial.
+			FTUEUtils.FTUEData.FTUECompleted.Set(true);
+			var energy = user.Energy.Get();
+			var prefabs = new MinigameTests.Prefabs();
+			prefabs.mAssets["vg_rope"] = new Texture2D(8, 8);
+			// The score screen's title, which a kill's reward replaces.
+			var title = Child(Child((GameObject)prefabs.mAssets["ScoreScreen_MinigameView"], "Bande Titre"), "Title");
+			title.AddComponent<Localizer>();
+			title.AddComponent<Text>();
+			AddStabLevel(prefabs);
+			AssetLoader.RegisterAssetLoaderHandler(prefabs);
+			try
+			{
+				var navigation = new GameObject("NavigationController").AddComponent<NavigationController>();
+				SetField(navigation, "mPlayMakerFSM", navigation.gameObject.AddComponent<PlayMakerFSM>());
+				new GameObject("LanguageManager").AddComponent<LanguageManager>();
+				new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
+				BundleJobTests.StartBundleScene();
+				new GameObject("Loader").AddComponent<DownlodAssetLoader>();
+				var downloaded = false;
+				DownloadManager.FetchAssetBundle(Case + "_Core", d => downloaded = true);
+				Assert.True(EngineHost.RunUntil(() => downloaded, 300));
+				NavigationController.CurrentCase = Case;
+				ArticyWrapper.SetupRepository(Case, true);
+				LocalizationManager.LoadLocalesForCase(Case);
+				var tasks = GameData.Instance.GetAllTaskData();
+				tasks.Reverse();
+				NavigationController.SetupQueuedTasks(tasks);
+				Assert.True(NavigationController.LoadNextQueuedScene());
+				var task = Assert.IsType<KillDialogData>(NavigationController.CurrentTaskData);
+
+				// The dialog scene also holds the minigame's controller, which loads the dialog's level.
+				DialogScene scene = null;
+				EngineHost.RegisterScene("DialogScene", () => { scene = new DialogScene(); MinigameTests.BuildScene(); });
+				Scenes.DialogScene.LoadLevel().Done();
+				Assert.True(EngineHost.RunUntil(() => scene != null, 20));
+				var stab = Assert.IsType<Minigames.KillStab.KillStabMinigame>(Minigames.Internal.BaseMinigame.Instance);
+
+				scene.ShowsThenTap(scene.Left, "Rita Bennett", "Where were you last night?");
+
+				// The kill line starts the stab: its panel and countdown open; the countdown's
+				// animation closes it (the engine's part), and the cursor runs.
+				Assert.True(EngineHost.RunUntil(() => GUIManager.IsUITypeActive(typeof(WhiteCountdownView)), 100));
+				UnityEngine.Object.FindObjectOfType<WhiteCountdownView>().CloseGui();
+				Assert.True(EngineHost.RunUntil(() => stab.MiniGame.mFields[0].Selected, 200));
+				// The player taps while the cursor is on the zone.
+				stab.MiniGame.ClickAction();
+
+				// The stab's end moves the dialog past its last line: the minigame pays out its
+				// reward and shows its score screen, with the kill's clue.
+				Assert.True(EngineHost.RunUntil(() => GUIManager.IsUITypeActive(typeof(ScoreScreen_MinigameView)), 200));
+				Assert.Equal(energy + 12, user.Energy.Get());
+				var score = UnityEngine.Object.FindObjectOfType<ScoreScreen_MinigameView>();
+				Assert.Same(prefabs.Load<Texture2D>("vg_rope"), score.ClueSprite.texture);
+				Assert.Equal(LocalizationManager.GetLocal("KILL_KNIFE_MAIN_TITLE"), score.transform.FindChild("Bande Titre").FindChild("Title").GetComponent<Text>().text);
+				Assert.True(ArticyWrapper.IsFragmentCompleted(task.Kill));
+			}
+			finally
+			{
+				AssetLoader.UnregisterAssetLoaderHandler(prefabs);
+			}
+		}
+
+		/// <summary>
+		/// The kill dialog's level from the case bundle: a stab bar with one zone mid-way and its
+		/// cursor, and the level data.
+		/// </summary>
+		static void AddStabLevel(MinigameTests.Prefabs prefabs)
+		{
+			var level = prefabs.Prefab("PD_Rope_Kill");
+			level.AddComponent<Canvas>();
+			var game = Child(level, "Game");
+			var minigame = game.AddComponent<Minigames.KillStab.KillStabMinigame>();
+			var bar = Child(game, "Bar").AddComponent<KillingBar>();
+			((RectTransform)bar.transform).sizeDelta = new Vector2(100f, 600f);
+			bar.mFields = new List<KillingField>();
+			bar.mAnimator = bar.gameObject.AddComponent<Animator>();
+			SetField(bar, "mParticleSystem", bar.gameObject.AddComponent<ParticleSystem>());
+			var cursor = Child(bar.gameObject, "Cursor").AddComponent<KillingCursor>();
+			SetField(cursor, "mImage", cursor.gameObject.AddComponent<Image>());
+			SetField(cursor, "mKillingBar", bar);
+			SetField(bar, "mCursor", cursor);
+			SetField(minigame, "mCursor", cursor);
+			SetField(minigame, "mParentForFields", Child(bar.gameObject, "Fields"));
+			var field = prefabs.Prefab("KillingField").AddComponent<NormalKillingField>();
+			SetField(field, "mImage", field.gameObject.AddComponent<Image>());
+			SetField(minigame, "mFieldPrefab", field.gameObject);
+			var instance = level.AddComponent<Minigames.KillStab.KillStabInstance>();
+			SetField(instance, "mMinigame", game);
+			SetField(instance, "mRLD", new Minigames.KillStab.KillStabMinigame.RLD
+			{
+				mUID = "Minigame.KillStab.Easy",
+				mAmountOfKillingZone = 1,
+				mSizeOfKillingZone = 20f,
+				mCursorSpeed = 50,
+				mFieldsPosition = new[] { 50 },
+				mStepLengthInSeconds = 100f,
+			});
+		}
+
 		/// <summary>
 		/// The objects of the dialog scene with their serialized values: the controller, the
 		/// settings, the fade, the two state machines and a character on each side.
@@ -153,8 +276,8 @@ namespace Game.Tests.Part006
 
 				var machine = Child(root, "DialogStateMachine").AddComponent<DialogStateMachine>();
 				SetField(machine, "startingState", DialogStates.Invalid);
-				machine.states = new List<DialogStates> { DialogStates.Base };
-				machine.statesValues = new List<DialogState> { Child(machine.gameObject, "Base").AddComponent<BaseDialogState>() };
+				machine.states = new List<DialogStates> { DialogStates.Base, DialogStates.Kill };
+				machine.statesValues = new List<DialogState> { Child(machine.gameObject, "Base").AddComponent<BaseDialogState>(), Child(machine.gameObject, "Kill").AddComponent<KillDialogState>() };
 				machine.OnAfterDeserialize();
 				SetField(machine, "mBackgroundCamera", Child(root, "BackgroundCamera").AddComponent<Camera>());
 				var background = Child(root, "Background").AddComponent<MeshRenderer>();

@@ -118,7 +118,7 @@ namespace Game.Tests.Part006
 		/// <summary>
 		/// The objects of the minigame scene: its controller with the containers of its screens.
 		/// </summary>
-		static MinigameSceneController BuildScene()
+		internal static MinigameSceneController BuildScene()
 		{
 			var root = new GameObject("MinigameScene");
 			root.SetActive(false);
