@@ -58,7 +58,7 @@ namespace Game.Tests.Part006
 
 				Assert.True(EngineHost.RunUntil(() => GUIManager.IsUITypeActive(typeof(TutorialHaloView)), 30));
 				Assert.True(FocusHaloController.IsActive);
-				// Once the halo's fade has played, the third booster pulses, the only target of input.
+				// Once the halo's fade has played, the booster it gave (the third) pulses.
 				var booster = controller.SceneView.TacticalBoosterView.GetTacticalBoosterButton(2);
 				Assert.True(EngineHost.RunUntil(() => booster.GetComponent<Animator>().GetBool("Focus"), 60));
 				Assert.False(FTUEUtils.FTUEData.TacticalBoosterLearned.Get());
