@@ -107,6 +107,7 @@ namespace Game.Tests.Part006
 				score.OnCloseClicked();
 				Assert.Equal("Dialog_After", NavigationController.CurrentTaskData.TaskName);
 				Assert.True(ArticyWrapper.IsFragmentCompleted(task.Minigame));
+				Assert.True(EngineHost.RunUntil(() => navigationEvents.Count == 2, 60));
 				Assert.Equal(new[] { "OnCheckForDownload", "OnCheckForDownload" }, navigationEvents);
 			}
 			finally
@@ -119,7 +120,7 @@ namespace Game.Tests.Part006
 		/// <summary>
 		/// The objects of the minigame scene: its controller with the containers of its screens.
 		/// </summary>
-		static MinigameSceneController BuildScene()
+		internal static MinigameSceneController BuildScene()
 		{
 			var root = new GameObject("MinigameScene");
 			root.SetActive(false);
@@ -136,9 +137,9 @@ namespace Game.Tests.Part006
 		/// The prefabs of the case and GUI bundles this level uses, with their serialized values,
 		/// served by name as the bundle loader serves them.
 		/// </summary>
-		sealed class Prefabs : IAssetLoaderHandler
+		internal sealed class Prefabs : IAssetLoaderHandler
 		{
-			readonly Dictionary<string, UnityEngine.Object> mAssets = new Dictionary<string, UnityEngine.Object>();
+			internal readonly Dictionary<string, UnityEngine.Object> mAssets = new Dictionary<string, UnityEngine.Object>();
 			readonly GameObject mHolder = new GameObject("Prefabs");
 
 			public Prefabs()
@@ -189,7 +190,7 @@ namespace Game.Tests.Part006
 				public override int Priority { get; set; }
 			}
 
-			GameObject Prefab(string name)
+			public GameObject Prefab(string name)
 			{
 				var prefab = Child(mHolder, name);
 				mAssets[name] = prefab;
