@@ -58,6 +58,7 @@ public static class TaldavexSaveExtensions
 		{
 			data.ConsecutivePlayedDays.Value = 1;
         }
+        WorldMapController.ShouldShowDailyReward |= diffDate > 0;
         // This compares against the device clock, not the synced clock used for the streak, so the
         // two counters can disagree near midnight.
         if (lastDT.Date != DateTime.Today.Date)

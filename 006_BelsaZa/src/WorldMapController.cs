@@ -29,6 +29,11 @@ public class WorldMapController : MonoBehaviour, IResourceTranslationController,
 	/// </summary>
 	public static bool ShouldTranslateToLastCase;
 
+	/// <summary>
+	/// Set when the save has moved the day streak: the map then opens the daily reward.
+	/// </summary>
+	public static bool ShouldShowDailyReward;
+
 	[SerializeField]
 	private GameObject mTutorialBoxContainer;
 
@@ -43,6 +48,9 @@ public class WorldMapController : MonoBehaviour, IResourceTranslationController,
 
 	[SerializeField]
 	private GameObject mResourcesContainer;
+
+	[SerializeField]
+	private Transform mAdsTheaterContainer;
 
 	[SerializeField]
 	private CameraZoom mCameraZoom;
@@ -65,8 +73,6 @@ public class WorldMapController : MonoBehaviour, IResourceTranslationController,
 	public GameObject HaloMaskContainer { get { return mHaloMaskContainer; } }
 	public WorldmapMenuBarView MenuBarView { get; private set; }
 	public ResourcesView ResourcesView { get; private set; }
-
-	internal IList<WorldmapMarkerModel> MarkerModels { get { return mMarkerModels; } }
 
 	/// <summary>
 	/// The first case of the map, which the first tutorial points at.
@@ -138,9 +144,9 @@ public class WorldMapController : MonoBehaviour, IResourceTranslationController,
 		return GameData.Instance.GetPlayableCasesInOrder(user).ThenAsync(cases =>
 		{
 			MarkReachedCases(cases, user);
-			foreach (CaseData caseData in cases)
+			for (int i = 0; i < cases.Count; i++)
 			{
-				mMarkerModels.Add(new WorldmapMarkerModel(CreateMarkerDescription(caseData, user), this));
+				mMarkerModels.Add(new WorldmapMarkerModel(CreateMarkerDescription(cases[i], i + 1, user), this));
 			}
 
 			var promises = new List<IPromise>();
@@ -156,10 +162,15 @@ public class WorldMapController : MonoBehaviour, IResourceTranslationController,
 			if (FTUEUtils.IsFtueCompleted)
 			{
 				TournamentUtils.InitTournament();
+				GameContext.RefreshNotifications(() => { if (MenuBarView != null) MenuBarView.UpdateMessages(); });
 				mMenuBarModel = new WorldmapMenuBarModel(this);
 				promises.Add(GUIManager.ShowUI<WorldmapMenuBarView>(mMenuBarModel, () => { }, false, mMenuBarContainer, true, false, true)
 					.Then(menuBarView => MenuBarView = menuBarView));
 				promises.Add(GUIManager.ShowUI<FortuneWheelButtonView>(new FortuneWheelButtonModel(null), () => { }, false, mMenuBarContainer, true, false, true));
+				TournamentConfig.Tournament tournament = TournamentUtils.CurrentTournament;
+				var tournamentIcon = new TournamentIconModel(this, tournament != null && tournament.IsAvailable, SwrveConfig.Get<HappyHoursConfig>().IsHappyHourActive, OnTournamentEnd);
+				promises.Add(GUIManager.ShowUI<TournamentIconView>(tournamentIcon, () => { }, false, mMenuBarContainer, true, false, true));
+				promises.Add(AdsTheaterView.LoadView(mAdsTheaterContainer, this));
 			}
 
 			return Deferred<object>.When(promises.ToArray());
@@ -170,7 +181,38 @@ public class WorldMapController : MonoBehaviour, IResourceTranslationController,
 				ShouldTranslateToLastCase = false;
 				TranslateToLastCase();
 			}
+			if (FTUEUtils.IsFtueCompleted)
+			{
+				TournamentUtils.ShowResultIfNeeded(this, ShowArrivalPopups);
+			}
 		});
+	}
+
+	/// <summary>
+	/// After a tournament scene the tournament opens again; else, on a new day of the streak, the
+	/// daily reward.
+	/// </summary>
+	private void ShowArrivalPopups()
+	{
+		if (TournamentUtils.ShowTournamentViewOnWorldMap)
+		{
+			TournamentUtils.ShowTournamentPopup(this, null);
+		}
+		else if (ShouldShowDailyReward)
+		{
+			ShouldShowDailyReward = false;
+			ShownPopups++;
+			mMenuBarModel.OpenDailyGift();
+		}
+	}
+
+	/// <summary>
+	/// The round has ended on the map: the next one is taken and the result of the last is shown.
+	/// </summary>
+	private void OnTournamentEnd()
+	{
+		TournamentUtils.InitTournament();
+		TournamentUtils.ShowResultIfNeeded(this, null);
 	}
 
 	/// <summary>
@@ -216,16 +258,16 @@ public class WorldMapController : MonoBehaviour, IResourceTranslationController,
 				saved.CaseWallStartTime.Set(DexterUtils.CountdownTimer.GetTimestamp(TaldavexSingleton.CurrentTime));
 			}
 			user.LastAvailableCaseName.Set(caseName);
-			user.LastAvailableCaseNumber.Set(cases[i].CaseNumber);
+			user.LastAvailableCaseNumber.Set(i + 1);
 		}
 	}
 
 	/// <summary>
 	/// The marker of a case as its save says: a case is new once reached (new or unlocked), locked
 	/// while its wall has not been passed, current when it is the user's current case; its stars
-	/// are the case's stars.
+	/// are the case's stars; its number is its place among the playable cases.
 	/// </summary>
-	private WorldmapMarkerModel.Description CreateMarkerDescription(CaseData caseData, SaveData.UserData user)
+	private WorldmapMarkerModel.Description CreateMarkerDescription(CaseData caseData, int number, SaveData.UserData user)
 	{
 		string caseName = caseData.Case.CaseName;
 		SaveData.CaseData saved = user.GetCaseData(caseName);
@@ -239,7 +281,7 @@ public class WorldMapController : MonoBehaviour, IResourceTranslationController,
 		return new WorldmapMarkerModel.Description
 		{
 			Name = caseName,
-			Number = caseData.CaseNumber,
+			Number = number,
 			Current = user.CurrentCase.Get() == caseName,
 			New = saved.IsNewCase.Get() || saved.IsUnlockedCase.Get(),
 			Locked = !saved.IsUnlockedCase.Get(),

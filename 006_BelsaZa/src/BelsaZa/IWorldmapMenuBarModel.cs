@@ -47,6 +47,20 @@ namespace BelsaZa
 		/// </summary>
 		bool mWorldMapMenuBarLock = false;
 
+		/// <summary>
+		/// The daily reward popup, shown while the map stands still.
+		/// </summary>
+		public void OpenDailyGift()
+		{
+			mController.LockBackgroundMovement();
+			GUIManager.ShowUI<DailyRewardPopupView>(new DailyRewardPopupModel(mController), DailyGiftEnd, true).Done();
+		}
+
+		public void DailyGiftEnd()
+		{
+			mController.UnlockBackgroundMovement();
+		}
+
 		public void OnOptionsClicked()
 		{
 			if (mWorldMapMenuBarLock)

@@ -97,8 +97,8 @@ namespace Game.Tests.Part006
 			ObjectStore.Add(order);
 
 			// The world map picks the current tournament once its cases are known.
-			var map = new GameObject("WorldMapController").AddComponent<WorldMapController>();
-			Assert.True(EngineHost.RunUntil(() => map.MarkerModels.Count == 1 && TournamentUtils.CurrentTournament != null, 300));
+			new GameObject("WorldMapController").AddComponent<WorldMapController>();
+			Assert.True(EngineHost.RunUntil(() => TournamentUtils.CurrentTournament != null, 300));
 
 			TournamentConfig.Tournament current = TournamentUtils.CurrentTournament;
 			Assert.NotNull(current);

@@ -90,22 +90,22 @@ namespace Game.Tests.Part006
 		}
 
 		/// <summary>
-		/// Downloads a GUI bundle holding one view's prefab, as the start does, and returns that
-		/// prefab.
+		/// Downloads a GUI bundle holding the views' prefabs, as the start does, and returns the
+		/// first one.
 		/// </summary>
-		internal static GameObject LoadGuiBundle(string view)
+		internal static GameObject LoadGuiBundle(params string[] views)
 		{
 			var path = Path.Combine(Application.persistentDataPath, "server");
 			Directory.CreateDirectory(Path.Combine(path, "Common"));
 			File.WriteAllText(Path.Combine(path, "BMConfiger.json"), "{\"bundleSuffix\":\"unity3d\",\"downloadThreadsCount\":1,\"downloadRetryTime\":1}");
 			File.WriteAllText(Path.Combine(path, "BundleData.json"), "{\"CommonGUI\":{\"size\":10,\"version\":{\"maj\":1,\"min\":0,\"rev\":0},\"resourceType\":\"Common\"}}");
-			File.WriteAllText(Path.Combine(path, "Common", "CommonGUI.unity3d"), view + "\n");
+			File.WriteAllText(Path.Combine(path, "Common", "CommonGUI.unity3d"), string.Join("\n", views) + "\n");
 			BundleJobTests.StartBundleScene();
 			new GameObject("Loader").AddComponent<DownlodAssetLoader>();
 			var downloaded = false;
 			DownloadManager.FetchAssetBundle("CommonGUI", d => downloaded = true);
 			Assert.True(EngineHost.RunUntil(() => downloaded, 300));
-			return AssetLoader.LoadAsset<GameObject>(view);
+			return AssetLoader.LoadAsset<GameObject>(views[0]);
 		}
 
 		/// <summary>
