@@ -43,7 +43,7 @@ namespace Game.Tests.Part006
 			NavigationController.CurrentCase = "Case_A";
 			NavigationController.CurrentTaskData = new HiddenObjectSceneData(new BaseHiddenObjectScene(new Reference(1)));
 			string board = NavigationController.CurrentTaskData.TaskName.ToLower();
-			string me = ConnectFacebook();
+			string me = ConnectFacebook(mRun);
 			GameContext ctx = TaldavexSingleton.Context;
 
 			// The friends' games send their highscores.
@@ -85,7 +85,7 @@ namespace Game.Tests.Part006
 			});
 			TestGame.Start(global, config, ScriptableObject.CreateInstance<NotificationTypeConfig>());
 			new GameObject("NavigationController").AddComponent<NavigationController>();
-			string me = ConnectFacebook();
+			string me = ConnectFacebook(mRun);
 			FTUEUtils.SkipFTUE();
 			FTUEUtils.FTUEData.ResourceCashLearned.Set(true);
 			// A story of one case for the world map.
@@ -98,7 +98,7 @@ namespace Game.Tests.Part006
 
 			// The world map picks the current tournament once its cases are known.
 			new GameObject("WorldMapController").AddComponent<WorldMapController>();
-			Assert.True(EngineHost.RunUntil(() => TournamentUtils.CurrentTournament != null, 300));
+			Assert.True(EngineHost.RunUntil(() => TournamentUtils.CurrentTournament != null && TournamentUtils.CurrentTournament.mTournamentName == "Park" + mRun, 300));
 
 			TournamentConfig.Tournament current = TournamentUtils.CurrentTournament;
 			Assert.NotNull(current);
@@ -110,7 +110,7 @@ namespace Game.Tests.Part006
 			// A friend's game posts to the same tournament, then the player's run ends.
 			Wait(Taldavex.Requests.Social.ChallengeFriend.SendHighscoreRequest(TaldavexSingleton.Context, "bob" + mRun, new[] { me }, 15000, current.LeaderboardName));
 			TournamentUtils.UpdateScore(current.mTournamentName, 12000);
-			EngineHost.RunFrames(30);
+			EngineHost.RunFrames(300);
 
 			BelsaZa.LeaderboardEntry[] entries = null;
 			current.Leaderboard(result => entries = result);
@@ -127,7 +127,7 @@ namespace Game.Tests.Part006
 		/// The player becomes a Facebook user, with the profile and friends a Facebook log-in gives
 		/// (the sign-in stand-in logs nobody in, so the test hands them over); returns the user ID.
 		/// </summary>
-		string ConnectFacebook()
+		internal static string ConnectFacebook(string mRun)
 		{
 			var social = new GameObject("SocialController").AddComponent<SocialController>();
 			social.m_IsFacebookEnabled = true;
@@ -145,7 +145,7 @@ namespace Game.Tests.Part006
 			return me;
 		}
 
-		static void Wait(IPromise promise)
+		internal static void Wait(IPromise promise)
 		{
 			bool settled = false;
 			promise.Then(() => { settled = true; }).Catch(ex => { settled = true; }).Done();

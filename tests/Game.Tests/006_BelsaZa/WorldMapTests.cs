@@ -15,7 +15,9 @@ namespace Game.Tests.Part006
 	/// <summary>
 	/// The world map: the story gives the cases in order, the save says which are reached (new),
 	/// which have their wall passed (unlocked) and how many stars each holds; WorldMapController
-	/// gives each case's marker that state.
+	/// gives each case's marker that state. Arriving on the map, the player gets the server's
+	/// notifications in the mailbox, a finished tournament round's result and, on a new day of the
+	/// streak, the daily reward.
 	/// </summary>
 	[Collection("Engine")]
 	public class WorldMapTests : IDisposable
@@ -38,20 +40,27 @@ namespace Game.Tests.Part006
 		/// <summary>
 		/// The remote configs the map's views read, their defaults unless given.
 		/// </summary>
-		internal static SaveData.UserData Start(params SwrveConfig[] configs)
+		static SaveData.UserData Start(params SwrveConfig[] configs)
 		{
+			var tournaments = ScriptableObject.CreateInstance<TournamentGlobalConfig>();
+			TestGame.SetField(tournaments, "mAutonomyBeginningStr", DateTime.UtcNow.AddDays(-10).ToString("d-M-yyyy"));
+			var loop = ScriptableObject.CreateInstance<TournamentConfig>();
+			TestGame.SetField(loop, "mTournaments", new System.Collections.Generic.List<TournamentConfig.Tournament> { new TournamentConfig.Tournament { mUID = "A", mOrderInLoop = 1, mTournamentName = "Park" } });
 			var all = configs.ToList();
-			foreach (Type type in new[] { typeof(XpLevelConfig), typeof(InvestigationConfig) })
+			foreach (SwrveConfig config in new SwrveConfig[] { tournaments, loop }.Concat(new[] { typeof(XpLevelConfig), typeof(BoostEnergyBarConfig), typeof(VideoAdsConfig), typeof(ToggleConfig), typeof(StarterPackBundlePackConfig), typeof(MailboxAdsConfig), typeof(FeedDataConfig), typeof(FriendReferralConfig), typeof(FortuneWheelConfig), typeof(NotificationTypeConfig), typeof(InvestigationConfig) }.Select(type => (SwrveConfig)ScriptableObject.CreateInstance(type))))
 			{
-				if (!all.Any(config => config.GetType() == type))
+				if (!all.Any(given => given.GetType() == config.GetType()))
 				{
-					all.Add((SwrveConfig)ScriptableObject.CreateInstance(type));
+					all.Add(config);
 				}
 			}
+			// A fresh process: nothing pending for the map from other tests.
+			TournamentUtils.ShowTournamentViewOnWorldMap = false;
+			WorldMapController.ShouldShowDailyReward = false;
 			return TestGame.Start(all.ToArray());
 		}
 
-		internal static void AddStory(uint id, ushort template, string property, string value)
+		static void AddStory(uint id, ushort template, string property, string value)
 		{
 			var data = new ObjectData { ObjectId = id, PrototypeId = template, TechnicalName = "Obj" + id };
 			data.Properties[property] = value;
@@ -59,12 +68,11 @@ namespace Game.Tests.Part006
 		}
 
 		/// <summary>
-		/// The world map scene: its prefabs hold an object for each field their views name, and the
-		/// map holds its containers. Returns the map once its views are up.
+		/// The world map scene's views: their prefabs hold an object for each field the views name.
 		/// </summary>
-		internal static WorldMapController StartMap()
+		static void LoadMapViews()
 		{
-			ScoreScreenTests.LoadGuiBundle(MapViews);
+			ScoreScreenTests.LoadGuiBundle(MapViews.Append("ResourceTranslator").ToArray());
 			foreach (string view in MapViews)
 			{
 				var prefab = AssetLoader.LoadAsset<GameObject>(view);
@@ -77,9 +85,26 @@ namespace Game.Tests.Part006
 				icon.AddComponent<Animation>();
 			}
 			AssetLoader.LoadAsset<GameObject>("WorldmapMarkerView").GetComponent<WorldmapMarkerView>().MarkerNode.AddComponent<ActionAnimEnd>().gameObject.AddComponent<Animation>();
-			AssetLoader.LoadAsset<GameObject>("ResourcesView").AddComponent<BoostEnergyBar>();
-
+			var resources = AssetLoader.LoadAsset<GameObject>("ResourcesView");
+			resources.AddComponent<BoostEnergyBar>();
+			foreach (var bar in resources.GetComponentsInChildren<ProgressBar>(true))
+			{
+				bar.gameObject.AddComponent<Animation>();
+			}
+			TestGame.SetField(AssetLoader.LoadAsset<GameObject>("AdsTheaterView").GetComponent<AdsTheaterView>(), "mMaterial", new Material((Shader)null));
+			// The resource flight's prefab, its flying icon included.
+			var translator = AssetLoader.LoadAsset<GameObject>("ResourceTranslator").AddComponent<ResourceTranslationFXGenerator>();
+			FillPrefab(translator, translator.gameObject, 0);
+			var flight = ((GameObject)typeof(ResourceTranslationFXGenerator).GetField("mTranslatorGeneric", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(translator)).AddComponent<ResourceTranslationFX>();
+			FillPrefab(flight, flight.gameObject, 0);
 			new GameObject("NavigationController").AddComponent<NavigationController>();
+		}
+
+		/// <summary>
+		/// The world map with its containers; returns once its views are up.
+		/// </summary>
+		static WorldMapController StartMap()
+		{
 			var map = new GameObject("WorldMapController").AddComponent<WorldMapController>();
 			foreach (string container in new[] { "mMarkersContainer", "mMenuBarContainer", "mResourcesContainer" })
 			{
@@ -107,7 +132,11 @@ namespace Game.Tests.Part006
 					{
 						continue;
 					}
-					if (fieldType.IsArray)
+					if (fieldType == typeof(Sprite))
+					{
+						field.SetValue(owner, Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero));
+					}
+					else if (fieldType.IsArray)
 					{
 						field.SetValue(owner, Array.CreateInstance(fieldType.GetElementType(), 0));
 					}
@@ -147,6 +176,7 @@ namespace Game.Tests.Part006
 			user.GetCaseData("Case_B").IsNewCase.Set(true);
 			user.CurrentCase.Set("Case_B");
 
+			LoadMapViews();
 			StartMap();
 			var markers = UnityEngine.Object.FindObjectsOfType<WorldmapMarkerView>().Select(view => view.Model).ToDictionary(marker => marker.Name);
 			Assert.Equal(3, markers.Count);
@@ -162,6 +192,140 @@ namespace Game.Tests.Part006
 			Assert.False(markers["Case_C"].New);
 			Assert.True(markers["Case_C"].Locked);
 			Assert.Equal(new[] { 1, 2, 3 }, new[] { "Case_A", "Case_B", "Case_C" }.Select(name => markers[name].Number).ToArray());
+		}
+
+		[Fact]
+		public void OnANewDayTheDailyRewardOfTheStreakDayIsGivenOnce()
+		{
+			var rewards = ScriptableObject.CreateInstance<DailyRewardConfig>();
+			var days = new System.Collections.Generic.List<DailyRewardConfig.DailyRewardData>();
+			foreach (int quantity in new[] { 10, 20, 30, 40, 50 })
+			{
+				var day = new DailyRewardConfig.DailyRewardData();
+				TestGame.SetField(day, "mRewardType", "Cash");
+				TestGame.SetField(day, "mRewardImageName", "tinyCash");
+				TestGame.SetField(day, "mQuantity", quantity);
+				days.Add(day);
+			}
+			TestGame.SetField(rewards, "mItems", days);
+			var boost = ScriptableObject.CreateInstance<BoostEnergyBarConfig>();
+			TestGame.SetField(boost, "mDaysRequiredForFreeBoost", 7);
+			var user = Start(rewards, boost, ScriptableObject.CreateInstance<CashImageMapping>());
+			FTUEUtils.SkipFTUE();
+			FTUEUtils.FTUEData.ResourceCashLearned.Set(true);
+			AddStory(1, WorldMapOrderedCases.TemplateId, "OrderedCases", "Case_A");
+			// The popup's prefab: a gift for each of the five days.
+			LoadMapViews();
+			var popup = AssetLoader.LoadAsset<GameObject>("DailyRewardPopupView").GetComponent<DailyRewardPopupView>();
+			TestGame.SetField(popup, "Rewards", Enumerable.Range(1, 5).Select(i => new DailyRewardPopupView.DailyGiftGUI
+			{
+				ActivateAnimator = TestGame.Child(popup.gameObject, "Gift" + i).AddComponent<Animator>(),
+				GiftImage = TestGame.Child(popup.gameObject, "GiftImage" + i).AddComponent<UnityEngine.UI.Image>(),
+				GiftQuantity = TestGame.Child(popup.gameObject, "GiftQuantity" + i).AddComponent<UnityEngine.UI.Text>()
+			}).ToList());
+			foreach (string list in new[] { "DayLabels", "HelperSections" })
+			{
+				TestGame.SetField(popup, list, Enumerable.Range(1, 5).Select(i => TestGame.Child(popup.gameObject, list + i).AddComponent<Animation>().gameObject).ToList());
+			}
+
+			// Played yesterday and today: the second day of the streak.
+			TaldavexSingleton.DebugOffset = -24 * 60 * 60;
+			TaldavexSingleton.Context.Save(true);
+			TaldavexSingleton.DebugOffset = 0;
+			TaldavexSingleton.Context.Save(true);
+			int cash = user.Cash.Get();
+
+			var map = StartMap();
+			var view = UnityEngine.Object.FindObjectOfType<DailyRewardPopupView>();
+			Assert.NotNull(view);
+			view.ApplyReward();
+			Assert.Equal(cash + 20, user.Cash.Get());
+
+			// Back on the map the same day: no second reward.
+			view.Close();
+			UnityEngine.Object.Destroy(map.gameObject);
+			EngineHost.RunFrames(2);
+			StartMap();
+			Assert.Null(UnityEngine.Object.FindObjectOfType<DailyRewardPopupView>());
+			Assert.Equal(cash + 20, user.Cash.Get());
+		}
+
+		[Fact]
+		public void AFinishedTournamentRoundGivesItsResultAndRewardOnTheMap()
+		{
+			// The loop began ten days ago with 7-day rounds: Bank's round is over, Park's runs now.
+			var loop = ScriptableObject.CreateInstance<TournamentConfig>();
+			TestGame.SetField(loop, "mTournaments", new System.Collections.Generic.List<TournamentConfig.Tournament>
+			{
+				new TournamentConfig.Tournament { mUID = "A", mOrderInLoop = 0, mTournamentName = "Bank" },
+				new TournamentConfig.Tournament { mUID = "B", mOrderInLoop = 1, mTournamentName = "Park" },
+			});
+			var user = Start(loop);
+			FTUEUtils.SkipFTUE();
+			FTUEUtils.FTUEData.ResourceCashLearned.Set(true);
+			AddStory(1, WorldMapOrderedCases.TemplateId, "OrderedCases", "Case_A");
+			// Bank's round as the tournament screen saved it: ranked second, its target passed.
+			var bank = user.GetTournamentData("Bank");
+			bank.PlayerRank.Set(2);
+			bank.PlayersCount.Set(6);
+			bank.Progress.Set(5000);
+			bank.Target.Set(4000);
+			bank.RewardType.Set("Coins");
+			bank.RewardAmmount.Set(300);
+			int coins = user.SocialCoins.Get();
+
+			LoadMapViews();
+			StartMap();
+			var result = UnityEngine.Object.FindObjectOfType<TournamentResultView>();
+			Assert.NotNull(result);
+			result.OnClaimClicked();
+			Assert.Equal(coins + 300, user.SocialCoins.Get());
+			Assert.Equal(0, bank.LastIDRewarded.Get());
+		}
+
+		[Fact]
+		public void ANotificationSentThroughNotifyShowsInTheMailboxOnTheMap()
+		{
+			string run = Guid.NewGuid().ToString("N").Substring(0, 8);
+			// A friend's gift is worth 5 cash in the mailbox.
+			var gifts = ScriptableObject.CreateInstance<MessageResourcesConfig>();
+			var gift = (MessageResourcesConfig.MessageResourcesData)gifts.GetInstance("DailyGiftToFriend");
+			gift.mUID = "DailyGiftToFriend";
+			gift.mType = "cash";
+			gift.mQuantity = 5;
+			gift.mImageName = "tinyCash";
+			var images = ScriptableObject.CreateInstance<CashImageMapping>();
+			TestGame.SetField(images, "mImageMapping", new System.Collections.Generic.List<ImageMapping.ImageMap> { new ImageMapping.ImageMap { imageName = "tinyCash", sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) } });
+			Start(gifts, images);
+			string me = LeaderboardTournamentTests.ConnectFacebook(run);
+			FTUEUtils.SkipFTUE();
+			FTUEUtils.FTUEData.ResourceCashLearned.Set(true);
+			AddStory(1, WorldMapOrderedCases.TemplateId, "OrderedCases", "Case_A");
+			GameContext ctx = TaldavexSingleton.Context;
+			LoadMapViews();
+
+			// Nothing sent yet: the mailbox opens empty.
+			var map = StartMap();
+			Assert.True(EngineHost.RunUntil(() => ctx.Notifications != null, 300));
+			Assert.Empty(new MessagesPopupModel().GetMessageList());
+			Assert.Equal("0", Badge(map));
+
+			// Bob's game sends his daily gift, then the player comes back to the map.
+			ctx.CurrentSettings.Get().CurrentUserId.Value = "bob" + run;
+			LeaderboardTournamentTests.Wait(ctx.Notify("DailyGiftToFriend", "FromSwrve", me));
+			ctx.CurrentSettings.Get().CurrentUserId.Value = me;
+			UnityEngine.Object.Destroy(map.gameObject);
+			EngineHost.RunFrames(2);
+			map = StartMap();
+			Assert.True(EngineHost.RunUntil(() => Badge(map) == "1", 300));
+			var message = Assert.Single(new MessagesPopupModel().GetMessageList());
+			Assert.Equal("bob" + run, message.Friend.UserId);
+			Assert.Equal(5, message.ResourcesData.MessageResourcesQuantity);
+		}
+
+		static string Badge(WorldMapController map)
+		{
+			return ((UnityEngine.UI.Text)typeof(WorldmapMenuBarView).GetField("mMessagesAmountLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(map.MenuBarView)).text;
 		}
 	}
 }
