@@ -13,7 +13,10 @@ using UnityEngine;
 /// state its save gives it (a case reached is new, its wall passed makes it unlocked, the others
 /// are locked); the menu bar and the resource bar on top. A click on a reached case opens its
 /// wall while the wall stands, else its info popup, from which the case is downloaded and
-/// launched. Popups opened from the map stop the map from moving while they are shown.
+/// launched. Popups opened from the map stop the map from moving while they are shown. Once past
+/// the tutorial, arriving on the map refreshes the mailbox's notifications, shows the tournament
+/// icon and the ads theater, a finished tournament round's result, then the tournament again after
+/// a tournament scene or the daily reward on a new day of the streak.
 /// </summary>
 public class WorldMapController : MonoBehaviour, IResourceTranslationController, ITutorialSceneController
 {
