@@ -73,24 +73,7 @@ namespace Game.Tests.Part006
 			PlayMakerFSM.EventSent = (fsm, name) => events.Add(name);
 			try
 			{
-				var navigation = new GameObject("NavigationController").AddComponent<NavigationController>();
-				SetField(navigation, "mPlayMakerFSM", navigation.gameObject.AddComponent<PlayMakerFSM>());
-				new GameObject("LanguageManager").AddComponent<LanguageManager>();
-				new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
-				BundleJobTests.StartBundleScene();
-				new GameObject("Loader").AddComponent<DownlodAssetLoader>();
-				var downloaded = false;
-				DownloadManager.FetchAssetBundle(Case + "_Core", d => downloaded = true);
-				Assert.True(EngineHost.RunUntil(() => downloaded, 300));
-
-				// As the case starts: the story, the case's locales, its tasks queued in order.
-				NavigationController.CurrentCase = Case;
-				ArticyWrapper.SetupRepository(Case, true);
-				LocalizationManager.LoadLocalesForCase(Case);
-				var tasks = GameData.Instance.GetAllTaskData();
-				tasks.Reverse();
-				NavigationController.SetupQueuedTasks(tasks);
-				Assert.True(NavigationController.LoadNextQueuedScene());
+				StartCase();
 				var first = Assert.IsType<DialogData>(NavigationController.CurrentTaskData);
 				Assert.True(EngineHost.RunUntil(() => events.Count == 1, 60));
 				Assert.Equal(new[] { "OnCheckForDownload" }, events);
@@ -156,22 +139,7 @@ namespace Game.Tests.Part006
 			AssetLoader.RegisterAssetLoaderHandler(prefabs);
 			try
 			{
-				var navigation = new GameObject("NavigationController").AddComponent<NavigationController>();
-				SetField(navigation, "mPlayMakerFSM", navigation.gameObject.AddComponent<PlayMakerFSM>());
-				new GameObject("LanguageManager").AddComponent<LanguageManager>();
-				new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
-				BundleJobTests.StartBundleScene();
-				new GameObject("Loader").AddComponent<DownlodAssetLoader>();
-				var downloaded = false;
-				DownloadManager.FetchAssetBundle(Case + "_Core", d => downloaded = true);
-				Assert.True(EngineHost.RunUntil(() => downloaded, 300));
-				NavigationController.CurrentCase = Case;
-				ArticyWrapper.SetupRepository(Case, true);
-				LocalizationManager.LoadLocalesForCase(Case);
-				var tasks = GameData.Instance.GetAllTaskData();
-				tasks.Reverse();
-				NavigationController.SetupQueuedTasks(tasks);
-				Assert.True(NavigationController.LoadNextQueuedScene());
+				StartCase();
 				var task = Assert.IsType<KillDialogData>(NavigationController.CurrentTaskData);
 
 				// The dialog scene also holds the minigame's controller, which loads the dialog's level.
@@ -204,6 +172,30 @@ namespace Game.Tests.Part006
 			{
 				AssetLoader.UnregisterAssetLoaderHandler(prefabs);
 			}
+		}
+
+		/// <summary>
+		/// As the case starts: the scene singletons, the case bundle, the story, the case's locales,
+		/// its tasks queued in order and the first one loaded.
+		/// </summary>
+		static void StartCase()
+		{
+			var navigation = new GameObject("NavigationController").AddComponent<NavigationController>();
+			SetField(navigation, "mPlayMakerFSM", navigation.gameObject.AddComponent<PlayMakerFSM>());
+			new GameObject("LanguageManager").AddComponent<LanguageManager>();
+			new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
+			BundleJobTests.StartBundleScene();
+			new GameObject("Loader").AddComponent<DownlodAssetLoader>();
+			var downloaded = false;
+			DownloadManager.FetchAssetBundle(Case + "_Core", d => downloaded = true);
+			Assert.True(EngineHost.RunUntil(() => downloaded, 300));
+			NavigationController.CurrentCase = Case;
+			ArticyWrapper.SetupRepository(Case, true);
+			LocalizationManager.LoadLocalesForCase(Case);
+			var tasks = GameData.Instance.GetAllTaskData();
+			tasks.Reverse();
+			NavigationController.SetupQueuedTasks(tasks);
+			Assert.True(NavigationController.LoadNextQueuedScene());
 		}
 
 		/// <summary>
