@@ -9,8 +9,8 @@ namespace Player
 	/// <summary>
 	/// The parts of the view prefabs that a stand-in bundle can't carry: a view loaded from a
 	/// downloaded bundle (a blank object with its view component) gets the child objects its
-	/// serialized fields point at, as the prefab holds them. Scene object next to the bundle loader,
-	/// asked before it.
+	/// serialized fields point at, as the prefab holds them, and the loading view its state graph.
+	/// Scene object next to the bundle loader, asked before it.
 	/// </summary>
 	public class ViewPrefabs : MonoBehaviour, IAssetLoaderHandler
 	{
@@ -34,7 +34,37 @@ namespace Player
 					BootScenes.Set(popup, "mMessageField", BootScenes.Child(view, "Message").AddComponent<UnityEngine.UI.Text>());
 				}
 			},
+			{ "LoadingView", view =>
+				{
+					view.AddComponent<PlayMakerFSM>();
+					BootScenes.Set(view.GetComponent("LoadingView"), "mLoadingTipText", BootScenes.Child(view, "LoadingTip").AddComponent<UnityEngine.UI.Text>());
+					view.AddComponent<LoadingGraph>();
+				}
+			},
 		};
+
+		/// <summary>
+		/// The loading view's state graph (prefab data): at its start it opens the screen of the next
+		/// loading type; once that screen is up ("OnFinishLoading") the view is ready; once the view
+		/// has closed, it closes that screen.
+		/// </summary>
+		internal class LoadingGraph : MonoBehaviour
+		{
+			public void Start()
+			{
+				BelsaZa.LoadingView view = GetComponent<BelsaZa.LoadingView>();
+				view.OnCloseComplete += view.Destroy;
+				view.InstanciatePH();
+			}
+
+			internal static void EventSent(PlayMakerFSM fsm, string eventName)
+			{
+				if (eventName == "OnFinishLoading" && fsm.GetComponent<LoadingGraph>() != null)
+				{
+					fsm.GetComponent<BelsaZa.LoadingView>().OnReady();
+				}
+			}
+		}
 
 		readonly HashSet<Object> mFilled = new HashSet<Object>();
 

@@ -91,7 +91,7 @@ public class WorldMapController : MonoBehaviour, IResourceTranslationController,
 		NavigationController.CurrentLocation = WorldMapLocation;
 		MarketListenerHelper.SetOpenMarketCallback(OpenMarketOnResource);
 		FenteRaAnalytics.LogEvent("Menus;Open;WorldMap");
-		Populate().Done();
+		Populate().Then(() => { LoadingController.End(); }).Done();
 	}
 
 	public void Update()

@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Access;
+using ArticyEngine.Structures;
 using BelsaZa;
+using CoreEngine.BundleManager;
 using CoreEngine.TimeTracker;
 using DarkTonic.MasterAudio;
 using UnityEngine;
@@ -13,7 +16,8 @@ namespace Game.Tests.Part006
 	/// <summary>
 	/// The game's start as the player runs it: splash, PreInit, AppInit (boot bundles from the local
 	/// bundle folder), then the main menu with its view, on a fresh data root; then what the boot
-	/// scenes hold: the load-time tracker, the audio object, the local notifications, the error popup.
+	/// scenes hold: the load-time tracker (timing a scene change after the start behind the loading
+	/// screen), the audio object, the local notifications, the error popup.
 	/// </summary>
 	[Collection("Engine")]
 	public class StartTests
@@ -62,6 +66,62 @@ namespace Game.Tests.Part006
 			Assert.Single(ELANManager.Scheduled);
 			new OptionsModel().ToggleNotifications(false);
 			Assert.Empty(ELANManager.Scheduled);
+
+			// Play goes to the world map (its scene holds the controller, the story one case, the
+			// remote configs a tournament loop) behind the loading screen, which the tracker times.
+			ObjectStore.Clear();
+			ObjectStore.Add(new ObjectData { ObjectId = 1, PrototypeId = WorldMapOrderedCases.TemplateId, Properties = { { "OrderedCases", "Case_A" } } });
+			TestGame.SetField(SwrveConfig.Get<TournamentGlobalConfig>(), "mAutonomyBeginningStr", "1-1-2016");
+			TestGame.SetField(SwrveConfig.Get<TournamentConfig>(), "mTournaments", new List<TournamentConfig.Tournament> { new TournamentConfig.Tournament { mUID = "A", mOrderInLoop = 1, mTournamentName = "Bank" } });
+			AssetLoader.RegisterAssetLoaderHandler(WorldMapBars());
+			EngineHost.RegisterScene("WorldMap", () => new GameObject("WorldMapController").AddComponent<WorldMapController>());
+			Object.FindObjectOfType<MainMenuView>().PlayClicked();
+			// The loading view opens the screen the transition table gives a change from the menu to the map.
+			Assert.True(EngineHost.RunUntil(() => GUIManager.IsUITypeActive(typeof(LoadingView)) && Object.FindObjectOfType<Loading_GenericView>() != null, 100));
+			// Once the map is populated the loading ends: both close, and the report holds the change.
+			Assert.True(EngineHost.RunUntil(() => !LoadingController.IsLoading && Object.FindObjectOfType<LoadingView>() == null && Object.FindObjectOfType<Loading_GenericView>() == null, 1000));
+			Assert.Equal("WorldMap", Application.loadedLevelName);
+			var transition = (Dictionary<string, object>)Assert.Single((List<object>)MiniJSON.Json.Deserialize(TimeTracker.GetJsonReport()));
+			Assert.Equal("MainMenu-WorldMap", transition["Tag"]);
+		}
+
+		/// <summary>
+		/// The world map's bars as the GUI bundle's prefabs hold them: the resources bar with its
+		/// four progress bars, the fortune wheel button with its lights and labels, the menu bar.
+		/// </summary>
+		static MinigameTests.Prefabs WorldMapBars()
+		{
+			var prefabs = new MinigameTests.Prefabs();
+			GameObject resources = prefabs.Prefab("ResourcesView");
+			var view = resources.AddComponent<ResourcesView>();
+			view.mHUD = new ResourcesView.ResourceBars { Experience = Bar(resources, "Experience"), Energy = Bar(resources, "Energy"), Cash = Bar(resources, "Cash"), CaseStars = Bar(resources, "CaseStars") };
+			view.mPlayerLevel = TestGame.Child(resources, "Level").AddComponent<Text>();
+			foreach (string field in new[] { "mBackground1", "mBoostEnergyBarIcon", "mOriginalEnergyBarIcon" })
+			{
+				TestGame.SetField(view, field, TestGame.Child(resources, field));
+			}
+			TestGame.SetField(view, "mButtonsMore", new Button[0]);
+
+			GameObject wheel = prefabs.Prefab("FortuneWheelButtonView");
+			var button = wheel.AddComponent<FortuneWheelButtonView>();
+			TestGame.SetField(button, "mFlashingLights", TestGame.Child(wheel, "FlashingLights"));
+			TestGame.SetField(button, "mConstantLights", TestGame.Child(wheel, "ConstantLights"));
+			TestGame.SetField(button, "mTimerLabel", TestGame.Child(wheel, "TimerLabel").AddComponent<Text>());
+			TestGame.SetField(button, "mSpinLabel", TestGame.Child(wheel, "SpinLabel").AddComponent<Text>());
+			TestGame.SetField(button, "mFreeTicket", TestGame.Child(wheel, "FreeTicket").AddComponent<Animator>());
+			prefabs.Prefab("WorldmapMenuBarView").AddComponent<WorldmapMenuBarView>();
+			return prefabs;
+		}
+
+		static ProgressBar Bar(GameObject parent, string name)
+		{
+			var bar = TestGame.Child(parent, name).AddComponent<ProgressBar>();
+			bar.gameObject.AddComponent<Animation>();
+			TestGame.SetField(bar, "mProgress", new ProgressBar.ProgressData());
+			TestGame.SetField(bar, "mLabelProperties", new ProgressBar.CountLabel { Count = TestGame.Child(bar.gameObject, "Count").AddComponent<Text>(), Maximum = TestGame.Child(bar.gameObject, "Maximum").AddComponent<Text>() });
+			TestGame.SetField(bar, "mFill", TestGame.Child(bar.gameObject, "Fill").AddComponent<Image>());
+			TestGame.SetField(bar, "mFullFill", TestGame.Child(bar.gameObject, "FullFill").GetComponent<RectTransform>());
+			return bar;
 		}
 
 		[Fact]
