@@ -74,7 +74,7 @@ namespace Game.Tests.Part006
 			TestGame.SetField(SwrveConfig.Get<TournamentGlobalConfig>(), "mAutonomyBeginningStr", "1-1-2016");
 			TestGame.SetField(SwrveConfig.Get<TournamentConfig>(), "mTournaments", new List<TournamentConfig.Tournament> { new TournamentConfig.Tournament { mUID = "A", mOrderInLoop = 1, mTournamentName = "Bank" } });
 			AssetLoader.RegisterAssetLoaderHandler(WorldMapBars());
-			EngineHost.RegisterScene("WorldMap", () => new GameObject("WorldMapController").AddComponent<WorldMapController>());
+			EngineHost.RegisterScene("WorldMap", () => TestGame.SetField(new GameObject("WorldMapController").AddComponent<WorldMapController>(), "mAdsTheaterContainer", new GameObject("AdsTheaterLeft").transform));
 			Object.FindObjectOfType<MainMenuView>().PlayClicked();
 			// The loading view opens the screen the transition table gives a change from the menu to the map.
 			Assert.True(EngineHost.RunUntil(() => GUIManager.IsUITypeActive(typeof(LoadingView)) && Object.FindObjectOfType<Loading_GenericView>() != null, 100));
@@ -86,42 +86,23 @@ namespace Game.Tests.Part006
 		}
 
 		/// <summary>
-		/// The world map's bars as the GUI bundle's prefabs hold them: the resources bar with its
-		/// four progress bars, the fortune wheel button with its lights and labels, the menu bar.
+		/// The world map's views as the GUI bundle's prefabs hold them: an object for each field the
+		/// views name.
 		/// </summary>
 		static MinigameTests.Prefabs WorldMapBars()
 		{
 			var prefabs = new MinigameTests.Prefabs();
-			GameObject resources = prefabs.Prefab("ResourcesView");
-			var view = resources.AddComponent<ResourcesView>();
-			view.mHUD = new ResourcesView.ResourceBars { Experience = Bar(resources, "Experience"), Energy = Bar(resources, "Energy"), Cash = Bar(resources, "Cash"), CaseStars = Bar(resources, "CaseStars") };
-			view.mPlayerLevel = TestGame.Child(resources, "Level").AddComponent<Text>();
-			foreach (string field in new[] { "mBackground1", "mBoostEnergyBarIcon", "mOriginalEnergyBarIcon" })
+			foreach (System.Type type in new[] { typeof(ResourcesView), typeof(FortuneWheelButtonView), typeof(WorldmapMenuBarView), typeof(TournamentIconView), typeof(AdsTheaterView) })
 			{
-				TestGame.SetField(view, field, TestGame.Child(resources, field));
+				GameObject prefab = prefabs.Prefab(type.Name);
+				WorldMapTests.FillPrefab(prefab.AddComponent(type), prefab, 4);
 			}
-			TestGame.SetField(view, "mButtonsMore", new Button[0]);
-
-			GameObject wheel = prefabs.Prefab("FortuneWheelButtonView");
-			var button = wheel.AddComponent<FortuneWheelButtonView>();
-			TestGame.SetField(button, "mFlashingLights", TestGame.Child(wheel, "FlashingLights"));
-			TestGame.SetField(button, "mConstantLights", TestGame.Child(wheel, "ConstantLights"));
-			TestGame.SetField(button, "mTimerLabel", TestGame.Child(wheel, "TimerLabel").AddComponent<Text>());
-			TestGame.SetField(button, "mSpinLabel", TestGame.Child(wheel, "SpinLabel").AddComponent<Text>());
-			TestGame.SetField(button, "mFreeTicket", TestGame.Child(wheel, "FreeTicket").AddComponent<Animator>());
-			prefabs.Prefab("WorldmapMenuBarView").AddComponent<WorldmapMenuBarView>();
+			foreach (var bar in ((GameObject)prefabs.mAssets["ResourcesView"]).GetComponentsInChildren<ProgressBar>(true))
+			{
+				bar.gameObject.AddComponent<Animation>();
+			}
+			TestGame.SetField(((GameObject)prefabs.mAssets["AdsTheaterView"]).GetComponent<AdsTheaterView>(), "mMaterial", new Material((Shader)null));
 			return prefabs;
-		}
-
-		static ProgressBar Bar(GameObject parent, string name)
-		{
-			var bar = TestGame.Child(parent, name).AddComponent<ProgressBar>();
-			bar.gameObject.AddComponent<Animation>();
-			TestGame.SetField(bar, "mProgress", new ProgressBar.ProgressData());
-			TestGame.SetField(bar, "mLabelProperties", new ProgressBar.CountLabel { Count = TestGame.Child(bar.gameObject, "Count").AddComponent<Text>(), Maximum = TestGame.Child(bar.gameObject, "Maximum").AddComponent<Text>() });
-			TestGame.SetField(bar, "mFill", TestGame.Child(bar.gameObject, "Fill").AddComponent<Image>());
-			TestGame.SetField(bar, "mFullFill", TestGame.Child(bar.gameObject, "FullFill").GetComponent<RectTransform>());
-			return bar;
 		}
 
 		[Fact]

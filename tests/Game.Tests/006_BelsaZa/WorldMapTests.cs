@@ -121,7 +121,7 @@ namespace Game.Tests.Part006
 		/// behaviour or serializable class of the game's own filled the same way), each array an
 		/// empty one.
 		/// </summary>
-		static void FillPrefab(object owner, GameObject host, int depth)
+		internal static void FillPrefab(object owner, GameObject host, int depth)
 		{
 			for (Type type = owner.GetType(); type != typeof(MonoBehaviour) && type != typeof(object); type = type.BaseType)
 			{
