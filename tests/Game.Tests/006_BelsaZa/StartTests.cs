@@ -86,22 +86,15 @@ namespace Game.Tests.Part006
 		}
 
 		/// <summary>
-		/// The world map's views as the GUI bundle's prefabs hold them: an object for each field the
-		/// views name.
+		/// The world map's views as the GUI bundle's prefabs hold them.
 		/// </summary>
 		static MinigameTests.Prefabs WorldMapBars()
 		{
 			var prefabs = new MinigameTests.Prefabs();
 			foreach (System.Type type in new[] { typeof(ResourcesView), typeof(FortuneWheelButtonView), typeof(WorldmapMenuBarView), typeof(TournamentIconView), typeof(AdsTheaterView) })
 			{
-				GameObject prefab = prefabs.Prefab(type.Name);
-				WorldMapTests.FillPrefab(prefab.AddComponent(type), prefab, 4);
+				WorldMapTests.FillMapView(prefabs.Prefab(type.Name).AddComponent(type));
 			}
-			foreach (var bar in ((GameObject)prefabs.mAssets["ResourcesView"]).GetComponentsInChildren<ProgressBar>(true))
-			{
-				bar.gameObject.AddComponent<Animation>();
-			}
-			TestGame.SetField(((GameObject)prefabs.mAssets["AdsTheaterView"]).GetComponent<AdsTheaterView>(), "mMaterial", new Material((Shader)null));
 			return prefabs;
 		}
 

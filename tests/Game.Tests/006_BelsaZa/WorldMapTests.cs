@@ -75,8 +75,7 @@ namespace Game.Tests.Part006
 			ScoreScreenTests.LoadGuiBundle(MapViews.Append("ResourceTranslator").ToArray());
 			foreach (string view in MapViews)
 			{
-				var prefab = AssetLoader.LoadAsset<GameObject>(view);
-				FillPrefab(prefab.GetComponent(view), prefab, 4);
+				FillMapView(AssetLoader.LoadAsset<GameObject>(view).GetComponent(view));
 			}
 			foreach (var state in AssetLoader.LoadAsset<GameObject>("WorldmapMarkerView").GetComponentsInChildren<WorldmapMarkerState>(true))
 			{
@@ -85,19 +84,33 @@ namespace Game.Tests.Part006
 				icon.AddComponent<Animation>();
 			}
 			AssetLoader.LoadAsset<GameObject>("WorldmapMarkerView").GetComponent<WorldmapMarkerView>().MarkerNode.AddComponent<ActionAnimEnd>().gameObject.AddComponent<Animation>();
-			var resources = AssetLoader.LoadAsset<GameObject>("ResourcesView");
-			resources.AddComponent<BoostEnergyBar>();
-			foreach (var bar in resources.GetComponentsInChildren<ProgressBar>(true))
-			{
-				bar.gameObject.AddComponent<Animation>();
-			}
-			TestGame.SetField(AssetLoader.LoadAsset<GameObject>("AdsTheaterView").GetComponent<AdsTheaterView>(), "mMaterial", new Material((Shader)null));
 			// The resource flight's prefab, its flying icon included.
 			var translator = AssetLoader.LoadAsset<GameObject>("ResourceTranslator").AddComponent<ResourceTranslationFXGenerator>();
 			FillPrefab(translator, translator.gameObject, 0);
 			var flight = ((GameObject)typeof(ResourceTranslationFXGenerator).GetField("mTranslatorGeneric", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(translator)).AddComponent<ResourceTranslationFX>();
 			FillPrefab(flight, flight.gameObject, 0);
 			new GameObject("NavigationController").AddComponent<NavigationController>();
+		}
+
+		/// <summary>
+		/// A map view's prefab: an object for each field the view names, the resource bars' animations
+		/// and energy boost, the ads theater's halo material.
+		/// </summary>
+		internal static void FillMapView(Component view)
+		{
+			FillPrefab(view, view.gameObject, 4);
+			if (view is ResourcesView)
+			{
+				view.gameObject.AddComponent<BoostEnergyBar>();
+				foreach (var bar in view.GetComponentsInChildren<ProgressBar>(true))
+				{
+					bar.gameObject.AddComponent<Animation>();
+				}
+			}
+			else if (view is AdsTheaterView)
+			{
+				TestGame.SetField(view, "mMaterial", new Material((Shader)null));
+			}
 		}
 
 		/// <summary>
@@ -121,7 +134,7 @@ namespace Game.Tests.Part006
 		/// behaviour or serializable class of the game's own filled the same way), each array an
 		/// empty one.
 		/// </summary>
-		internal static void FillPrefab(object owner, GameObject host, int depth)
+		static void FillPrefab(object owner, GameObject host, int depth)
 		{
 			for (Type type = owner.GetType(); type != typeof(MonoBehaviour) && type != typeof(object); type = type.BaseType)
 			{
