@@ -186,7 +186,8 @@ public class WorldMapController : MonoBehaviour, IResourceTranslationController,
 			}
 			if (FTUEUtils.IsFtueCompleted)
 			{
-				TournamentUtils.ShowResultIfNeeded(this, ShowArrivalPopups);
+				// The arrival popups wait for the loading screens to be gone.
+				LoadingController.DelayCallbackAfterLoading(() => TournamentUtils.ShowResultIfNeeded(this, ShowArrivalPopups));
 			}
 		});
 	}

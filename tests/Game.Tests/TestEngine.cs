@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 
@@ -14,6 +15,9 @@ namespace Game.Tests
 			string root = Path.Combine(Path.GetTempPath(), "GameTests", testName, Guid.NewGuid().ToString("N"));
 			WaitForSaves();
 			EngineHost.Reset(root);
+			// A new process: the achievements the game keeps in statics are made again.
+			typeof(AchievementManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			typeof(GameAchievements).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			sGameFlow.Value = sGameFlow.Value ?? new object();
 			return root;
 		}

@@ -578,11 +578,12 @@ namespace UnityEngine
 		internal static Coroutine StartCoroutineByName(MonoBehaviour owner, string methodName, object value)
 		{
 			MethodInfo m = FindMethod(owner.GetType(), methodName, value == null ? 0 : 1) ?? FindMethod(owner.GetType(), methodName, 1);
-			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
+			if (m == null)
 			{
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
+			// A method that is no coroutine is called once, as the engine does.
 			IEnumerator e = CallMethod(owner, m, m.GetParameters().Length == 0 ? new object[0] : new object[] { value }) as IEnumerator;
 			return e == null ? null : StartCoroutine(owner, e, methodName);
 		}

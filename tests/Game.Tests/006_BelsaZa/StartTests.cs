@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using Access;
@@ -67,14 +68,14 @@ namespace Game.Tests.Part006
 			new OptionsModel().ToggleNotifications(false);
 			Assert.Empty(ELANManager.Scheduled);
 
-			// Play goes to the world map (its scene holds the controller, the story one case, the
-			// remote configs a tournament loop) behind the loading screen, which the tracker times.
+			// Play goes to the world map (its scene holds the controller, the story one case) on the
+			// shipped configs, behind the loading screen, which the tracker times.
 			ObjectStore.Clear();
 			ObjectStore.Add(new ObjectData { ObjectId = 1, PrototypeId = WorldMapOrderedCases.TemplateId, Properties = { { "OrderedCases", "Case_A" } } });
-			TestGame.SetField(SwrveConfig.Get<TournamentGlobalConfig>(), "mAutonomyBeginningStr", "1-1-2016");
-			TestGame.SetField(SwrveConfig.Get<TournamentConfig>(), "mTournaments", new List<TournamentConfig.Tournament> { new TournamentConfig.Tournament { mUID = "A", mOrderInLoop = 1, mTournamentName = "Bank" } });
-			AssetLoader.RegisterAssetLoaderHandler(WorldMapBars());
-			EngineHost.RegisterScene("WorldMap", () => TestGame.SetField(new GameObject("WorldMapController").AddComponent<WorldMapController>(), "mAdsTheaterContainer", new GameObject("AdsTheaterLeft").transform));
+			AssetLoader.RegisterAssetLoaderHandler(WorldMapViews());
+			EngineHost.RegisterScene("WorldMap", () => WorldMapTests.MapScene());
+			var user = TaldavexSingleton.Context.CurrentUser.Get();
+			int cash = user.Cash.Get();
 			Object.FindObjectOfType<MainMenuView>().PlayClicked();
 			// The loading view opens the screen the transition table gives a change from the menu to the map.
 			Assert.True(EngineHost.RunUntil(() => GUIManager.IsUITypeActive(typeof(LoadingView)) && Object.FindObjectOfType<Loading_GenericView>() != null, 100));
@@ -83,18 +84,50 @@ namespace Game.Tests.Part006
 			Assert.Equal("WorldMap", Application.loadedLevelName);
 			var transition = (Dictionary<string, object>)Assert.Single((List<object>)MiniJSON.Json.Deserialize(TimeTracker.GetJsonReport()));
 			Assert.Equal("MainMenu-WorldMap", transition["Tag"]);
+
+			// The first arrival opens the daily reward of the streak's first day; accepting and
+			// closing it gives that day's cash once and unlocks the map.
+			var map = Object.FindObjectOfType<WorldMapController>();
+			Assert.True(EngineHost.RunUntil(() => GUIManager.IsUITypeActive(typeof(DailyRewardPopupView)), 100));
+			var daily = Object.FindObjectOfType<DailyRewardPopupView>();
+			Assert.False(map.CanOpenPopup);
+			daily.ApplyReward();
+			daily.Close();
+			Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<DailyRewardPopupView>() == null && map.CanOpenPopup, 100));
+			Assert.Equal(cash + SwrveConfig.Get<DailyRewardConfig>().GetDailyGiftData(1).RewardQuantity, user.Cash.Get());
+
+			// A day later the round before the current one has ended with the player ranked: back
+			// on the map behind the loading screen, its result comes first, and once claimed and
+			// closed, the daily reward of the streak's second day follows.
+			TaldavexSingleton.DebugOffset = 24 * 60 * 60;
+			TaldavexSingleton.Context.Save(true);
+			var ended = SwrveConfig.Get<TournamentConfig>().Tournaments.Single(tournament => tournament != TournamentUtils.CurrentTournament);
+			var round = user.GetTournamentData(ended.mTournamentName);
+			round.PlayerRank.Set(1);
+			round.PlayersCount.Set(5);
+			round.RewardType.Set("Coins");
+			round.RewardAmmount.Set(100);
+			int coins = user.SocialCoins.Get();
+			NavigationController.LoadScenePromise(Scenes.WorldMap).Done();
+			Assert.True(EngineHost.RunUntil(() => GUIManager.IsUITypeActive(typeof(TournamentResultView)), 1000));
+			Assert.False(LoadingController.IsLoading);
+			Object.FindObjectOfType<TournamentResultView>().OnClaimClicked();
+			Assert.True(EngineHost.RunUntil(() => GUIManager.IsUITypeActive(typeof(DailyRewardPopupView)) && !GUIManager.IsUITypeActive(typeof(TournamentResultView)), 100));
+			Assert.Equal(coins + 100, user.SocialCoins.Get());
 		}
 
 		/// <summary>
 		/// The world map's views as the GUI bundle's prefabs hold them.
 		/// </summary>
-		static MinigameTests.Prefabs WorldMapBars()
+		static MinigameTests.Prefabs WorldMapViews()
 		{
 			var prefabs = new MinigameTests.Prefabs();
-			foreach (System.Type type in new[] { typeof(ResourcesView), typeof(FortuneWheelButtonView), typeof(WorldmapMenuBarView), typeof(TournamentIconView), typeof(AdsTheaterView) })
+			foreach (System.Type type in new[] { typeof(ResourcesView), typeof(FortuneWheelButtonView), typeof(WorldmapMenuBarView), typeof(TournamentIconView), typeof(AdsTheaterView), typeof(DailyRewardPopupView), typeof(TournamentResultView) })
 			{
 				WorldMapTests.FillMapView(prefabs.Prefab(type.Name).AddComponent(type));
 			}
+			WorldMapTests.FillDailyRewardPopup(prefabs.Load<GameObject>("DailyRewardPopupView").GetComponent<DailyRewardPopupView>());
+			WorldMapTests.FillResourceTranslator(prefabs.Prefab("ResourceTranslator"));
 			return prefabs;
 		}
 

@@ -84,12 +84,19 @@ namespace Game.Tests.Part006
 				icon.AddComponent<Animation>();
 			}
 			AssetLoader.LoadAsset<GameObject>("WorldmapMarkerView").GetComponent<WorldmapMarkerView>().MarkerNode.AddComponent<ActionAnimEnd>().gameObject.AddComponent<Animation>();
-			// The resource flight's prefab, its flying icon included.
-			var translator = AssetLoader.LoadAsset<GameObject>("ResourceTranslator").AddComponent<ResourceTranslationFXGenerator>();
+			FillResourceTranslator(AssetLoader.LoadAsset<GameObject>("ResourceTranslator"));
+			new GameObject("NavigationController").AddComponent<NavigationController>();
+		}
+
+		/// <summary>
+		/// The resource flight's prefab, its flying icon included.
+		/// </summary>
+		internal static void FillResourceTranslator(GameObject prefab)
+		{
+			var translator = prefab.AddComponent<ResourceTranslationFXGenerator>();
 			FillPrefab(translator, translator.gameObject, 0);
 			var flight = ((GameObject)typeof(ResourceTranslationFXGenerator).GetField("mTranslatorGeneric", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(translator)).AddComponent<ResourceTranslationFX>();
 			FillPrefab(flight, flight.gameObject, 0);
-			new GameObject("NavigationController").AddComponent<NavigationController>();
 		}
 
 		/// <summary>
@@ -101,6 +108,7 @@ namespace Game.Tests.Part006
 			FillPrefab(view, view.gameObject, 4);
 			if (view is ResourcesView)
 			{
+				view.gameObject.AddComponent<Canvas>();
 				view.gameObject.AddComponent<BoostEnergyBar>();
 				foreach (var bar in view.GetComponentsInChildren<ProgressBar>(true))
 				{
@@ -114,9 +122,26 @@ namespace Game.Tests.Part006
 		}
 
 		/// <summary>
-		/// The world map with its containers; returns once its views are up.
+		/// The daily reward popup's prefab: a gift, a day label and a helper section for each of the five days.
 		/// </summary>
-		static WorldMapController StartMap()
+		internal static void FillDailyRewardPopup(DailyRewardPopupView popup)
+		{
+			TestGame.SetField(popup, "Rewards", Enumerable.Range(1, 5).Select(i => new DailyRewardPopupView.DailyGiftGUI
+			{
+				ActivateAnimator = TestGame.Child(popup.gameObject, "Gift" + i).AddComponent<Animator>(),
+				GiftImage = TestGame.Child(popup.gameObject, "GiftImage" + i).AddComponent<UnityEngine.UI.Image>(),
+				GiftQuantity = TestGame.Child(popup.gameObject, "GiftQuantity" + i).AddComponent<UnityEngine.UI.Text>()
+			}).ToList());
+			foreach (string list in new[] { "DayLabels", "HelperSections" })
+			{
+				TestGame.SetField(popup, list, Enumerable.Range(1, 5).Select(i => TestGame.Child(popup.gameObject, list + i).AddComponent<Animation>().gameObject).ToList());
+			}
+		}
+
+		/// <summary>
+		/// The world map scene: the controller with its containers, and the camera the loading screens draw with.
+		/// </summary>
+		internal static WorldMapController MapScene()
 		{
 			var map = new GameObject("WorldMapController").AddComponent<WorldMapController>();
 			foreach (string container in new[] { "mMarkersContainer", "mMenuBarContainer", "mResourcesContainer" })
@@ -124,6 +149,18 @@ namespace Game.Tests.Part006
 				TestGame.SetField(map, container, TestGame.Child(map.gameObject, container));
 			}
 			TestGame.SetField(map, "mAdsTheaterContainer", TestGame.Child(map.gameObject, "AdsTheaterLeft").transform);
+			var fxCamera = new GameObject("GUI_FX_Camera");
+			fxCamera.tag = "FxCamera";
+			fxCamera.AddComponent<Camera>();
+			return map;
+		}
+
+		/// <summary>
+		/// The world map scene; returns once its views are up.
+		/// </summary>
+		static WorldMapController StartMap()
+		{
+			var map = MapScene();
 			Assert.True(EngineHost.RunUntil(() => map.ResourcesView != null && (!FTUEUtils.IsFtueCompleted || map.MenuBarView != null), 600));
 			EngineHost.RunFrames(5);
 			return map;
@@ -227,19 +264,8 @@ namespace Game.Tests.Part006
 			FTUEUtils.SkipFTUE();
 			FTUEUtils.FTUEData.ResourceCashLearned.Set(true);
 			AddStory(1, WorldMapOrderedCases.TemplateId, "OrderedCases", "Case_A");
-			// The popup's prefab: a gift for each of the five days.
 			LoadMapViews();
-			var popup = AssetLoader.LoadAsset<GameObject>("DailyRewardPopupView").GetComponent<DailyRewardPopupView>();
-			TestGame.SetField(popup, "Rewards", Enumerable.Range(1, 5).Select(i => new DailyRewardPopupView.DailyGiftGUI
-			{
-				ActivateAnimator = TestGame.Child(popup.gameObject, "Gift" + i).AddComponent<Animator>(),
-				GiftImage = TestGame.Child(popup.gameObject, "GiftImage" + i).AddComponent<UnityEngine.UI.Image>(),
-				GiftQuantity = TestGame.Child(popup.gameObject, "GiftQuantity" + i).AddComponent<UnityEngine.UI.Text>()
-			}).ToList());
-			foreach (string list in new[] { "DayLabels", "HelperSections" })
-			{
-				TestGame.SetField(popup, list, Enumerable.Range(1, 5).Select(i => TestGame.Child(popup.gameObject, list + i).AddComponent<Animation>().gameObject).ToList());
-			}
+			FillDailyRewardPopup(AssetLoader.LoadAsset<GameObject>("DailyRewardPopupView").GetComponent<DailyRewardPopupView>());
 
 			// Played yesterday and today: the second day of the streak.
 			TaldavexSingleton.DebugOffset = -24 * 60 * 60;
