@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace UnityEngine
@@ -78,6 +79,39 @@ namespace UnityEngine
 		internal static string SceneName(int index) { return index >= 0 && index < sScenes.Count ? sScenes[index].Key : "#" + index; }
 
 		public static void SendApplicationFocus(bool focused) { Runtime.Broadcast("OnApplicationFocus", focused); }
+
+		// A touch landing on hit (nothing is drawn, so the host names what the raycast would find). As the event
+		// system does, it counts only with a current event system, an enabled raycaster on hit's canvas and no
+		// canvas group from hit up (to one that ignores its parents) blocking raycasts; then pointer down, up and
+		// click go to the first object up from hit that handles each. Returns whether the click reached a handler.
+		public static bool Press(GameObject hit)
+		{
+			EventSystem es = EventSystem.current;
+			Canvas canvas = hit.GetComponentInParent<Canvas>();
+			GraphicRaycaster raycaster = canvas != null ? canvas.GetComponent<GraphicRaycaster>() : null;
+			if (es == null || !hit.activeInHierarchy || raycaster == null || !raycaster.enabled) return false;
+			for (Transform t = hit.transform; t != null; t = t.parent)
+			{
+				CanvasGroup g = t.GetComponent<CanvasGroup>();
+				if (g != null && !g.blocksRaycasts) return false;
+				if (g != null && g.ignoreParentGroups) break;
+			}
+			PointerEventData data = new PointerEventData(es) { button = PointerEventData.InputButton.Left };
+			SendUpwards<IPointerDownHandler>(hit, h => h.OnPointerDown(data));
+			SendUpwards<IPointerUpHandler>(hit, h => h.OnPointerUp(data));
+			return SendUpwards<IPointerClickHandler>(hit, h => h.OnPointerClick(data));
+		}
+
+		static bool SendUpwards<T>(GameObject hit, Action<T> send)
+		{
+			for (Transform t = hit.transform; t != null; t = t.parent)
+			{
+				T[] handlers = Array.FindAll(t.GetComponents<T>(), h => !(h is Behaviour b) || b.isActiveAndEnabled);
+				foreach (T h in handlers) send(h);
+				if (handlers.Length > 0) return true;
+			}
+			return false;
+		}
 
 		// The vertices a UI graphic produced (OnFillVBO) at its last rebuild, which happens after LateUpdate of a frame.
 		public static IList<UIVertex> GetGraphicVertices(Graphic graphic) { return Runtime.GraphicVertices(graphic); }

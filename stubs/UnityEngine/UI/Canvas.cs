@@ -51,6 +51,8 @@ namespace UnityEngine
 		float mAlpha = 1f;
 		public float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
 		public bool interactable { get; set; } = true;
+		public bool blocksRaycasts { get; set; } = true;
+		public bool ignoreParentGroups { get; set; }
 	}
 
 	public sealed partial class CanvasRenderer : Component { }

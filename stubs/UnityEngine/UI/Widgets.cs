@@ -93,7 +93,7 @@ namespace UnityEngine.UI
 		public bool interactable { get; set; } = true;
 		public Animator animator { get { return GetComponent<Animator>(); } }
 
-		// Interactable unless a canvas group above says otherwise.
+		// Interactable unless a canvas group above says otherwise (up to one that ignores its parent groups).
 		public virtual bool IsInteractable()
 		{
 			if (!interactable) return false;
@@ -101,6 +101,7 @@ namespace UnityEngine.UI
 			{
 				CanvasGroup g = t.GetComponent<CanvasGroup>();
 				if (g != null && !g.interactable) return false;
+				if (g != null && g.ignoreParentGroups) break;
 			}
 			return true;
 		}
