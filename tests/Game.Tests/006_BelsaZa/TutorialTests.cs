@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using BelsaZa;
 using CoreEngine.BundleManager;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.Part006.TestGame;
@@ -12,7 +13,8 @@ namespace Game.Tests.Part006
 	/// <summary>
 	/// A halo tutorial, the tactical boosters one in a hidden-object scene: the tutorial player
 	/// shows the booster bar and the halo; once the halo has faded in, the booster it adds is
-	/// focused, and pressing it marks the step learned in the FTUE data.
+	/// focused, and pressing it marks the step learned in the FTUE data. While it is focused a press on
+	/// another booster is not taken; after the tutorial that booster takes presses again.
 	/// </summary>
 	[Collection("Engine")]
 	public class TutorialTests : IDisposable
@@ -39,13 +41,16 @@ namespace Game.Tests.Part006
 			TestGame.Start(economy, ScriptableObject.CreateInstance<ho_config>(), ScriptableObject.CreateInstance<BoosterOfferConfig>());
 			// A new player, as AppInit starts one: nothing learned yet.
 			FTUEUtils.FTUEData.Initialize();
+			var inventory = TaldavexSingleton.Context.CurrentUser.Get().GetBoosterData();
+			inventory.Add(SaveData.BoosterInventory.TacticalBoosterType.Time, 1);
 			var prefabs = new MinigameTests.Prefabs();
 			AddPrefabs(prefabs, names);
 			AssetLoader.RegisterAssetLoaderHandler(prefabs);
 			try
 			{
-				// The hidden-object scene's controller with its view, as the scene holds them.
+				// The hidden-object scene's controller with its view, and the event system, as the scene holds them.
 				new GameObject("NavigationController").AddComponent<NavigationController>();
+				new GameObject("EventSystem").AddComponent<EventSystem>();
 				var controller = new GameObject("HiddenObjectScene").AddComponent<PlayMakerFSM>().gameObject.AddComponent<HiddenObjectSceneController>();
 				SetField(controller, "mModel", new Ho_SceneModel(controller));
 				SetField(controller, "mTutorialBoxContainer", new GameObject("TutorialBox", typeof(RectTransform)));
@@ -63,11 +68,21 @@ namespace Game.Tests.Part006
 				Assert.True(EngineHost.RunUntil(() => booster.GetComponent<Animator>().GetBool("Focus"), 60));
 				Assert.False(FTUEUtils.FTUEData.TacticalBoosterLearned.Get());
 
-				booster.onClick.Invoke();
+				// A press on the Time booster is not taken while the focus waits.
+				var timeBooster = controller.SceneView.TacticalBoosterView.GetTacticalBoosterButton(0);
+				EngineHost.Press(timeBooster.gameObject);
+				Assert.Equal(1, inventory.Amount(SaveData.BoosterInventory.TacticalBoosterType.Time));
+				Assert.False(FTUEUtils.FTUEData.TacticalBoosterLearned.Get());
+
+				EngineHost.Press(booster.gameObject);
 
 				Assert.True(FTUEUtils.FTUEData.TacticalBoosterLearned.Get());
 				// The booster the tutorial gave was the one used.
-				Assert.Equal(0, TaldavexSingleton.Context.CurrentUser.Get().GetBoosterData().Amount(SaveData.BoosterInventory.TacticalBoosterType.Multiplier));
+				Assert.Equal(0, inventory.Amount(SaveData.BoosterInventory.TacticalBoosterType.Multiplier));
+				// Once the tutorial is over, the Time booster takes presses again.
+				Assert.True(EngineHost.RunUntil(() => !TutorialPlayer.HasInstance, 60));
+				EngineHost.Press(timeBooster.gameObject);
+				Assert.Equal(0, inventory.Amount(SaveData.BoosterInventory.TacticalBoosterType.Time));
 			}
 			finally
 			{
@@ -102,6 +117,7 @@ namespace Game.Tests.Part006
 
 			var bar = prefabs.Prefab("TacticalBoostersView");
 			bar.AddComponent<Canvas>();
+			bar.AddComponent<GraphicRaycaster>();
 			bar.AddComponent<Animation>().clip = new AnimationClip { name = "TacticalBoostersDisplaySequence", length = 0.5f };
 			var templates = new TacticalBoostersView.BoosterData[boosterNames.Length];
 			var buttons = new TacticalBoosterButton[boosterNames.Length];
