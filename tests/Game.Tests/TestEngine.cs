@@ -15,9 +15,10 @@ namespace Game.Tests
 			string root = Path.Combine(Path.GetTempPath(), "GameTests", testName, Guid.NewGuid().ToString("N"));
 			WaitForSaves();
 			EngineHost.Reset(root);
-			// A new process: the achievements the game keeps in statics are made again.
+			// A new process: the achievements the game keeps in statics are made again, and no music plays yet.
 			typeof(AchievementManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			typeof(GameAchievements).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			Scenes.CurrentMusic = string.Empty;
 			sGameFlow.Value = sGameFlow.Value ?? new object();
 			return root;
 		}

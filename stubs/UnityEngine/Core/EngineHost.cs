@@ -11,6 +11,10 @@ namespace UnityEngine
 	public static class EngineHost
 	{
 		static string sDataRoot;
+
+		// As in the engine's player, an exception thrown on another thread (the game's saves on pool threads) is
+		// logged and that work ends, while the game goes on.
+		static EngineHost() { System.Runtime.ExceptionServices.ExceptionHandling.SetUnhandledExceptionHandler(e => { Debug.LogException(e); return true; }); }
 		static readonly List<KeyValuePair<string, Action>> sScenes = new List<KeyValuePair<string, Action>>();
 
 		public static float FrameDeltaTime { get; set; } = 1f / 30f;

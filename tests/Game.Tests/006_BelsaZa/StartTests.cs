@@ -6,6 +6,7 @@ using Access;
 using ArticyEngine.Structures;
 using BelsaZa;
 using CoreEngine.BundleManager;
+using CoreEngine.Social;
 using CoreEngine.TimeTracker;
 using DarkTonic.MasterAudio;
 using UnityEngine;
@@ -140,8 +141,8 @@ namespace Game.Tests.Part006
 			GameObject.Find("NavigationController").GetComponent<DownloadWatcher>().SendEvent("onDownloadFailed");
 			Assert.True(EngineHost.RunUntil(() => GUIManager.IsUITypeActive(typeof(GenericMessageView)), 100));
 			var popup = Object.FindObjectOfType<GenericMessageView>();
-			Assert.Equal(LocalizationManager.GetLocal("POPUP_ERROR_TITLE"), popup.Title);
-			Assert.Equal(LocalizationManager.GetLocal("POPUP_ERROR_LOADING"), popup.Message);
+			Assert.Equal("Error", popup.Title);
+			Assert.Equal("The game could not be loaded.", popup.Message);
 
 			popup.OnCloseClicked();
 			Assert.True(EngineHost.RunUntil(() => !GUIManager.IsUITypeActive(typeof(GenericMessageView)), 100));
@@ -165,6 +166,37 @@ namespace Game.Tests.Part006
 
 			Assert.Equal("fr", LocalizationManager.CurrentLanguage);
 			Assert.Equal("Tous droits réservés.", GameObject.Find("LegalNotifA").GetComponent<Text>().text);
+			// Not signed in to Facebook: once shown, the menu offers play as a guest.
+			EngineHost.RunFrames(2);
+			Assert.Equal("Jouer en invité", GameObject.Find("PlayButton").GetComponentInChildren<Text>().text);
+		}
+
+		[Fact]
+		public void AfterTheStartALevelUpCompletesItsAchievementAndFacebookConnectLeavesTheUserUnconnected()
+		{
+			// An editor run: the achievements keep their progress locally.
+			Application.platform = RuntimePlatform.WindowsEditor;
+			Assert.True(Player.BootScenes.Run(1000));
+			var user = TaldavexSingleton.Context.CurrentUser.Get();
+			int cash = user.Cash.Get();
+
+			// Level 1's experience takes the player to level 2, the easy reach-level step's goal.
+			var easy = AchievementManager.Instance.Get<CountAchievement>("reachlevelxeasy");
+			Assert.False(easy.Completed);
+			user.Experience.Value += XpLevelManager.GetMaxXpForLevel(1);
+			Assert.Equal(2, user.Level.Get());
+			Assert.True(easy.Completed);
+			Assert.False(AchievementManager.Instance.Get<CountAchievement>("reachlevelxmedium").Completed);
+
+			// The Facebook sign-in answers that nobody logged in: one answer, no connection, no reward.
+			var answers = new List<SocialResult>();
+			new FacebookConnectModel(answers.Add).Connect();
+			EngineHost.RunFrames(3);
+			Assert.Single(answers);
+			Assert.False(SocialController.IsLoggedIn(SocialNetwork.Facebook));
+			Assert.False(TaldavexSingleton.Context.IsFacebook);
+			Assert.False(user.FacebookConnectRewardBeenGranted.Get());
+			Assert.Equal(cash, user.Cash.Get());
 		}
 	}
 }
