@@ -127,7 +127,6 @@ namespace Game.Tests.Part006
 			{
 				WorldMapTests.FillMapView(prefabs.Prefab(type.Name).AddComponent(type));
 			}
-			WorldMapTests.FillDailyRewardPopup(prefabs.Load<GameObject>("DailyRewardPopupView").GetComponent<DailyRewardPopupView>());
 			WorldMapTests.FillResourceTranslator(prefabs.Prefab("ResourceTranslator"));
 			return prefabs;
 		}

@@ -100,8 +100,8 @@ namespace Game.Tests.Part006
 		}
 
 		/// <summary>
-		/// A map view's prefab: an object for each field the view names, the resource bars' animations
-		/// and energy boost, the ads theater's halo material.
+		/// A map view's prefab: an object for each field the view names, the resource bar's canvas, animations
+		/// and energy boost, the ads theater's halo material, the daily reward's days.
 		/// </summary>
 		internal static void FillMapView(Component view)
 		{
@@ -119,12 +119,16 @@ namespace Game.Tests.Part006
 			{
 				TestGame.SetField(view, "mMaterial", new Material((Shader)null));
 			}
+			else if (view is DailyRewardPopupView)
+			{
+				FillDailyRewardPopup((DailyRewardPopupView)view);
+			}
 		}
 
 		/// <summary>
 		/// The daily reward popup's prefab: a gift, a day label and a helper section for each of the five days.
 		/// </summary>
-		internal static void FillDailyRewardPopup(DailyRewardPopupView popup)
+		static void FillDailyRewardPopup(DailyRewardPopupView popup)
 		{
 			TestGame.SetField(popup, "Rewards", Enumerable.Range(1, 5).Select(i => new DailyRewardPopupView.DailyGiftGUI
 			{
@@ -265,7 +269,6 @@ namespace Game.Tests.Part006
 			FTUEUtils.FTUEData.ResourceCashLearned.Set(true);
 			AddStory(1, WorldMapOrderedCases.TemplateId, "OrderedCases", "Case_A");
 			LoadMapViews();
-			FillDailyRewardPopup(AssetLoader.LoadAsset<GameObject>("DailyRewardPopupView").GetComponent<DailyRewardPopupView>());
 
 			// Played yesterday and today: the second day of the streak.
 			TaldavexSingleton.DebugOffset = -24 * 60 * 60;
