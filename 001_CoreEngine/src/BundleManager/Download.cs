@@ -202,6 +202,7 @@ namespace CoreEngine.BundleManager
 		float mStartedTime;
 		int mTries = 0;
 		long mTotalBytes;
+		int mRunId;
 
 		AssetBundle mLocalAssetBundle;
 
@@ -284,6 +285,7 @@ namespace CoreEngine.BundleManager
 		{
 			DebugLog("Download [Stoped] for File [" + ID + "]");
 
+			mRunId++;
 			mOwner.CurrentSimultaniousThread--;
 
 			CurrentState = DownloadState.Stopped;
@@ -302,7 +304,10 @@ namespace CoreEngine.BundleManager
 		public void Unload()
 		{
 			mOwner.Unload(this);
-			Bundle.Unload(false);
+			if (Bundle != null)
+			{
+				Bundle.Unload(false);
+			}
 
 			if ( mRequest != null )
 			{
@@ -396,9 +401,14 @@ namespace CoreEngine.BundleManager
 		{
 			// Caching queries are valid only once Caching.ready is true, so this polls every frame
 			// until then.
+			var runId = mRunId;
 			while(!Caching.ready)
 			{
 				yield return null;
+				if (runId != mRunId)
+				{
+					yield break;
+				}
 			}
 
 			// A version that is already cached loads without network, so the connection check
@@ -424,6 +434,10 @@ namespace CoreEngine.BundleManager
 				else
 				{
 					yield return null;
+					if (runId != mRunId)
+					{
+						yield break;
+					}
 				}
 			}
 
@@ -450,9 +464,15 @@ namespace CoreEngine.BundleManager
 		void LoadLocalAsset()
 		{
 			var filePath = mFilePath.Replace("file:///", string.Empty);
+
 			#pragma warning disable
 			mLocalAssetBundle = AssetBundle.CreateFromFile(filePath);
 			#pragma warning restore
+			if (mLocalAssetBundle == null)
+			{
+				FailDownload();
+				return;
+			}
 			// Completes in the same call, so the state goes from Started to Completed before
 			// StartDownload returns.
 			CompleteDownload();
