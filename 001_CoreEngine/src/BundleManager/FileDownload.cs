@@ -100,6 +100,7 @@ namespace CoreEngine.BundleManager
             if (!mFileDownloaded)
             {
                 Debug.LogError("File not found in any sources");
+                destinationFullPath = string.Empty;
             }
 
             mParent.NotifyDownloadCompleted(fileName, destinationFullPath);
