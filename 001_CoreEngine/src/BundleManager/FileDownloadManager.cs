@@ -69,9 +69,11 @@ namespace CoreEngine.BundleManager {
 				if(www != null && string.IsNullOrEmpty(www.error)) {
 					using(var reader = new System.IO.StringReader(www.text))
 						for(string line = string.Empty; (line = reader.ReadLine()) != null;) {
-							// Each catalog line reads "name=path;size". A line with no '=' makes
-							// configs[1] throw, so an empty line ends the whole read.
+							// Each catalog line reads "name=path;size". A line with no '=' is
+							// skipped, so an empty line does not end the read.
 							string[] configs = line.Split('=');
+							if(configs.Length < 2)
+								continue;
 							string[] infos = configs[1].Split(';');
 							string name = configs[0].Trim();
 							long size = 0;
