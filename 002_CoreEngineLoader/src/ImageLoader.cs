@@ -53,14 +53,19 @@ namespace CoreEngine.Loader
                 yield return www;
 
                 // A texture of exactly 8 by 8 pixels counts as a failure, as does any error text.
-                if (www != null && www.texture != null && (www.texture.height != 8 || www.texture.width != 8) && string.IsNullOrEmpty(www.error))
+                var texture = www != null ? www.texture : null;
+                if (texture != null && (texture.height != 8 || texture.width != 8) && string.IsNullOrEmpty(www.error))
                 {
-                    image.texture = www.texture;
+                    image.texture = texture;
                     image.status = ImageState.Ready;
                     callback.OnSuccess(url, image.texture);
                 }
                 else
                 {
+                    if (texture != null)
+                    {
+                        UnityEngine.Object.Destroy(texture);
+                    }
                     image.status = ImageState.Error;
                     callback.OnFailure(url, www != null ? www.error : "Unknown error");
                 }
