@@ -103,9 +103,18 @@ namespace Taldavex.Data
             string componentName,
             Func<IDictionary<string, object>, DataComponent> defaultComponentProvider)
         {
+            return GetComponentDatum(componentName, container, componentName, defaultComponentProvider);
+        }
+
+        private Datum<DataComponent> GetComponentDatum(
+            string datumName,
+            IDictionary<string, object> container,
+            string componentName,
+            Func<IDictionary<string, object>, DataComponent> defaultComponentProvider)
+        {
             object val;
             return GetOrCreateDatum(
-                componentName,
+                datumName,
                 () => new CalculatedDatum<DataComponent>(
                     () =>
                     {
@@ -132,7 +141,7 @@ namespace Taldavex.Data
         {
             // Creates the group if it is missing.
             var container = this.InternalJson(groupName);
-            return GetComponent(container, componentName, defaultComponentProvider);
+            return GetComponentDatum(groupName + "/" + componentName, container, componentName, defaultComponentProvider);
         }
     }
 }
