@@ -330,8 +330,8 @@ namespace Taldavex.Data
                 mCachedValue = newValue;
                 mUpdated = true;
 
-                // Calls Equals on newValue, so a null reference-type result throws here.
-                if (!newValue.Equals(oldValue))
+                // Compares through the default equality comparer, so null results are handled.
+                if (!EqualityComparer<T>.Default.Equals(newValue, oldValue))
                     mOnChanged(oldValue, newValue);
             }
 
