@@ -131,7 +131,7 @@ namespace Taldavex.HardcodedNetworkServiceSample.Network
             {
                 var output = new ShowSessionResponse();
                 output.Session = (String)json["session"];
-                output.Ttl = (int)json["ttl"];
+                output.Ttl = Convert.ToInt32(json["ttl"]);
                 return output;
             }
 
