@@ -69,9 +69,9 @@ namespace Taldavex
 				// use qs for GET and DELETE
 				if (method == "GET" || method == "DELETE") {
 					foreach (KeyValuePair<string, object> pair in data) {
-						// Values are JSON-serialized rather than escaped, so a string "a" becomes
-						// a="a" in the query string. Only the key is URI-escaped.
-						var param = Uri.EscapeDataString (pair.Key) + "=" + Json.Serialize (pair.Value);
+						// Values are JSON-serialized and then URI-escaped, so a string "a" becomes
+						// a="a" in the decoded query string. The key is URI-escaped as well.
+						var param = Uri.EscapeDataString (pair.Key) + "=" + Uri.EscapeDataString (Json.Serialize (pair.Value));
 
 						if (this.Query != null && this.Query.Length > 1)
 							this.Query += "&" + param;
