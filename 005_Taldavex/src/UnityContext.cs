@@ -98,6 +98,7 @@ namespace Taldavex {
         // the loop stops.
         mOverflowGuard++;
         if (mOverflowGuard > MaxCoroutineDepth) {
+          mOverflowGuard--;
           Throw(new System.Exception("Over Maximum Coroutine Stack Limit : " + MaxCoroutineDepth));
           break;
         }
