@@ -337,7 +337,10 @@ public class AchievementManager : MonoBehaviour, IAchievementManager
 		var family = Instance.GetFamilyOfAchievement(achievementName);
 		var achievementFamily = Instance.GetAchievementFamily<AchievementsFamily>(family);
 
-		Instance.SetFallbackStepToCompleted(achievementFamily, achievementName);
+		if (achievementFamily != null)
+		{
+			Instance.SetFallbackStepToCompleted(achievementFamily, achievementName);
+		}
 
 		var context = TaldavexSingleton.Context;
 
@@ -697,6 +700,7 @@ public class AchievementManager : MonoBehaviour, IAchievementManager
 				if(!mConfigHelper.ContainsLocalId(achievement.ID))
 				{
 					Debug.LogError("AchievementManger : Achievement not found in google mapping : " + achievement.ID);
+					AchievementManager.ReportCompletedAchievement(id);
 					return;
 				}
 				var config = mConfigHelper.GetConfigFromLocalId(achievement.ID);
@@ -711,6 +715,7 @@ public class AchievementManager : MonoBehaviour, IAchievementManager
 				else
 				{
 					Debug.LogError("Local achievement not found on google : " + id);
+					AchievementManager.ReportCompletedAchievement(id);
 					return;
 				}
 				
@@ -718,7 +723,9 @@ public class AchievementManager : MonoBehaviour, IAchievementManager
 				if(completedSteps > progress)
 				{
 					//Achievement already further on google, nothing to report
+					AchievementManager.ReportCompletedAchievement(id);
 					return;
+
 				}
 				
 				ProcessAchievement(new TempAchievement(id, progress, googleAchievement.type, achievement.HasBeenReset));
