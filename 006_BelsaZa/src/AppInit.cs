@@ -206,6 +206,7 @@ public class AppInit : MonoBehaviour
         }).Catch(ex => {
             ShowErrorMessage ();
             TaldavexSingleton.Context.Logger.Exception (ex);
+            throw ex;
         }).ThenAsync(() => PriceTableManager.LoadPrices()
         ).Then(() => StateMachine.DynamicConversionSystem.Init()
         ).ThenAsync(() =>
