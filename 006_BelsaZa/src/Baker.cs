@@ -14,10 +14,13 @@ public class Baker : MonoBehaviour {
     private Canvas mCanvasContainer;
 
     private Camera mBakingCamera;
+    private Sprite mBakedSprite;
+
 
     public void Awake()
     {
         mBakingCamera = GetComponent<Camera>();
+        mBakingCamera.cullingMask = 1 << this.gameObject.layer;
     }
 
     public void Start()
@@ -29,8 +32,8 @@ public class Baker : MonoBehaviour {
 
     public void OnEnable()
     {
-        // Runs on every enable. In Unity OnEnable comes before Start, so the first bake happens
-        // before the culling mask is set.
+        // Runs on every enable. In Unity OnEnable comes before Start, so the culling mask is
+        // also set in Awake.
         Bake();
     }
 
@@ -80,8 +83,15 @@ public class Baker : MonoBehaviour {
         bakedTexture2d.ReadPixels(new Rect(0, 0, temporaryRenderTexture.width, temporaryRenderTexture.height), 0, 0);
         bakedTexture2d.Apply();
 
-        // Each bake replaces the sprite without destroying the previous texture.
-        mImage.sprite = bakedTexture2d.CreateSprite();
+        // Each bake replaces the sprite and destroys the sprite and texture of the previous bake.
+        if(mBakedSprite != null)
+        {
+            Destroy(mBakedSprite.texture);
+            Destroy(mBakedSprite);
+        }
+        mBakedSprite = bakedTexture2d.CreateSprite();
+        mImage.sprite = mBakedSprite;
+
 
         RenderTexture.active = oldRenderTexture;
 
