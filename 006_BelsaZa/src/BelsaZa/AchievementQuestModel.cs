@@ -78,12 +78,12 @@ namespace BelsaZa
         private int CompareAchievementFamily(AchievementsFamily a, AchievementsFamily b)
         {
             // Completion means the third step has been claimed.
-            if (a.ThirdStepHasClaimed)
+            if (a.ThirdStepHasClaimed && !b.ThirdStepHasClaimed)
             {
                 return 1;
             }
             
-            if (b.ThirdStepHasClaimed)
+            if (b.ThirdStepHasClaimed && !a.ThirdStepHasClaimed)
             {
                 return -1;
             }
