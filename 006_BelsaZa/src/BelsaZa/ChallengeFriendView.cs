@@ -597,8 +597,11 @@ namespace BelsaZa
 					}
 				}
 				this.mDownloadProgressBarImage.fillAmount = num;
+				this.mBundleDownloaded = true;
+				this.mPlayButton.SetActive(true);
 			}).Catch(delegate(Exception e)
 			{
+				this.mDownloadButton.SetActive(true);
 				this.mWorldMapController.OpenErrorMessageFromTournament(null, true, this);
 				UnityEngine.Debug.LogException(e);
 			}).Finally(delegate
@@ -610,8 +613,6 @@ namespace BelsaZa
 					this.mDownloadQueue.Peek().Resolve();
 				}
 				this.mDownloadProgressBar.SetActive(false);
-				this.mBundleDownloaded = true;
-				this.mPlayButton.SetActive(true);
 			}).Done();
 		}
 
