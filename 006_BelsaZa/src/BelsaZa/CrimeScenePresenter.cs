@@ -38,7 +38,7 @@ namespace BelsaZa
 			Model.CheatUnlockExoticHO += OnCheatUnlockExoticHO;
 
 			// The same handler is subscribed twice, so each exotic cheat unlock reaches the view
-			// twice, while Dispose removes only one of the two subscriptions.
+			// twice; Dispose removes both subscriptions.
 			Model.CheatUnlockExoticHO += OnCheatUnlockExoticHO;
 		}
 
@@ -96,6 +96,9 @@ namespace BelsaZa
 			{
 				if (Model != null)
 				{
+					Model.OnHoTypeChanged -= ChangeThumbnailType;
+					Model.HOAvailabilityChangedEvent -= OnHOAvailabilityChanged;
+					Model.CheatUnlockExoticHO -= OnCheatUnlockExoticHO;
 					Model.CheatUnlockExoticHO -= OnCheatUnlockExoticHO;
 				}
 
