@@ -338,7 +338,7 @@ namespace BelsaZa
             var dict = (Json.Deserialize(result.Text)) as Dictionary<string, object>;
             // Any error other than the cancel code ends the run, reporting only batches already
             // sent.
-            if (!string.IsNullOrEmpty(result.Error) || (dict.ContainsKey("error_code") && (long)dict["error_code"] != CancelledErrorCode))
+            if (!string.IsNullOrEmpty(result.Error) || dict == null || (dict.ContainsKey("error_code") && (long)dict["error_code"] != CancelledErrorCode))
             {
                 this.mOnInviteFinished(this.mUserInvited);
                 return;
