@@ -459,6 +459,7 @@ namespace BelsaZa
             {
                 // Appended, unlike invite mode, so friends gifted earlier stay excluded for the
                 // whole session.
+
                 mAcceptedFriends.AddRange(users);
                 List<UserDetail> needProcessingUsers = new List<UserDetail>();
 
@@ -845,12 +846,12 @@ namespace BelsaZa
                             // Position on the line horizontal.
                             int newPositionHorizontal = (int)((mElementHalfWidth + it.transform.localPosition.x) / (mFriendInviteElement.transform.GetComponent<RectTransform>().rect.width * it.transform.localScale.x));
                             newPosition += newPositionHorizontal;
-                            // Parsing the float's text assumes a whole number with no decimal or
-                            // culture separators.
-                            int ind = int.Parse(newPosition.ToString());
+                            // Rounds the float to the nearest whole index.
+                            int ind = Mathf.RoundToInt(newPosition);
                             // Tiles past the end of the list are left where they are.
                             if (ind >= mFriendList.Count)
                                 continue;
+                            it.transform.localPosition -= new Vector3(0, (factorCopy - 1) * mNbVisibleRows * mFriendInviteElement.transform.GetComponent<RectTransform>().rect.height, 0);
                             UpdateElement(ind, it, false);
                         }
                     }
@@ -888,6 +889,7 @@ namespace BelsaZa
                             int ind = (int)newPosition;
                             if (ind >= mFriendList.Count)
                                 continue;
+                            it.transform.localPosition += new Vector3(0, (factorCopy - 1) * mNbVisibleRows * mFriendInviteElement.transform.GetComponent<RectTransform>().rect.height, 0);
                             UpdateElement(ind, it, true);
                         }
                     }
@@ -1027,9 +1029,9 @@ namespace BelsaZa
             // Moves the container back to the top, so scrolling restarts at row 0.
             rect.position = new Vector3(rect.position.x, 0, rect.position.z);
             Rect gobRect = mFriendInviteElement.GetComponent<RectTransform>().rect;
-            // Integer division drops a partial last row. With 10 users at 4 per row, the height is
-            // 2 rows.
-            rect.sizeDelta = new Vector2(rect.rect.width, mFriendList.Count / mUserPerRow * gobRect.height);
+            // A partial last row is rounded up. With 10 users at 4 per row, the height is
+            // 3 rows.
+            rect.sizeDelta = new Vector2(rect.rect.width, (mFriendList.Count + mUserPerRow - 1) / mUserPerRow * gobRect.height);
         }
 
         private void UpdateProgressBarText()
@@ -1043,9 +1045,11 @@ namespace BelsaZa
         private void ReloadElements()
         {
             // Reload
+            mLastRow = 0;
             for (int i = 0; i < mElements.Count; i++)
             {
                 FriendInviteElement elem = mElements[i].GetComponent<FriendInviteElement>();
+                elem.transform.localPosition = elem.mInitialPosition;
                 elem.SetText(mFriendList[i].FirstName + " " + mFriendList[i].LastName);
                 elem.mFacebookId = mFriendList[i].UserId;
                 elem.mFPicture.texture = mDefaultTexture;
@@ -1238,7 +1242,7 @@ namespace BelsaZa
                 }
             }
             // Set element size.
-            rect.sizeDelta = new Vector2(rect.rect.width, mFriendList.Count / mUserPerRow * gobRect.height);
+            rect.sizeDelta = new Vector2(rect.rect.width, (mFriendList.Count + mUserPerRow - 1) / mUserPerRow * gobRect.height);
         }
 
         public override void OnOpenCompleted()
