@@ -274,7 +274,7 @@ namespace BelsaZa
 			{
 				// Without any Branch id mapping, nothing is sent and the cooldown is left
 				// untouched.
-				if (BranchWrapper.IdMapping == null || BranchWrapper.IdMapping.Count == 0)
+				if (mReferrees == null || BranchWrapper.IdMapping == null || BranchWrapper.IdMapping.Count == 0)
 				{
 					return;
 				}
@@ -398,11 +398,11 @@ namespace BelsaZa
 
 			Sprite sprite = SwrveConfig.Get<FortuneWheelImageMapping>().GetImage(LowEnergyBoostSpriteName);
 
-			// The count is accumulated by RefreshLevelingReferredUsers and is never reset in this
-			// class, so a second call grants the earlier count again.
+			// The count is accumulated by RefreshLevelingReferredUsers and is reset once granted.
 			SaveData.InventoryData.AddInventoryItem(EconomyConfig.EnergyPackType.Small, mLevelUpRewardCount);
 
 			ShowReward(LowEnergyBoostSpriteName, mLevelUpRewardCount);
+			mLevelUpRewardCount = 0;
 		}
 
 		public void TriggerOSShare(Texture2D picture)
