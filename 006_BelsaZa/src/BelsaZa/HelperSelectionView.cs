@@ -445,7 +445,7 @@ namespace BelsaZa
 
 			yield return new WaitForSeconds(0.15f);
 
-			foreach (HelperItemView helper in AcquiredHelpers.Values)
+			foreach (HelperItemView helper in new List<HelperItemView>(AcquiredHelpers.Values))
 			{
 				helper.IsInitializing = false;
 				yield return new WaitForSeconds(0.15f);
