@@ -98,7 +98,10 @@ namespace BelsaZa
             // user, others from the Facebook or Game Center cache.
             if (player.UserID == TaldavexSingleton.Context.CurrentSettings.Get().CurrentUserId.Get())
             {
-                LoadImage(GameContext.CurrentUserDetail);
+                if (GameContext.CurrentUserDetail != null)
+                {
+                    LoadImage(GameContext.CurrentUserDetail);
+                }
                 return;
             }
 
