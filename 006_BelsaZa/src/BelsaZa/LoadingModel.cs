@@ -22,6 +22,7 @@ namespace BelsaZa
 		private readonly Func<bool> CanShowLoadingFunc;
 
 		private bool mIsReady;
+		private bool mViewPending;
 
 		#region Public
 		public LoadingModel(Func<ILoadingModel, IPromise<ILoadingView>> showUIFunc, Func<bool> canShowLoadingFunc)
@@ -116,7 +117,7 @@ namespace BelsaZa
 			DebugRegisterStack("BEGIN " + UnityEngine.Time.frameCount);
 			// Also re-enters when the view is gone at depth above 0, so a view closed in mid-load
 			// is shown again.
-			if (mCallDepth == 0 || mView == null)
+			if (!mViewPending && (mCallDepth == 0 || mView == null))
 			{
 				mIsReady = false;
 				if (mView == null)
@@ -128,7 +129,9 @@ namespace BelsaZa
 					{
 						// OnViewReady is expected from the presenter once the view is up; until
 						// then mIsReady stays false.
-						ShowUIFunc(this).Then((view) => { mView = view; }).Done();
+						mViewPending = true;
+						ShowUIFunc(this).Finally(() => { mViewPending = false; }).Then((view) => { mView = view; }).Done();
+
 					}
 					else
 					{
