@@ -20,6 +20,8 @@ public class MainMenuController : MonoBehaviour
 
     private bool mSceneLoadingInProgress;
 
+    private static MainMenuController sSessionCounter;
+
     /// <summary>
     /// The main menu is shown first; the first-visit tutorial step is then marked learned, its task
     /// completed and the context saved, so this block runs only once per saved profile.
@@ -131,12 +133,15 @@ public class MainMenuController : MonoBehaviour
     }
 
     /// <summary>
-    /// Counts the current session now and again on every later Swrve session start; each call adds
-    /// another handler, so repeated calls would count each session more than once.
+    /// Counts the current session now and again on every later Swrve session start; each call
+    /// replaces the handler registered by an earlier call, so each session is counted once.
     /// </summary>
     private void CalculateSessionsPlayed()
     {
         IncrementSessionsPlayed();
+        if (sSessionCounter != null)
+            SwrveWrapper.OnSessionStart -= sSessionCounter.IncrementSessionsPlayed;
+        sSessionCounter = this;
         SwrveWrapper.OnSessionStart += IncrementSessionsPlayed;
     }
 
