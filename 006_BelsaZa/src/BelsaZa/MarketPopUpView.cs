@@ -263,15 +263,15 @@ namespace BelsaZa
 		}
 
 		/// <summary>
-		/// Returns true when no active card remains in the animation direction. Reverse stops above
-		/// index 0 and forward stops below Count-1, so the end card is never checked.
+		/// Returns true when no active card remains in the animation direction. Reverse checks down
+		/// to index 0 and forward up to Count-1, so the end card is included.
 		/// </summary>
 		private bool NoMoreCardsToWait(int i)
 		{
 			if(mReverseAnim)
 			{
 				i--;
-				while(i > 0)
+				while(i >= 0)
 				{
 					if(mMarketItemViews[i].gameObject.activeInHierarchy)
 					{
@@ -284,7 +284,7 @@ namespace BelsaZa
 			else
 			{
 				i++;
-				while(i < mMarketItemViews.Count-1)
+				while(i <= mMarketItemViews.Count-1)
 				{
 					if(mMarketItemViews[i].gameObject.activeInHierarchy)
 					{
