@@ -28,6 +28,8 @@ namespace BelsaZa
         private List<MessageItemData> mMessagesList = new List<MessageItemData>();
 
         private UserData mUser;
+
+        private HashSet<string> mValidTargetGroups = new HashSet<string>();
         
         public MessagesPopupModel()
         {
@@ -48,6 +50,7 @@ namespace BelsaZa
             // Only notifications sent to everyone, to this user's id, or, when signed in through
             // Facebook or Game Center, to the platform id are listed; others stay untouched.
             HashSet<String> validTargetGroups = new HashSet<string> { "all", userId };
+            this.mValidTargetGroups = validTargetGroups;
             
             if (context.IsFacebook || context.IsGameCenter)
             {
@@ -154,8 +157,9 @@ namespace BelsaZa
         }
 
         /// <summary>
-        /// Grants every non-ad message, keeps ads in the list, then reports every pending
-        /// notification group at once.
+        /// Grants every non-ad message, keeps ads in the list, then reports every notification
+        /// group shown in the list at once.
+
         /// </summary>
         public void OnAllMessagesAccepted()
         {
@@ -165,6 +169,12 @@ namespace BelsaZa
                     continue;
 
                 this.AcceptMessage(message);
+
+                if (message.IsReferral)
+                {
+                    TaldavexSingleton.Context.CurrentUser.Get().GetFriendReferralData().HasReceivedLevelReward.Set(true);
+                    TaldavexSingleton.Context.Save();
+                }
             }
 
             mMessagesList.RemoveAll(m => !m.IsAd);
@@ -211,11 +221,19 @@ namespace BelsaZa
         private IPromise ProcessAllMessages()
         {
             List<IPromise> notifProcessStatus = new List<IPromise>(this.mNotifs.Count);
+            List<KeyValuePair<string, string>> processedKeys = new List<KeyValuePair<string, string>>();
 
             foreach (var notifGroup in this.mNotifs)
             {
                 string targetGroup = notifGroup.Key.Key;
                 string userID = notifGroup.Key.Value;
+
+                if (!this.mValidTargetGroups.Contains(targetGroup))
+                {
+                    continue;
+                }
+
+                processedKeys.Add(notifGroup.Key);
 
                 List<NotificationResponse> notifs = notifGroup.Value;
                 List<string> notifIds = new List<string>(notifs.Count);
@@ -248,9 +266,12 @@ namespace BelsaZa
                 }));
             }
 
-            // Cleared before the requests resolve; the id arrays were already copied into each
-            // request.
-            this.mNotifs.Clear();
+            // Shown groups are removed before the requests resolve; the id arrays were already
+            // copied into each request.
+            foreach (var key in processedKeys)
+            {
+                this.mNotifs.Remove(key);
+            }
             return Deferred<object>.When(notifProcessStatus.ToArray()).Then(() =>
             {
                 TaldavexSingleton.Context.Save();
