@@ -61,7 +61,7 @@ namespace BelsaZa
                     TitleText = "Minigame"; // Fall back title.                
                 }
 
-                CurrentSide = NavigationController.CurrentTaskData.TaskSide;
+                CurrentSide = NavigationController.CurrentTaskData != null ? NavigationController.CurrentTaskData.TaskSide : TaskData.Side.White;
             }
             else
             {
@@ -185,12 +185,12 @@ namespace BelsaZa
         /// <returns></returns>
         private int GetSyringeMinigameScore()
         {
-            // Assumes that CurrentTaskData is set. The constructor calls this before it checks
-            // NavigationController.HasInstance.
-            TaskData currentTask = NavigationController.CurrentTaskData;
+            // Returns 0 when there is no navigation controller or no current task. The constructor
+            // calls this before it checks NavigationController.HasInstance.
+            TaskData currentTask = NavigationController.HasInstance ? NavigationController.CurrentTaskData : null;
             int score = 0;
 
-            if (currentTask.Type == TaskData.TaskType.KillDialog)
+            if (currentTask != null && currentTask.Type == TaskData.TaskType.KillDialog)
             {
                 KillDialogData killDialogData = currentTask as KillDialogData;
                 score = killDialogData.EnergyRewardAmount;
