@@ -151,7 +151,7 @@ namespace BelsaZa
 
 		public void DisableCheats()
 		{
-			// LowEnergy is not removed here, so it stays in the cheat menu.
+			CheatMenu.RemoveItem("LowEnergy");
 			CheatMenu.RemoveItem("FTUEAppear");
 			CheatMenu.RemoveItem("EnergyPulse");
 		}
