@@ -143,6 +143,10 @@ namespace BelsaZa
                     });
                 });
             }
+            else
+            {
+                Presenter.Controller().UnlockBackgroundMovement();
+            }
         }
 
         private void EndTournament()
