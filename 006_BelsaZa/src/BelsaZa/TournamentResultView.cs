@@ -188,6 +188,9 @@ namespace BelsaZa
 		}
 
 		public void OnClaimClicked() {
+			if (mRewardGiven) {
+				return;
+			}
 			FenteRaAnalytics.LogEvent("Tournament;Rewards", new Dictionary<string, object>
 				{
 					{"type", "Recieved"}
@@ -201,6 +204,9 @@ namespace BelsaZa
 		}
 
 		public void OnBuyClicked() {
+			if (mRewardGiven) {
+				return;
+			}
 			int currentCash = TaldavexSingleton.Context.CurrentUser.Get ().Cash.Value;
 			// Without enough cash, the market opens and nothing is spent; the player must press
 			// buy again.
