@@ -34,7 +34,7 @@ namespace BelsaZa
             // Sets the initial state before subscribing, so the view shows the right state without
             // waiting for a progress event.
             View.SetState(MarkerData.DownloadProgress);
-            // Subscribes the view, and nothing shown here removes the subscription.
+            // Subscribes the view; Close removes the subscription.
             MarkerData.DownloadProgressChangedEvent += View.SetState;
             View.DisplayCaseInfo(MarkerData);
             View.ShowNonTranslatedCaseWarning(!Model.MarkerData.Translated);
@@ -54,6 +54,7 @@ namespace BelsaZa
 
         public void Close()
         {
+            MarkerData.DownloadProgressChangedEvent -= View.SetState;
             (View as GUIBaseView).CloseGui();
         }
 
