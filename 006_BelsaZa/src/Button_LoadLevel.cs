@@ -8,8 +8,10 @@ public class Button_LoadLevel : MonoBehaviour
 
 	void OnPress(bool isPressed)
     {
-        // Always loads the WorldMap bundle with the scene, whether the button is pressed or
+        // Always loads the WorldMap bundle with the scene, once per click when the button is
         // released.
+        if (isPressed) return;
+
         NavigationController.LoadScene(SceneToLoad, new string[] { WorldMapBundleName });
     }
 }
