@@ -77,6 +77,9 @@ public class CaptureScript : MonoBehaviour
 
 	private void OnGUI ()
 	{
+		if (Event.current.type != EventType.Repaint)
+			return;
+
 		RenderTexture previousRT = RenderTexture.active;
 
 		RenderTexture.active = mComposedTexture;

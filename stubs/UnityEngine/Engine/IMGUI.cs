@@ -3,7 +3,17 @@ using System;
 
 namespace UnityEngine
 {
+	public enum EventType { Repaint = 7 }
+
+	/// <summary>The event an OnGUI call handles. The stand-in never calls OnGUI, so there is no current event.</summary>
+	public sealed partial class Event
+	{
+		public static Event current { get { return null; } }
+		public EventType type { get; set; }
+	}
+
 	public partial class GUIStyleState
+
 	{
 		public Texture2D background { get; set; }
 		public Color textColor { get; set; } = Color.black;
