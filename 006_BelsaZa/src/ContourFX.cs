@@ -32,7 +32,8 @@ public class ContourFX : MonoBehaviour {
 	protected virtual void Setup()
 	{	
 		// Uses the assigned renderer when there is one, otherwise the renderer on this object.
-		mSourceRenderer = mSourceRenderer ?? GetComponent<Renderer>() as SpriteRenderer;
+		if(mSourceRenderer == null)
+			mSourceRenderer = GetComponent<Renderer>() as SpriteRenderer;
 		// The outline material takes the source texture, so it must be set before the copies are
 		// made.
 		mContourMaterial.mainTexture = mSourceRenderer.material.mainTexture;
