@@ -19,21 +19,26 @@ namespace CoreEngine.BundleManager
         private Dictionary<string, TBundle> mLoadedBundles = new Dictionary<string, TBundle>();
 
         /// <summary>
-        /// Registration and event hooks are paired with OnDisable; bundles downloaded while
-        /// disabled are never tracked.
+        /// Registration and the download hook are paired with OnDisable, the unload hook with
+        /// OnDestroy; bundles downloaded while disabled are never tracked.
         /// </summary>
         public void OnEnable()
         {
             AssetLoader.RegisterAssetLoaderHandler(this);
             DownloadManager.AssetBundleDownloadedEvent += OnAssetBundleDownloaded;
+            DownloadManager.AssetBundleUnloadEvent -= OnAssetBundleWillUnload;
             DownloadManager.AssetBundleUnloadEvent += OnAssetBundleWillUnload;
         }
 
         public void OnDisable()
         {
             DownloadManager.AssetBundleDownloadedEvent -= OnAssetBundleDownloaded;
-            DownloadManager.AssetBundleUnloadEvent -= OnAssetBundleWillUnload;
             AssetLoader.UnregisterAssetLoaderHandler(this);
+        }
+
+        public void OnDestroy()
+        {
+            DownloadManager.AssetBundleUnloadEvent -= OnAssetBundleWillUnload;
         }
 
         public bool TryLoadAsset<T>(string assetName, out T asset) where T : UnityEngine.Object
