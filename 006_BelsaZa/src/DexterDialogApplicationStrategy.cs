@@ -55,7 +55,11 @@ public class DexterDialogApplicationStrategy : DialogHelper.IApplicationStrategy
 
 	public CharacterNameInfo GetListenerNameInfo(IArticySubDialog subDialog)
 	{
-		return new CharacterNameInfo(subDialog.Listeners.Deserialize<BaseCharacter>()[0], subDialog.GetListenersTechnicalName()[0] );
+		var listeners = subDialog.Listeners.Deserialize<BaseCharacter>();
+		if(listeners.Count == 0)
+			return new CharacterNameInfo("Invalid Character", "Invalid Character");
+
+		return new CharacterNameInfo(listeners[0], subDialog.GetListenersTechnicalName()[0] );
 	}
 
 	public bool GetListenerSymmetric(IArticySubDialog subDialog)
@@ -76,7 +80,8 @@ public class DexterDialogApplicationStrategy : DialogHelper.IApplicationStrategy
 
 	public T InstantiateAsset<T>(string name) where T : UnityEngine.Object
 	{
-		return AssetLoader.LoadAsset<T>(name);
+		T asset = AssetLoader.LoadAsset<T>(name);
+		return asset == null ? null : (T)UnityEngine.Object.Instantiate(asset);
 	}
 
 	public IList<IArticySubDialog> GetDialogContents(IArticyObject articyObject) 
