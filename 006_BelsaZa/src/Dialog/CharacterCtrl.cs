@@ -255,7 +255,7 @@ namespace Dialog
 					{
 						_emotionPosition.gameObject.SetActive(true);
 					}
-					_bodyPosition.localScale = Vector3.one;
+					_bodyGraphic.rectTransform.localScale = Vector3.one;
 					if (MonoSingletonPrefab<DialogSettings>.Instance.dexterNames.Contains(characterName))
 					{
 						_armGraphic.gameObject.SetActive(true);
