@@ -333,6 +333,11 @@ namespace Dialog
 			}
 			else if (this.IsKillDialogue())
 			{
+				if (mFinishInProgress)
+				{
+					return;
+				}
+				mFinishInProgress = true;
 				mSkipIndicator.gameObject.SetActive(false);
 
 				// De-activate dialog events
