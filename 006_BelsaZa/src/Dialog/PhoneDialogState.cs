@@ -179,7 +179,7 @@ namespace Dialog
         /// </summary>
         private void ResetFadeEffectValues()
         {
-            // Fill is set to 0 on both masks so that a later fill animation starts from empty.
+            // Fill is restored to full on both masks so that the caller is fully shown.
             ResetMask(_callerMask.GetComponent<Image>());
             ResetMask(_callerOverlay.GetComponent<Image>());
             _callerBody.color = Color.white;
@@ -190,7 +190,7 @@ namespace Dialog
         private static void ResetMask(Image image)
         {
             image.color = Color.white;
-            image.fillAmount = 0;
+            image.fillAmount = 1;
         }
 
         public void AdjustGenericCharacterTexture(Texture2D texture)
