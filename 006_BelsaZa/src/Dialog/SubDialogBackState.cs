@@ -52,7 +52,7 @@ namespace Dialog
 			if (MonoSingletonPrefab<DialogStateMachine>.Instance.controllerPerCharacter.Count == 0)
 			{
 				//Dialog Phase 0 - init both characters
-				DialogPhaseStart(subDialog, speakerName, listenerName, emotion);
+				BackDialogPhaseStart(subDialog, speakerName, listenerName, emotion);
 			}
 			else if (MonoSingletonPrefab<DialogStateMachine>.Instance.controllerPerCharacter.ContainsKey(speakerName) && MonoSingletonPrefab<DialogStateMachine>.Instance.controllerPerCharacter.ContainsKey(listenerName))
 			{
@@ -70,7 +70,8 @@ namespace Dialog
    
 				         MonoSingletonPrefab<DialogStateMachine>.Instance.controllerPerCharacter.Clear();
 				         MonoSingletonPrefab<DialogStateMachine>.Instance.currentCharacters.Clear();
-				         DialogPhaseStart(subDialog, speakerName, listenerName, emotion);
+				         BackDialogPhaseStart(subDialog, speakerName, listenerName, emotion);
+
 				     }
 				);
 
@@ -142,6 +143,8 @@ namespace Dialog
 			}
 			else
 			{
+				DialogPhaseCharacterSwap(speakerName, listenerName);
+
 				MonoSingletonPrefab<DialogStateMachine>.Instance.controllerPerCharacter[listenerName].HideAndResetVignettes();
 
 				// The listener's SetCharacter is passed as the mid-transition callback, so both
