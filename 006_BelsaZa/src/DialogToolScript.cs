@@ -210,15 +210,16 @@ public class DialogToolScript : MonoBehaviour
     /// <param name="dialogTechnicalName">The localization key.</param>
     private string SearchTraduction(string dialogTechnicalName)
     {
-        // Linear scan that stops at the first matching key. When nothing matches, the sentence
-        // from the previous lookup is returned unchanged.
+        // Linear scan that stops at the first matching key. When nothing matches, an empty
+        // string is returned.
         bool endSearch = false;
+        mDialogSentence = string.Empty;
         for (int s = 0; s < mTraductionArray.Length && !endSearch; s++)
         {
             // The key is the text before the first '=' minus its last character, the space in "key
-            // = value". A line with no '=' yields an empty key and never matches, but an empty
-            // line makes Substring throw.
-            if (dialogTechnicalName == mTraductionArray[s].Split('=')[0].Substring(0, mTraductionArray[s].Split('=')[0].Length - 1))
+            // = value". A line with no '=' yields an empty key and never matches, and an empty
+            // line is skipped.
+            if (mTraductionArray[s].Split('=')[0].Length > 0 && dialogTechnicalName == mTraductionArray[s].Split('=')[0].Substring(0, mTraductionArray[s].Split('=')[0].Length - 1))
             {
                 // Takes the second piece after splitting on " = ". The Substring spans the whole
                 // piece, so it returns it unchanged. A value containing " = " is cut at that
@@ -302,16 +303,17 @@ public class DialogToolScript : MonoBehaviour
                 // Kill fragments carry no text, so the cursor moves on in the last direction and
                 // redraws. There is no lower-bound guard, so stepping left from index 0 gives -1
                 // and throws on the recursive draw.
-                if (mDialogFragmentIndex < mDialogFragmentSize)
+                if (mDialogFragmentIndex < mDialogFragmentSize - 1 || mLastInput == LastInput.Left)
                 {
                     if (mLastInput == LastInput.Left)
                         mDialogFragmentIndex--;
                     else if (mLastInput == LastInput.Right)
                         mDialogFragmentIndex++;
+                    // The recursive call's finally runs Shutdown before this frame's own finally runs
+                    // it again.
+                    WriteDialog();
+                    return;
                 }
-                // The recursive call's finally runs Shutdown before this frame's own finally runs
-                // it again.
-                WriteDialog();
             }
 
             // Vignette keys are the fragment key plus ".VignetteName1" or ".VignetteName2". German
@@ -425,7 +427,7 @@ public class DialogToolScript : MonoBehaviour
     public void NextDialog(int step)
     {
         // Moves only while the jump stays inside the list. A blocked PageUp clamps to the last
-        // dialog but keeps the old fragment index. A blocked single step does nothing.
+        // dialog and resets the fragment index. A blocked single step does nothing.
         if (mDialogIndex < mDialogSize - step)
         {
             mDialogIndex += step;
@@ -435,6 +437,7 @@ public class DialogToolScript : MonoBehaviour
         else if (step == JumpDialogStep)
         {
             mDialogIndex = mDialogSize - 1;
+            mDialogFragmentIndex = 0;
             WriteDialog();
         }
     }
@@ -446,8 +449,8 @@ public class DialogToolScript : MonoBehaviour
     /// <param name="step">Jump size.</param>
     public void PreviousDialog(int step)
     {
-        // Moves only when mDialogIndex >= step. A blocked PageDown clamps to dialog 0 without
-        // resetting the fragment index.
+        // Moves only when mDialogIndex >= step. A blocked PageDown clamps to dialog 0 and
+        // resets the fragment index.
         if (mDialogIndex > step - 1)
         {
             mDialogIndex -= step;
@@ -457,6 +460,7 @@ public class DialogToolScript : MonoBehaviour
         else if (step == JumpDialogStep)
         {
             mDialogIndex = 0;
+            mDialogFragmentIndex = 0;
             WriteDialog();
         }
     }
