@@ -31,8 +31,13 @@ public class FacebookNativeAppInvite : PersistentSceneSingleton<FacebookNativeAp
 
     public static void OnAndroidInviteCallback(Facebook.Unity.IResult res)
     {
-        // Reports success whatever the result holds, so every finished request reaches the cash
-        // and achievement step.
+        // Reports success only when the request finished without cancel or error, so only sent
+        // invites reach the cash and achievement step.
+        if (res == null || res.Cancelled || !string.IsNullOrEmpty(res.Error))
+        {
+            BelsaZa.FriendAppInviteModel.OnInviteCallback(res != null && res.Cancelled ? "cancelled" : "error");
+            return;
+        }
         BelsaZa.FriendAppInviteModel.OnInviteCallback("succes");
     }
 }
