@@ -41,6 +41,9 @@ namespace FenteRa.Scene
                 var task = NavigationController.QueuedTasks.Pop();
                 if(task is BaseHiddenObjectSceneData)
                     GameData.Instance.CompleteTask(task);
+                else
+                    NavigationController.QueuedTasks.TasksData.Add(task);
+
                 
             }
             
