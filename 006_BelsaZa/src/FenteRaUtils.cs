@@ -119,8 +119,9 @@ public static class FenteRaUtils  {
 		{
 			if(tParticle != null)
 			{
-				// Simulate(0) resets each system to its start so it plays from the beginning.
+				// Simulate(0) resets each system to its start, and Play then runs it from the beginning.
 				tParticle.Simulate(0);
+				tParticle.Play();
 			}
 
 			for(int i = 0; i< go.transform.childCount; i++)
@@ -132,6 +133,7 @@ public static class FenteRaUtils  {
 				{
 					tChildParticle.enableEmission = true;
 					tChildParticle.Simulate(0);
+					tChildParticle.Play();
 				}
 			}
 		}
