@@ -78,8 +78,8 @@ public class FocusHaloController : SceneSingleton<FocusHaloController>
 
             // Centre of the target rect in world space, used with its size so FocusOut can reverse
             // the same focus.
-            mTarget = (Vector2)rectTransform.position + rectTransform.rect.center;
-            mScale = rectTransform.rect.size;
+            mTarget = (Vector2)rectTransform.TransformPoint(rectTransform.rect.center);
+            mScale = Vector2.Scale(rectTransform.rect.size, (Vector2)rectTransform.lossyScale);
 
             Model.FocusOn(mTarget, mScale);
         }
