@@ -132,7 +132,9 @@ public class FocusHoThumbnailTutorial : Tutorial
 
     private void OnThumbnailPlayButtonPressed()
     {
+        mController.UnregisterOnStartPressed(OnThumbnailPlayButtonPressed);
         HideTouchingHand(false);
+
         LockInputManager.RemoveFilterInputOnTarget();
         NotifyComplete();
     }
