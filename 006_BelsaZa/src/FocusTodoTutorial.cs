@@ -28,6 +28,7 @@ public class FocusTodoTutorial : Tutorial
 
     private void DelayedPlay()
     {
+        mController.OnLevelUpEnded -= DelayedPlay;
         mController.TodoView.RegisterOnTasksAvailable(OnTaskAvailable);
         LockInputManager.DisableGUIInput(false);
     }
@@ -126,6 +127,10 @@ public class FocusTodoTutorial : Tutorial
     private void OnTodoStartPressed()
     {
         mController.UnregisterOnStartPressed(OnTodoStartPressed);
+        if (mFocusedTodo != null)
+        {
+            mFocusedTodo.GetComponent<ToDoElement>().TransitionCompletedEvent -= FocusOnStartButton;
+        }
         HideTouchingHand(false);
         CompleteStep();
     }
