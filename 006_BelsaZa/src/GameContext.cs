@@ -407,7 +407,7 @@ public partial class GameContext : TaldavexContext
             mReferredUserProvider.OnChanged += (entityId, newValue) => {
                 if (newValue == null) {
                     Logger.Info("Removing ReferredFriendId: " + entityId);
-                    CurrentUser.Get().ReferredFriends.Remove(entityId);
+                    CurrentUser.Get().ReferredFriends.Remove(ReferredFriendsPrefix + entityId);
                 } else {
                     try {
                         Logger.Verbose("Updating Referred Friend Id: " + entityId);
