@@ -130,7 +130,7 @@ public sealed class HappyHoursConfig : SwrveConfig
 		{
 			foreach (HappyHoursItem e in mItemData)
 			{
-				if(e.IsActiveOnThatDay(currentDate))
+				if(e.IsActiveOnThatDay(currentDate) && !e.IsAvailable)
 				{
 					e.InitDateTime(currentDate);
 				}
