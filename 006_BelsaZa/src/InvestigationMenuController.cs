@@ -258,8 +258,8 @@ public class InvestigationMenuController : MonoBehaviour, IDisposable, IResource
         }
         else if (resourceType == ResourceType.Cash)
         {
-            callbackOnclosePopup += OpenInviteFriendsIfNeeded;
             OpenMarketOnResource(ResourceType.Cash, callbackOnclosePopup);
+
         }
         else
         {
@@ -958,6 +958,10 @@ public class InvestigationMenuController : MonoBehaviour, IDisposable, IResource
 		MarketController.OpenMarket(type, () =>
 		{
 			OpenInviteFriendsIfNeeded();
+			if (callback != null)
+			{
+				callback();
+			}
             UnlockAllButtons();
 			RessourceIsOpen = false;
         }, this);
@@ -1234,7 +1238,7 @@ public class InvestigationMenuController : MonoBehaviour, IDisposable, IResource
     {
         if (resourceIsIncreasing)
         {
-            InventoryItemBeenUsed(resourceType, resourceQuantity);
+            InventoryItemBeenUsed(resourceType, resourceQuantity, onAnimEnded);
         }
         else
         {
