@@ -58,7 +58,7 @@ public class ItemToIsolate : MonoBehaviour
         // The sine runs from -1 to 1 and (sin+1)/2 maps it to 0..1 as the lerp factor; the phase
         // offset, in degrees, desyncs items that share a period.
         Vector3 vec = Vector2.Lerp(pos1, pos2, (Mathf.Sin((Time.time / movementTime) * 2 + Mathf.Deg2Rad * phase) + 1) / 2);
-        rectTransofrm.position = vec;
+        rectTransofrm.anchoredPosition = vec;
     }
 
     /// <summary>
