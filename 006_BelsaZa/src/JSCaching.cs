@@ -44,9 +44,8 @@ public static class JSCaching
 
     static void JSBundleLoadToFile(string name, int version, string target, BundleLoadedDelegate callback)
     {
-        // A null file still clears the pending load, because OnBundleLoaded removes by file and
-        // null is never in the set.
-        callback(null);
+        // The target path is passed back so that OnBundleLoaded clears the pending load for it.
+        callback(target);
     }
 
     static void JSBundleSetMaximumCache(long cache)
@@ -194,7 +193,10 @@ public static class JSCaching
         }
 
         var bundle = AssetBundle.LoadFromFile(file);
-        mBundleFileMapping[bundle] = file;
+        if (bundle != null)
+        {
+            mBundleFileMapping[bundle] = file;
+        }
         onBundle(bundle);
     }
 
