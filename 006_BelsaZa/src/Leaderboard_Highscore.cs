@@ -346,7 +346,7 @@ public class Leaderboard_Highscore : PersistentSceneSingleton<Leaderboard_Highsc
 
     /// <summary>
     /// If the player is found within the first CurrentRank entries, their 1-based position replaces
-    /// CurrentRank. Otherwise CurrentRank is kept.
+    /// CurrentRank. Otherwise CurrentRank is kept, at most just below the last entry.
     /// </summary>
     private static long VerifyRank(LeaderboardData data)
     {
@@ -359,8 +359,10 @@ public class Leaderboard_Highscore : PersistentSceneSingleton<Leaderboard_Highsc
                     return i + 1;
                 }
             }
+            return Math.Min(data.CurrentRank, data.LeaderboardEntryArray.Length + 1);
         }
         return data.CurrentRank;
+
     }
 
     #endregion
