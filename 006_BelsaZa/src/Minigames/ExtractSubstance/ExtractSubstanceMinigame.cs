@@ -501,8 +501,10 @@ namespace Minigames.ExtractSubstance
 			// This is called right after clearing, so the limit equals the item count.
 			int itemCountLimit = mRLD._itemCount - mRLD.itemsPositionList.Count;
 			int maxLengthCoefficient = 0;
-			// Each failed attempt clears everything and retries with a larger coefficient, up to
-			// 20 times. Placement then stops and may leave fewer items than requested.
+			// Each failed attempt but the last clears everything and retries with a larger
+			// coefficient, up to 20 times. The last attempt's items are kept, so there may be
+			// fewer than requested.
+
 			while (mRLD.itemsPositionList.Count < itemCountLimit && maxLengthCoefficient < MaxSolutionRetries)
 			{
 				if (FindPointsInSolution(mainTexture, mRLD, es,imageForItemIndex, maxLengthCoefficient+1))
@@ -518,7 +520,7 @@ namespace Minigames.ExtractSubstance
 
 					maxLengthCoefficient++;
 					imageForItemIndex = 0;
-					ClearItemsPositions(mRLD);
+					if (maxLengthCoefficient < MaxSolutionRetries) ClearItemsPositions(mRLD);
 				}
 
 				if (maxLengthCoefficient == MaxSolutionRetries)
