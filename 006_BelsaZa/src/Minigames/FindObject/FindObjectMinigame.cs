@@ -385,6 +385,7 @@ namespace Minigames.FindObject
         public void ClearItemsPositions(RLD mRLD)
         {
             	mRLD.objectsForHidePosList.Clear();
+            	mRLD.objectsForHideRotationList.Clear();
         }
 
         public void PreparePositionsForItems(RLD mRLD, FindObjectMinigame es)
@@ -441,8 +442,8 @@ namespace Minigames.FindObject
 			Texture2D mainTexture = mRLD._answerObject.texture;
 
 			// Scanned area is 2 percent larger than the scaled answer.
-			float newWidth = (mainTexture.width / 100f) * mRLD._elementSize * 1.02f;
-			float newHeight = (mainTexture.height / 100f) * mRLD._elementSize * 1.02f;
+			float newWidth = (mainTexture.width / 100f) * mRLD._answerSize * 1.02f;
+			float newHeight = (mainTexture.height / 100f) * mRLD._answerSize * 1.02f;
 			int presetNumber = 0;
 			for (int x = 0; x < newWidth; x++)
 			{
