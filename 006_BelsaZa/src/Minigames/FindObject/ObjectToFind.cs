@@ -97,7 +97,7 @@ namespace Minigames.FindObject
 
             RectTransform myRect = transform as RectTransform;
 
-            circleCollider.radius = Mathf.Max(myRect.sizeDelta.x, myRect.sizeDelta.y) / 2;
+            circleCollider.radius = Mathf.Max(myRect.sizeDelta.x, myRect.sizeDelta.y) / 2 / scale;
         }
     }
 }
