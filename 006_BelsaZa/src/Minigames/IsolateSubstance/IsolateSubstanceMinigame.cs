@@ -330,10 +330,10 @@ namespace Minigames.IsolateSubstance
             private const float GConst = 1f;
 
             /// <summary>
-            /// Static, so clumps persist for the whole domain and are never cleared here. A second
-            /// Start in the same domain appends to the clumps from the earlier run.
+            /// Static, so clumps persist for the whole domain and are never cleared here. The
+            /// minigame clears them before adding the clumps for a new run.
             /// </summary>
-            static List<ClumpInfo> mClumps;
+            static List<ClumpInfo> mClumps = new List<ClumpInfo>();
 
             public static List<ClumpInfo> Clumps { get { return mClumps; } }
 
@@ -347,8 +347,8 @@ namespace Minigames.IsolateSubstance
 
             /// <summary>
             /// Each item joins the clump that pulls it hardest, which is the nearest clump center.
-            /// If mClumps is empty, or every force is zero, bestInfo stays null and the Add throws.
-            /// mClumps is also null if AddClump was never called.
+            /// If mClumps is empty, or every force is zero, bestInfo stays null and the item joins
+            /// no clump.
             /// </summary>
             public static void CalculateClumps(List<InstantiateObj> data)
             {
@@ -365,7 +365,8 @@ namespace Minigames.IsolateSubstance
                             bestInfo = info;
                         }
                     }
-                    bestInfo.mItems.Add(obj);
+                    if (bestInfo != null)
+                        bestInfo.mItems.Add(obj);
                 }
             }
 
@@ -529,6 +530,7 @@ namespace Minigames.IsolateSubstance
             // Clump centers go to answer positions first, so targets sit inside clumps. Any clumps
             // beyond the answer count get a seeded random center.
             int num = 0;
+            ClumpData.Clumps.Clear();
             for (int i = 0; i < RLDData.clumpCount; i++)
             {
                 Vector3 pos = new Vector3(myRandom.Next(-flWidth / 2, flWidth / 2), myRandom.Next(-flHeight / 2, flHeight / 2));
@@ -1299,9 +1301,9 @@ namespace Minigames.IsolateSubstance
 
         private InstantiateObj generateBackgroundObj(float txWith, float txHeight)
         {
-            // The defaults have min 90 and max 50. Next throws if min is greater than max, so the
-            // inspector values must satisfy min ≤ max.
-            float seed = myRandom.Next(backgroundMinDecoyScale, backgroundMaxDecoyScale) / 100f;
+            // The defaults have min 90 and max 50. The range is taken between the smaller and the
+            // larger of the two values.
+            float seed = myRandom.Next(Mathf.Min(backgroundMinDecoyScale, backgroundMaxDecoyScale), Mathf.Max(backgroundMinDecoyScale, backgroundMaxDecoyScale)) / 100f;
             var obj = new InstantiateObj(txWith * seed, txHeight * seed, Vector3.zero)
             {
                 fartherCof = ((seed * 100f - backgroundMinDecoyScale) / (backgroundMaxDecoyScale - backgroundMinDecoyScale))
