@@ -180,6 +180,7 @@ public class NavigationController : PersistentSceneSingleton<NavigationControlle
                 // Only the first kill dialog gets a syringe task; the loop breaks right after
                 // inserting, which also stops it from visiting the inserted item.
                 tasks.Insert(i+1, killSyringeTask);
+
                 break;
             }
         }
@@ -407,7 +408,8 @@ public class NavigationController : PersistentSceneSingleton<NavigationControlle
 		{
 			// Each finished download leaves the pending set; the batch is done when the set is
 			// empty.
-			mDownloads.Remove(download);
+			if(!mDownloads.Remove(download))
+				return;
 			
 			// The first failure ends the wait and clears the set, so callbacks from the other
 			// downloads are ignored until a new wait begins.
