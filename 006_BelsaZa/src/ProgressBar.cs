@@ -168,7 +168,7 @@ public class ProgressBar : MonoBehaviour
         {
             Loop();
         }
-        else if (mProgress.IsTargetReached)
+        else if (!mIsLooping && mProgress.IsTargetReached)
         {
             if (OnTargetReached != null)
             {
