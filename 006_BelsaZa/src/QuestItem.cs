@@ -105,11 +105,12 @@ public sealed class QuestItem : SwrveConfig
 				// MaxValue reachable.
 				mTargetValue = UnityEngine.Random.Range(mMinValue, mMaxValue + 1);
 				// Integer division rounds down to a multiple of Scale: Min 5, Max 23, Scale 10,
-				// roll 17 gives 10, and a roll of 5 gives 0.
+				// roll 17 gives 10, and a roll of 5 gives 0, which is then raised back to MinValue.
 				if (mScale > 0)
 				{
 					mTargetValue = mTargetValue / mScale;
 					mTargetValue = mTargetValue * mScale;
+					mTargetValue = Mathf.Max(mTargetValue, mMinValue);
 				}
 			}
 
