@@ -55,8 +55,8 @@ public class ResourceTranslationFX : MonoBehaviour
 
         // Trails are switched off first because a pooled object may still have them on from an
         // earlier star run.
-        mBlueLight1.SetActive(false);
-        mBlueLight2.SetActive(false);
+        if (mBlueLight1 != null) mBlueLight1.SetActive(false);
+        if (mBlueLight2 != null) mBlueLight2.SetActive(false);
 
         mLaunchNextOne = false;
 
