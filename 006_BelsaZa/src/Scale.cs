@@ -16,6 +16,9 @@ public class Scale : AbstractAnimation {
 
     void OnEnable()
     {
+        if (currentTween != null)
+            currentTween.Kill();
+
         // Snapping to scaleFrom first makes each enable replay from the same start.
         transform.localScale = scaleFrom;
         if (loopInfinite)
