@@ -248,7 +248,7 @@ public class ScoreScreenLeaderboardView : MonoBehaviour
             long currentScore = leaderboardData.Score;
             // The player's own entry at index CurrentRank - 1 may hold a higher stored score than
             // this run. The higher of the two is shown.
-            if (leaderboardData.CurrentRank < leaderboardData.LeaderboardEntryArray.Length && leaderboardData.LeaderboardEntryArray[leaderboardData.CurrentRank - 1].Score > currentScore)
+            if (leaderboardData.CurrentRank <= leaderboardData.LeaderboardEntryArray.Length && leaderboardData.LeaderboardEntryArray[leaderboardData.CurrentRank - 1].Score > currentScore)
                 currentScore = leaderboardData.LeaderboardEntryArray[leaderboardData.CurrentRank - 1].Score;
 
             if (position <= leaderboardData.LeaderboardEntryArray.Length)
