@@ -257,7 +257,10 @@ public class SplashscreenController : MonoBehaviour
 	
 	public void OnDestroy()
 	{
-		mInstance = null;
+		if( mInstance == this )
+		{
+			mInstance = null;
+		}
 	}
 
 	/// <summary>
