@@ -58,7 +58,7 @@ namespace StateMachine {
                 return;
             }
             
-            if (mEntry == null) {
+            if (mEntry == null || mEntry.Identifier == createdNode.Identifier) {
                 mEntry = createdNode;
             }
             
