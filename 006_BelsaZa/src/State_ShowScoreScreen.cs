@@ -133,7 +133,7 @@ public class State_ShowScoreScreen : BaseUILogic
             HoScore = mHoController.Score,
             TimeScore = timeScore,
             HelperScore = helperScore,
-            IsHighScore = TournamentUtils.CurrentRank <= 0 || totalScore > TournamentUtils.CurrentTournament.mLeaderboardEntries[TournamentUtils.CurrentRank-1].Score
+            IsHighScore = TournamentUtils.CurrentRank <= 0 || (TournamentUtils.CurrentTournament != null && totalScore > TournamentUtils.CurrentTournament.mLeaderboardEntries[TournamentUtils.CurrentRank-1].Score)
         };
         
         // The score is posted only for an available tournament; the screen still shows either way.
