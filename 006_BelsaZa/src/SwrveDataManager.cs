@@ -251,9 +251,9 @@ public class SwrveDataManager : PersistentSceneSingleton<SwrveDataManager>
 			{
 				float value = defaultValue;
 
-				// Parses with the current culture, unlike the array variant, so "1.5" can fail
-				// where comma is the decimal mark.
-				if (float.TryParse(dic[properyName], out value))
+				// Uses the invariant culture, like the array variant, so "1.5" parses the same
+				// on every device locale.
+				if (float.TryParse(dic[properyName], NumberStyles.Float, CultureInfo.InvariantCulture, out value))
 				{
 						return value;
 				}
