@@ -7,7 +7,8 @@ public class SwrveWrapper : PersistentSceneSingleton< SwrveWrapper >
 {
     /// <summary>
     /// Handlers added while no instance exists are dropped and never attached later, so subscribe
-    /// only after the singleton exists and Start has run.
+    /// only after the singleton exists.
+
     /// </summary>
     public static event Action OnSessionStart
     {
@@ -25,13 +26,11 @@ public class SwrveWrapper : PersistentSceneSingleton< SwrveWrapper >
 
     private void Start()
     {
-        // The strategy exists only once Start runs, so static calls made before then reach a null
-        // mStrategy despite the HasInstance check.
-        mStrategy = new SwrveReplacementStrategy();
+        // The strategy is created with the instance, so static calls made before Start reach it.
         mStrategy.Init();
     }
 
-    private ISwrveStrategy mStrategy;
+    private ISwrveStrategy mStrategy = new SwrveReplacementStrategy();
 
     public static bool UseSwrveSdk
     {
