@@ -59,9 +59,9 @@ public static class TaldavexSaveExtensions
 			data.ConsecutivePlayedDays.Value = 1;
         }
         WorldMapController.ShouldShowDailyReward |= diffDate > 0;
-        // This compares against the device clock, not the synced clock used for the streak, so the
-        // two counters can disagree near midnight.
-        if (lastDT.Date != DateTime.Today.Date)
+        // This compares against the same synced clock used for the streak, so the two counters
+        // agree on day boundaries.
+        if (lastDT.Date != currentDT.Date)
         {
             data.TotalPlayedDays.Value++;
         }
@@ -187,7 +187,7 @@ public static class TaldavexSaveExtensions
 
                             if ( iterCount < 1 )
                             {
-                                return ctx.SaveP( ++iterCount );
+                                return ctx.SaveP( ++iterCount, true );
                             }
                         }
                         else

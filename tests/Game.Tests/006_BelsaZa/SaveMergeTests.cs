@@ -76,7 +76,7 @@ namespace Game.Tests.Part006
 		}
 
 		[Fact]
-		public void BetterLocalSaveIsKeptAndTakesTheServerVersion()
+		public void BetterLocalSaveIsKeptAndSavedOverTheServerCopy()
 		{
 			long serverVersion;
 			var ctx = StartWithServerCopy(9, 2, out serverVersion);
@@ -85,8 +85,10 @@ namespace Game.Tests.Part006
 
 			var user = ctx.CurrentUser.Get();
 			Assert.Equal(9, user.Level.Get());
-			Assert.Equal(serverVersion, user.Version.Get());
+			// The retry over the server's version is sent at once and accepted.
+			Assert.Equal(serverVersion + 1, user.Version.Get());
 			Assert.Null(ctx.UserUpgrade);
 		}
 	}
+
 }
