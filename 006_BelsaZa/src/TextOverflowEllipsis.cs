@@ -53,6 +53,8 @@ public class TextOverflowEllipsis : MonoBehaviour
 	public void SetText(string content)
 	{
 		mNameText.text = content;
+		mEllipsis.SetActive(false);
+		mNameContentSizeFitter.horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
 		CoreEngine.CoroutineHelper.StartCoroutine(AdjustTextIfNeeded());
 	}
 }
