@@ -34,6 +34,12 @@ public class TimerUpdater : MonoBehaviour
 		}
 		// All zeros are written once the countdown ends, instead of the last per-second value.
 		mTimer.text = ZeroTime;
+		mIsStarted = false;
+	}
+
+	void OnDisable()
+	{
+		mIsStarted = false;
 	}
 
 	public bool IsTimerDone()
