@@ -299,13 +299,14 @@ public sealed class TodoInstantAction : ToDoElement
 
         if (!mIsChangingState && !mInputLocked)
         {
-            if (GetUserResourceAmount(ResourceType.Cash) >= 150)
+            int rubyCost = SwrveConfig.Get<EconomyConfig>().TodoRubyCost;
+            if (GetUserResourceAmount(ResourceType.Cash) >= rubyCost)
             {
                 LockInputManager.DisableGUIInput(false);
 
                 mClickRecieved = true;
                 NavigationController.mTodoLastResourcesUsed = ResourceType.Cash;
-                NavigationController.mTodoLastResourcesUsedAmount = 150;
+                NavigationController.mTodoLastResourcesUsedAmount = rubyCost;
                 mResourceTypePaid = ResourceType.Cash;
                 // After paying, the entry is flagged free, so a later select in SelectedState goes
                 // through OnFreeClick rather than asking for payment again.
@@ -315,7 +316,7 @@ public sealed class TodoInstantAction : ToDoElement
                 KeepSelection        = true;
                 // CompleteTodo runs only from the spend-animation callback, after the cash spend
                 // animation finishes.
-                mView.StartSpendAnim(150, OnSpendAnimEnded);
+                mView.StartSpendAnim(rubyCost, OnSpendAnimEnded);
             }
             else
             {
