@@ -293,6 +293,7 @@ public class TournamentConfig : SwrveConfig
         /// </summary>
         void UpdateCumulatedScore(LeaderboardEntry[] entries, string tournamentName, int scoreToAdd)
         {
+            int newTotal = Math.Max(mCumulatedScore, CalculateCumulatedScore(entries)) + scoreToAdd;
             foreach (var entry in entries)
             {
                 if (entry.UserID == TaldavexSingleton.Context.CurrentUser.Get().EntityId.Get())
@@ -303,7 +304,7 @@ public class TournamentConfig : SwrveConfig
             }
             TaldavexSingleton.Context.UpdateChallengeHighscore(tournamentName, scoreToAdd).Catch(F.IgnoreException).Done();
 
-            mCumulatedScore = scoreToAdd;
+            mCumulatedScore = newTotal;
         }
 
 		public RewardData RewardData(int playerCount)
