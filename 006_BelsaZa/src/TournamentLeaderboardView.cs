@@ -82,7 +82,9 @@ public class TournamentLeaderboardView : MonoBehaviour
         List<Graphic> list = new List<Graphic>(200);
         foreach(var entry in mEntries)
         {
-            list.AddRange(entry.GetGraphicsForFade());
+            if (entry != null)
+                list.AddRange(entry.GetGraphicsForFade());
+
         }
         return list;
     }
@@ -721,6 +723,7 @@ public class TournamentLeaderboardView : MonoBehaviour
 
                 mEntry.rectTransform.anchoredPosition = Vector3.zero;
                 mEntry.Init(friend.Name, VisualPosition, friend.UserDetail);
+                return mEntry;
             }
             return null;
         }
