@@ -221,7 +221,7 @@ public class TournamentUtils
 
         var mdl = new ChallengeFriendModel(controller);
 
-        GUIManager.ShowUI<ChallengeFriendView>(mdl, () => { }, true).Then(() =>
+        GUIManager.ShowUI<ChallengeFriendView>(mdl, () => { if (onClose != null) onClose(); }, true).Then(() =>
         {
             ResourcesView.AlterneButtonInteractable();
         }).Done();
@@ -507,6 +507,7 @@ public class TournamentUtils
                     // An unparsable score leaves scorePerGame at 0, which is then sent as the
                     // score.
                     int.TryParse(scoreData[1], out scorePerGame);
+
 
                     var tournament = GetTournament(tournamentName);
                     if (tournament != null)
