@@ -312,9 +312,8 @@ public class VideoAdButtonController : MonoBehaviour
 		{
 			VideoAdsConfig videoAdsConfig = SwrveConfig.Get<VideoAdsConfig>();
 			int quantity = videoAdsConfig.WorldmapReducedCash;
-			// The view count checked here is the Market one, even though the cash ad is shown in
-			// the Worldmap context.
-			if (UnityAdsHelper.GetViewCount(ContextualAds.Market) == 1)
+			// The view count checked here is the Worldmap one, the context the cash ad is shown in.
+			if (UnityAdsHelper.GetViewCount(ContextualAds.Worldmap) == 1)
 			{
 				quantity = videoAdsConfig.WorldmapFullCash;
 			}
