@@ -64,8 +64,10 @@ public class WorldmapMarkerUnlocked : WorldmapMarkerState {
 		mStarCount.text = string.Format("{0}/{1}", view.Model.StarCount, view.Model.StarTotal);
         OnDownloadProgressChanged(view.Model.DownloadProgress);
 
-        // Every animation end on the marker node, including the select and deselect animations,
-        // resets the selected images and reapplies the download state.
+        // Every animation end on the marker node while this state is shown, including the select
+        // and deselect animations, resets the selected images and reapplies the download state.
+
+        mView.MarkerNode.GetComponent<ActionAnimEnd>().OnAnimEnd -= ChangeStateAfterAnim;
         mView.MarkerNode.GetComponent<ActionAnimEnd>().OnAnimEnd += ChangeStateAfterAnim;
 
         if (view.Model.Mastered) {
@@ -91,7 +93,7 @@ public class WorldmapMarkerUnlocked : WorldmapMarkerState {
 		if (mView.Model.DownloadProgress > 0f && mView.Model.DownloadProgress < 1f) {
 			DownloadingSelected.gameObject.SetActive(true);
 		}
-        if (mView.Model.DownloadProgress < 1f) {
+        if (!(mView.Model.DownloadProgress >= 1f)) {
             NotDownloadedSelectedObj.SetActive(true);
         } else {
             DownloadedSelectedObj.SetActive(true);
@@ -131,6 +133,10 @@ public class WorldmapMarkerUnlocked : WorldmapMarkerState {
 	/// Change states after the animation ends
 	/// </summary>
 	private void ChangeStateAfterAnim() {
+		if (!gameObject.activeSelf) {
+			mDeselectAnimPlaying = false;
+			return;
+		}
 		DownloadErrorSelected.gameObject.SetActive(false);
 	    DownloadingSelected.gameObject.SetActive(false);
 	    DownloadedSelectedObj.SetActive(false);
