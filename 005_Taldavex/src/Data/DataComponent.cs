@@ -106,7 +106,8 @@ namespace Taldavex.Data
             return GetComponentDatum(componentName, container, componentName, defaultComponentProvider);
         }
 
-        private Datum<DataComponent> GetComponentDatum(
+        protected Datum<DataComponent> GetComponentDatum(
+
             string datumName,
             IDictionary<string, object> container,
             string componentName,

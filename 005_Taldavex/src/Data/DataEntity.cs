@@ -72,8 +72,10 @@ namespace Taldavex.Data
 
 		protected override Datum<DataComponent> GetComponent ( string groupName, string componentName, Func<IDictionary<string, object>, DataComponent> defaultComponentProvider )
 		{
-			return this.GetComponent (
+			return this.GetComponentDatum (
+				groupName + "/" + componentName,
 				this.Private.InternalJson(groupName),
+
 				componentName,
 				defaultComponentProvider
 			);
