@@ -69,8 +69,12 @@ namespace BelsaZa
                 // left unchanged.
                 if (player.UserID == TaldavexSingleton.Context.CurrentSettings.Get().CurrentUserId.Get())
                 {
-                    LoadImage(GameContext.CurrentUserDetail);
+                    if (GameContext.CurrentUserDetail != null)
+                    {
+                        LoadImage(GameContext.CurrentUserDetail);
+                    }
                     return;
+
                 }
 
                 UserDetail userDetails;
