@@ -233,9 +233,10 @@ public class MinigameSceneController : Minigames.Internal.MinigameController
         if (NavigationController.CurrentTaskData is KillDialogData)
             return;
 
-        if (NavigationController.CurrentTaskData.TaskSide == TaskData.Side.Black)
+        if (NavigationController.CurrentTaskData != null && NavigationController.CurrentTaskData.TaskSide == TaskData.Side.Black)
         {
             DarkTonic.MasterAudio.MasterAudio.StartPlaylist("Game_Black_Music");
+
 
         }
         else
