@@ -105,8 +105,11 @@ namespace Dialog
                         speakerName = listenerInfo.AssetName;
                         localizedName = listenerInfo.LocalizedName;
                         // The reference comes from the first listener of the current content
-                        // entry, so that entry must have at least one listener.
-                        characterRef = DialogController.Instance.DialogContentList[DialogController.GlobalIndex].Listeners.ToManagedList()[0].Ref;
+                        // entry; with no listener the speaker's reference is kept.
+                        var listenerRefs = DialogController.Instance.DialogContentList[DialogController.GlobalIndex].Listeners.ToManagedList();
+                        if (listenerRefs.Count > 0)
+                            characterRef = listenerRefs[0].Ref;
+
                     }
 
                     // Retrieve the generic AV or CH related with the character
