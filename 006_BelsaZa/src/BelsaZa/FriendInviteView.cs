@@ -729,7 +729,8 @@ namespace BelsaZa
 
         public void OnDisable()
         {
-            CheatMenu.RemoveItem("csDuplicateFriends");
+            CheatMenu.RemoveItem("fiDuplicateFriends");
+
         }
 
         /// <summary>
