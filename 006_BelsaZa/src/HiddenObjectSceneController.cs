@@ -1483,7 +1483,9 @@ public sealed class HiddenObjectSceneController : SceneSingleton<HiddenObjectSce
 
                 // The spam filter comes from any collider under the tap, including ones that are
                 // not available hidden objects. It is only used when the tap found no object.
-                spamFilter = spamFilter ?? hit.GetComponent<SpamClickFilter>();
+                if (spamFilter == null)
+                    spamFilter = hit.GetComponent<SpamClickFilter>();
+
 
                 // Objects are skipped while any camera is moving significantly, so a tap that ends
                 // a pan or zoom cannot collect anything.
