@@ -323,8 +323,9 @@ public class TournamentLeaderboardView : MonoBehaviour
             long scoreMax = leaderboardData.Score;
             // The displayed score is the higher of the round score and the player's stored board
             // entry.
-            if (leaderboardData.CurrentRank < leaderboardData.LeaderboardEntryArray.Length)
+            if (leaderboardData.CurrentRank <= leaderboardData.LeaderboardEntryArray.Length)
             {
+
                 if (leaderboardData.LeaderboardEntryArray[leaderboardData.CurrentRank - 1].Score > scoreMax)
                 {
                     scoreMax = leaderboardData.LeaderboardEntryArray[leaderboardData.CurrentRank - 1].Score;
