@@ -20,7 +20,10 @@ public class IncrementText : AbstractAnimation {
 
     void OnEnable()
     {
-        cachedText.text = baseAmount.ToStringWithThousandsSeparator();
+        if (currentTween != null)
+            currentTween.Kill();
+        cachedText.text
+ = baseAmount.ToStringWithThousandsSeparator();
         currentAmount = baseAmount;
         // The tween is integer-valued, so the text only shows whole numbers.
         currentTween = DOTween.To(() => currentAmount, x => currentAmount = x, targetAmount, incrementTime * speedMultiplier).SetDelay(delay * speedMultiplier).OnUpdate(() => cachedText.text = currentAmount.ToStringWithThousandsSeparator());    
