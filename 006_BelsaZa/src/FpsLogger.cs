@@ -31,12 +31,13 @@ public class FpsLogger : MonoBehaviour
     }
 
     /// <summary>
-    /// Also runs on duplicates and clears the static Instance even when this object was not the
-    /// instance.
+    /// Also runs on duplicates; only the registered instance clears the static Instance.
     /// </summary>
     public void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this)
+            Instance = null;
+
         LoadingController.EndLoadEvent -= EndLoadEvent;
     }
 
