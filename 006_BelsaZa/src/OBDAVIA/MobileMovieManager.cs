@@ -17,7 +17,9 @@ namespace OBDAVIA
 
         void OnDestroy()
         {
-            Instance = null;
+            if (Instance == this)
+                Instance = null;
+
         }
 
         void OnEnable()
