@@ -64,6 +64,14 @@ namespace Game.Tests.CoreEngine
 			StartBundleScene();
 			Assert.Equal(DownloadState.Cached, DownloadManager.GetDownloadState("heroes"));
 			Assert.Equal(DownloadState.Cached, DownloadManager.GetDownloadState("props"));
+
+			// Unloading a bundle that is only cached keeps it cached, and it still loads.
+			DownloadManager.UnloadAssetBundle("heroes");
+			Assert.Equal(DownloadState.Cached, DownloadManager.GetDownloadState("heroes"));
+			var fetched = false;
+			DownloadManager.FetchAssetBundle("heroes", d => fetched = true);
+			Assert.True(EngineHost.RunUntil(() => fetched, 300));
+			Assert.True(DownloadManager.GetAssetBundleByName("heroes").Contains("Detective"));
 		}
 
 		[Fact]
@@ -101,6 +109,22 @@ namespace Game.Tests.CoreEngine
 			Assert.Equal("hello", File.ReadAllText(expected));
 		}
 
+		[Fact]
+		public void ReadsFileCatalogEntriesPastBlankLines()
+		{
+			// Blank lines before and between catalog entries are skipped, so the later entry is still known.
+			Write("FileData.txt", "\nnotes=docs/notes.txt;5\n\nsketch=docs/sketch.txt;3\n");
+			Write("docs/sketch.txt", "ink");
+			StartBundleScene();
+			StartFileDownloadManager(2);
+			var paths = new List<string>();
+
+			DownloadManager.DownloadFile("sketch", "texts", null, paths.Add);
+			Assert.True(EngineHost.RunUntil(() => paths.Count == 1, 300));
+
+			Assert.Equal("ink", File.ReadAllText(Path.Combine(Application.temporaryCachePath, "texts", "sketch.txt")));
+		}
+
 		/// <summary>
 		/// The scene object holding the bundle strategy, with its serialized server settings;
 		/// returns once the bundle lists are read.
@@ -113,11 +137,11 @@ namespace Game.Tests.CoreEngine
 			return strategy;
 		}
 
-		private static FileDownloadManager StartFileDownloadManager()
+		private static FileDownloadManager StartFileDownloadManager(int knownFiles = 1)
 		{
 			var files = new GameObject("Files").AddComponent<FileDownloadManager>();
 			SetField(files, "mServerConfig", MakeServerConfig());
-			Assert.True(EngineHost.RunUntil(() => files.Sources.Count == 1 && files.Sources[0].KnownFiles.Count == 1, 300));
+			Assert.True(EngineHost.RunUntil(() => files.Sources.Count == 1 && files.Sources[0].KnownFiles.Count == knownFiles, 300));
 			return files;
 		}
 

@@ -22,6 +22,7 @@ namespace Game.Tests.Part005
 			public Datum<long> Coins { get { return GetOrCreateCachedDatum(0, "Coins", () => 0L); } }
 			public Datum<string> Nick { get { return GetOrCreateCachedDatum(0, "Nick", () => ""); } }
 			public Datum<bool> TutorialDone { get { return GetOrCreateCachedDatum(1, "TutorialDone", () => false); } }
+			public Datum<string> Referrer { get { return GetOrCreateCachedDatum(1, "Referrer", () => (string)null); } }
 		}
 
 		readonly GameContext mContext;
@@ -64,6 +65,22 @@ namespace Game.Tests.Part005
 			Assert.Equal(1200L, back.Coins.Get());
 			Assert.Equal("Ann", back.Nick.Get());
 			Assert.True(back.TutorialDone.Get());
+		}
+
+		[Fact]
+		public void UnsetTextWithNoDefaultReadsNullFromCachedEntity()
+		{
+			// A text with a null default reads null until it is set, also on an entity read back from the cache.
+			var profile = new Profile("usr_4");
+			profile.Coins.Set(30L);
+			new FileCache(mCacheFolder, true).Set(mContext, "usr_4", profile);
+
+			var back = new FileCache(mCacheFolder, true).Get<Profile>(mContext, "usr_4").ThrowOrExtract();
+
+			Assert.Null(back.Referrer.Get());
+			Assert.Equal(30L, back.Coins.Get());
+			back.Referrer.Set("Bob");
+			Assert.Equal("Bob", back.Referrer.Get());
 		}
 	}
 }
