@@ -123,6 +123,22 @@ namespace Game.Tests.Part006
 			Assert.Equal(12000, cumulated);
 		}
 
+		[Fact]
+		public void ANewTournamentScoreAddsToTheGroupsCumulatedScore()
+		{
+			TestGame.Start();
+			string me = ConnectFacebook(mRun);
+			var tournament = new TournamentConfig.Tournament { mTournamentName = "Park" + mRun };
+
+			// A friend's runs already put 3000 on the group's cumulated board.
+			Wait(Taldavex.Requests.Social.ChallengeFriend.SendHighscoreRequest(TaldavexSingleton.Context, "bob" + mRun, new[] { me }, 3000, tournament.CummulatedLeaderboardName));
+			tournament.UpdateScore(12000);
+			EngineHost.RunFrames(300);
+
+			// The group progress the tournament popup shows holds both players' scores.
+			Assert.Equal(15000, tournament.mCumulatedScore);
+		}
+
 		/// <summary>
 		/// The player becomes a Facebook user, with the profile and friends a Facebook log-in gives
 		/// (the sign-in stand-in logs nobody in, so the test hands them over); returns the user ID.

@@ -149,6 +149,27 @@ namespace Game.Tests.Part006
 		}
 
 		[Fact]
+		public void AFailedBootBundleDownloadShowsTheRetryPopupAndStaysOffTheMainMenu()
+		{
+			// The boot scenes, with the scene bundle missing from the app's bundle folder.
+			Player.BootScenes.Register();
+			string bundle = Path.Combine(Application.streamingAssetsPath, "Bundles", "Common", "BaseScenes.unity3d");
+			byte[] content = File.ReadAllBytes(bundle);
+			File.Delete(bundle);
+			Application.LoadLevel(Player.BootScenes.FirstScene);
+			Player.BootScenes.SeedFinishedTutorial();
+
+			// The retry popup comes up (again after each failed retry), and the start never goes on
+			// to the menu meanwhile.
+			Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<AndroidMessage>() != null, 1000));
+			Assert.False(EngineHost.RunUntil(() => Application.loadedLevelName == "MainMenu", 300));
+
+			// With the bundle back, the popup's retry reaches the menu.
+			File.WriteAllBytes(bundle, content);
+			Assert.True(EngineHost.RunUntil(Player.BootScenes.MainMenuIsUp, 1000));
+		}
+
+		[Fact]
 		public void AStartOnAFrenchDeviceShowsTheFrenchSplashText()
 		{
 			Application.systemLanguage = SystemLanguage.French;

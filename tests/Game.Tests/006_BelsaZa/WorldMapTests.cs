@@ -323,6 +323,9 @@ namespace Game.Tests.Part006
 			result.OnClaimClicked();
 			Assert.Equal(coins + 300, user.SocialCoins.Get());
 			Assert.Equal(0, bank.LastIDRewarded.Get());
+			// A second tap while the reward still flies pays nothing more.
+			result.OnClaimClicked();
+			Assert.Equal(coins + 300, user.SocialCoins.Get());
 		}
 
 		[Fact]
