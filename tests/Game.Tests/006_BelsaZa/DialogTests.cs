@@ -167,6 +167,13 @@ namespace Game.Tests.Part006
 				Assert.Same(prefabs.Load<Texture2D>("vg_rope"), score.ClueSprite.texture);
 				Assert.Equal(LocalizationManager.GetLocal("KILL_KNIFE_MAIN_TITLE"), score.transform.FindChild("Bande Titre").FindChild("Title").GetComponent<Text>().text);
 				Assert.True(ArticyWrapper.IsFragmentCompleted(task.Kill));
+
+				// A further tap past the last line leaves it at that: the reward is paid once and
+				// one score screen is up.
+				MonoSingletonPrefab<DialogController>.Instance.ShowNextDialog();
+				EngineHost.RunFrames(60);
+				Assert.Equal(energy + 12, user.Energy.Get());
+				Assert.Single(UnityEngine.Object.FindObjectsOfType<ScoreScreen_MinigameView>());
 			}
 			finally
 			{

@@ -368,6 +368,33 @@ namespace Game.Tests.Part006
 			Assert.Equal(5, message.ResourcesData.MessageResourcesQuantity);
 		}
 
+		[Fact]
+		public void AcceptingAllInTheMailboxGivesTheReferralRewardOnce()
+		{
+			// The referral reward is worth 50 cash in the mailbox.
+			var rewards = ScriptableObject.CreateInstance<MessageResourcesConfig>();
+			var reward = (MessageResourcesConfig.MessageResourcesData)rewards.GetInstance("RefereeReward");
+			reward.mUID = "RefereeReward";
+			reward.mType = "cash";
+			reward.mQuantity = 50;
+			reward.mImageName = "tinyCash";
+			var user = Start(rewards);
+			// A referred player who has reached the reward level; the server holds no notifications.
+			user.GetFriendReferralData().HasReachedLevel.Set(true);
+			bool refreshed = false;
+			GameContext.RefreshNotifications(() => refreshed = true);
+			Assert.True(EngineHost.RunUntil(() => refreshed, 300));
+			int cash = user.Cash.Get();
+
+			var mailbox = new MessagesPopupModel();
+			Assert.True(Assert.Single(mailbox.GetMessageList()).IsReferral);
+			mailbox.OnAllMessagesAccepted();
+			Assert.Equal(cash + 50, user.Cash.Get());
+
+			// Opened again, the mailbox no longer offers it.
+			Assert.Empty(new MessagesPopupModel().GetMessageList());
+		}
+
 		static string Badge(WorldMapController map)
 		{
 			return ((UnityEngine.UI.Text)typeof(WorldmapMenuBarView).GetField("mMessagesAmountLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(map.MenuBarView)).text;
