@@ -82,7 +82,9 @@ public class TournamentLeaderboardView : MonoBehaviour
         List<Graphic> list = new List<Graphic>(200);
         foreach(var entry in mEntries)
         {
-            list.AddRange(entry.GetGraphicsForFade());
+            if (entry != null)
+                list.AddRange(entry.GetGraphicsForFade());
+
         }
         return list;
     }
@@ -321,8 +323,9 @@ public class TournamentLeaderboardView : MonoBehaviour
             long scoreMax = leaderboardData.Score;
             // The displayed score is the higher of the round score and the player's stored board
             // entry.
-            if (leaderboardData.CurrentRank < leaderboardData.LeaderboardEntryArray.Length)
+            if (leaderboardData.CurrentRank <= leaderboardData.LeaderboardEntryArray.Length)
             {
+
                 if (leaderboardData.LeaderboardEntryArray[leaderboardData.CurrentRank - 1].Score > scoreMax)
                 {
                     scoreMax = leaderboardData.LeaderboardEntryArray[leaderboardData.CurrentRank - 1].Score;
@@ -721,6 +724,7 @@ public class TournamentLeaderboardView : MonoBehaviour
 
                 mEntry.rectTransform.anchoredPosition = Vector3.zero;
                 mEntry.Init(friend.Name, VisualPosition, friend.UserDetail);
+                return mEntry;
             }
             return null;
         }

@@ -105,8 +105,11 @@ namespace Dialog
                         speakerName = listenerInfo.AssetName;
                         localizedName = listenerInfo.LocalizedName;
                         // The reference comes from the first listener of the current content
-                        // entry, so that entry must have at least one listener.
-                        characterRef = DialogController.Instance.DialogContentList[DialogController.GlobalIndex].Listeners.ToManagedList()[0].Ref;
+                        // entry; with no listener the speaker's reference is kept.
+                        var listenerRefs = DialogController.Instance.DialogContentList[DialogController.GlobalIndex].Listeners.ToManagedList();
+                        if (listenerRefs.Count > 0)
+                            characterRef = listenerRefs[0].Ref;
+
                     }
 
                     // Retrieve the generic AV or CH related with the character
@@ -179,7 +182,7 @@ namespace Dialog
         /// </summary>
         private void ResetFadeEffectValues()
         {
-            // Fill is set to 0 on both masks so that a later fill animation starts from empty.
+            // Fill is restored to full on both masks so that the caller is fully shown.
             ResetMask(_callerMask.GetComponent<Image>());
             ResetMask(_callerOverlay.GetComponent<Image>());
             _callerBody.color = Color.white;
@@ -190,7 +193,7 @@ namespace Dialog
         private static void ResetMask(Image image)
         {
             image.color = Color.white;
-            image.fillAmount = 0;
+            image.fillAmount = 1;
         }
 
         public void AdjustGenericCharacterTexture(Texture2D texture)

@@ -323,6 +323,9 @@ namespace Game.Tests.Part006
 			result.OnClaimClicked();
 			Assert.Equal(coins + 300, user.SocialCoins.Get());
 			Assert.Equal(0, bank.LastIDRewarded.Get());
+			// A second tap while the reward still flies pays nothing more.
+			result.OnClaimClicked();
+			Assert.Equal(coins + 300, user.SocialCoins.Get());
 		}
 
 		[Fact]
@@ -363,6 +366,33 @@ namespace Game.Tests.Part006
 			var message = Assert.Single(new MessagesPopupModel().GetMessageList());
 			Assert.Equal("bob" + run, message.Friend.UserId);
 			Assert.Equal(5, message.ResourcesData.MessageResourcesQuantity);
+		}
+
+		[Fact]
+		public void AcceptingAllInTheMailboxGivesTheReferralRewardOnce()
+		{
+			// The referral reward is worth 50 cash in the mailbox.
+			var rewards = ScriptableObject.CreateInstance<MessageResourcesConfig>();
+			var reward = (MessageResourcesConfig.MessageResourcesData)rewards.GetInstance("RefereeReward");
+			reward.mUID = "RefereeReward";
+			reward.mType = "cash";
+			reward.mQuantity = 50;
+			reward.mImageName = "tinyCash";
+			var user = Start(rewards);
+			// A referred player who has reached the reward level; the server holds no notifications.
+			user.GetFriendReferralData().HasReachedLevel.Set(true);
+			bool refreshed = false;
+			GameContext.RefreshNotifications(() => refreshed = true);
+			Assert.True(EngineHost.RunUntil(() => refreshed, 300));
+			int cash = user.Cash.Get();
+
+			var mailbox = new MessagesPopupModel();
+			Assert.True(Assert.Single(mailbox.GetMessageList()).IsReferral);
+			mailbox.OnAllMessagesAccepted();
+			Assert.Equal(cash + 50, user.Cash.Get());
+
+			// Opened again, the mailbox no longer offers it.
+			Assert.Empty(new MessagesPopupModel().GetMessageList());
 		}
 
 		static string Badge(WorldMapController map)
