@@ -333,12 +333,7 @@ namespace Game.Tests.Part006
 		{
 			string run = Guid.NewGuid().ToString("N").Substring(0, 8);
 			// A friend's gift is worth 5 cash in the mailbox.
-			var gifts = ScriptableObject.CreateInstance<MessageResourcesConfig>();
-			var gift = (MessageResourcesConfig.MessageResourcesData)gifts.GetInstance("DailyGiftToFriend");
-			gift.mUID = "DailyGiftToFriend";
-			gift.mType = "cash";
-			gift.mQuantity = 5;
-			gift.mImageName = "tinyCash";
+			var gifts = CashMessageReward("DailyGiftToFriend", 5);
 			var images = ScriptableObject.CreateInstance<CashImageMapping>();
 			TestGame.SetField(images, "mImageMapping", new System.Collections.Generic.List<ImageMapping.ImageMap> { new ImageMapping.ImageMap { imageName = "tinyCash", sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) } });
 			Start(gifts, images);
@@ -372,13 +367,7 @@ namespace Game.Tests.Part006
 		public void AcceptingAllInTheMailboxGivesTheReferralRewardOnce()
 		{
 			// The referral reward is worth 50 cash in the mailbox.
-			var rewards = ScriptableObject.CreateInstance<MessageResourcesConfig>();
-			var reward = (MessageResourcesConfig.MessageResourcesData)rewards.GetInstance("RefereeReward");
-			reward.mUID = "RefereeReward";
-			reward.mType = "cash";
-			reward.mQuantity = 50;
-			reward.mImageName = "tinyCash";
-			var user = Start(rewards);
+			var user = Start(CashMessageReward("RefereeReward", 50));
 			// A referred player who has reached the reward level; the server holds no notifications.
 			user.GetFriendReferralData().HasReachedLevel.Set(true);
 			bool refreshed = false;
@@ -393,6 +382,18 @@ namespace Game.Tests.Part006
 
 			// Opened again, the mailbox no longer offers it.
 			Assert.Empty(new MessagesPopupModel().GetMessageList());
+		}
+
+		// The mailbox's reward config with one message type worth the given cash.
+		static MessageResourcesConfig CashMessageReward(string uid, int quantity)
+		{
+			var config = ScriptableObject.CreateInstance<MessageResourcesConfig>();
+			var data = (MessageResourcesConfig.MessageResourcesData)config.GetInstance(uid);
+			data.mUID = uid;
+			data.mType = "cash";
+			data.mQuantity = quantity;
+			data.mImageName = "tinyCash";
+			return config;
 		}
 
 		static string Badge(WorldMapController map)
