@@ -725,7 +725,6 @@ public class AchievementManager : MonoBehaviour, IAchievementManager
 					//Achievement already further on google, nothing to report
 					AchievementManager.ReportCompletedAchievement(id);
 					return;
-
 				}
 				
 				ProcessAchievement(new TempAchievement(id, progress, googleAchievement.type, achievement.HasBeenReset));

@@ -16,7 +16,6 @@ public class Baker : MonoBehaviour {
     private Camera mBakingCamera;
     private Sprite mBakedSprite;
 
-
     public void Awake()
     {
         mBakingCamera = GetComponent<Camera>();
@@ -91,7 +90,6 @@ public class Baker : MonoBehaviour {
         }
         mBakedSprite = bakedTexture2d.CreateSprite();
         mImage.sprite = mBakedSprite;
-
 
         RenderTexture.active = oldRenderTexture;
 

@@ -11,7 +11,6 @@ public class Button_LoadLevel : MonoBehaviour
         // Always loads the WorldMap bundle with the scene, once per click when the button is
         // released.
         if (isPressed) return;
-
         NavigationController.LoadScene(SceneToLoad, new string[] { WorldMapBundleName });
     }
 }

@@ -134,7 +134,6 @@ public class FocusHoThumbnailTutorial : Tutorial
     {
         mController.UnregisterOnStartPressed(OnThumbnailPlayButtonPressed);
         HideTouchingHand(false);
-
         LockInputManager.RemoveFilterInputOnTarget();
         NotifyComplete();
     }

@@ -37,7 +37,6 @@ public class FpsLogger : MonoBehaviour
     {
         if (Instance == this)
             Instance = null;
-
         LoadingController.EndLoadEvent -= EndLoadEvent;
     }
 

@@ -1486,7 +1486,6 @@ public sealed class HiddenObjectSceneController : SceneSingleton<HiddenObjectSce
                 if (spamFilter == null)
                     spamFilter = hit.GetComponent<SpamClickFilter>();
 
-
                 // Objects are skipped while any camera is moving significantly, so a tap that ends
                 // a pan or zoom cannot collect anything.
                 if (ho != null && ho.IsAvailable && !LockInputManager.IsHiddenObjectLocked(ho) && !IsCameraMoving()) {

@@ -22,8 +22,7 @@ public class IncrementText : AbstractAnimation {
     {
         if (currentTween != null)
             currentTween.Kill();
-        cachedText.text
- = baseAmount.ToStringWithThousandsSeparator();
+        cachedText.text = baseAmount.ToStringWithThousandsSeparator();
         currentAmount = baseAmount;
         // The tween is integer-valued, so the text only shows whole numbers.
         currentTween = DOTween.To(() => currentAmount, x => currentAmount = x, targetAmount, incrementTime * speedMultiplier).SetDelay(delay * speedMultiplier).OnUpdate(() => cachedText.text = currentAmount.ToStringWithThousandsSeparator());    

@@ -259,7 +259,6 @@ public class InvestigationMenuController : MonoBehaviour, IDisposable, IResource
         else if (resourceType == ResourceType.Cash)
         {
             OpenMarketOnResource(ResourceType.Cash, callbackOnclosePopup);
-
         }
         else
         {

@@ -362,7 +362,6 @@ public class Leaderboard_Highscore : PersistentSceneSingleton<Leaderboard_Highsc
             return Math.Min(data.CurrentRank, data.LeaderboardEntryArray.Length + 1);
         }
         return data.CurrentRank;
-
     }
 
     #endregion

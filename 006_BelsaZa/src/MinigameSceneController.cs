@@ -237,7 +237,6 @@ public class MinigameSceneController : Minigames.Internal.MinigameController
         {
             DarkTonic.MasterAudio.MasterAudio.StartPlaylist("Game_Black_Music");
 
-
         }
         else
         {

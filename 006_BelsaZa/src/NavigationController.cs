@@ -180,7 +180,6 @@ public class NavigationController : PersistentSceneSingleton<NavigationControlle
                 // Only the first kill dialog gets a syringe task; the loop breaks right after
                 // inserting, which also stops it from visiting the inserted item.
                 tasks.Insert(i+1, killSyringeTask);
-
                 break;
             }
         }

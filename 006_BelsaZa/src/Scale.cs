@@ -18,7 +18,6 @@ public class Scale : AbstractAnimation {
     {
         if (currentTween != null)
             currentTween.Kill();
-
         // Snapping to scaleFrom first makes each enable replay from the same start.
         transform.localScale = scaleFrom;
         if (loopInfinite)

@@ -8,7 +8,6 @@ public class SwrveWrapper : PersistentSceneSingleton< SwrveWrapper >
     /// <summary>
     /// Handlers added while no instance exists are dropped and never attached later, so subscribe
     /// only after the singleton exists.
-
     /// </summary>
     public static event Action OnSessionStart
     {

@@ -84,7 +84,6 @@ public class TournamentLeaderboardView : MonoBehaviour
         {
             if (entry != null)
                 list.AddRange(entry.GetGraphicsForFade());
-
         }
         return list;
     }
@@ -325,7 +324,6 @@ public class TournamentLeaderboardView : MonoBehaviour
             // entry.
             if (leaderboardData.CurrentRank <= leaderboardData.LeaderboardEntryArray.Length)
             {
-
                 if (leaderboardData.LeaderboardEntryArray[leaderboardData.CurrentRank - 1].Score > scoreMax)
                 {
                     scoreMax = leaderboardData.LeaderboardEntryArray[leaderboardData.CurrentRank - 1].Score;

@@ -508,7 +508,6 @@ public class TournamentUtils
                     // score.
                     int.TryParse(scoreData[1], out scorePerGame);
 
-
                     var tournament = GetTournament(tournamentName);
                     if (tournament != null)
                     {

@@ -66,7 +66,6 @@ public class WorldmapMarkerUnlocked : WorldmapMarkerState {
 
         // Every animation end on the marker node while this state is shown, including the select
         // and deselect animations, resets the selected images and reapplies the download state.
-
         mView.MarkerNode.GetComponent<ActionAnimEnd>().OnAnimEnd -= ChangeStateAfterAnim;
         mView.MarkerNode.GetComponent<ActionAnimEnd>().OnAnimEnd += ChangeStateAfterAnim;
 

@@ -464,7 +464,6 @@ namespace CoreEngine.BundleManager
 		void LoadLocalAsset()
 		{
 			var filePath = mFilePath.Replace("file:///", string.Empty);
-
 			#pragma warning disable
 			mLocalAssetBundle = AssetBundle.CreateFromFile(filePath);
 			#pragma warning restore

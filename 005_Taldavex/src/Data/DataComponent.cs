@@ -107,7 +107,6 @@ namespace Taldavex.Data
         }
 
         protected Datum<DataComponent> GetComponentDatum(
-
             string datumName,
             IDictionary<string, object> container,
             string componentName,

@@ -75,7 +75,6 @@ namespace Taldavex.Data
 			return this.GetComponentDatum (
 				groupName + "/" + componentName,
 				this.Private.InternalJson(groupName),
-
 				componentName,
 				defaultComponentProvider
 			);

@@ -459,7 +459,6 @@ namespace BelsaZa
             {
                 // Appended, unlike invite mode, so friends gifted earlier stay excluded for the
                 // whole session.
-
                 mAcceptedFriends.AddRange(users);
                 List<UserDetail> needProcessingUsers = new List<UserDetail>();
 
@@ -730,7 +729,6 @@ namespace BelsaZa
         public void OnDisable()
         {
             CheatMenu.RemoveItem("fiDuplicateFriends");
-
         }
 
         /// <summary>

@@ -74,7 +74,6 @@ namespace BelsaZa
                         LoadImage(GameContext.CurrentUserDetail);
                     }
                     return;
-
                 }
 
                 UserDetail userDetails;

@@ -131,7 +131,6 @@ namespace BelsaZa
 						// then mIsReady stays false.
 						mViewPending = true;
 						ShowUIFunc(this).Finally(() => { mViewPending = false; }).Then((view) => { mView = view; }).Done();
-
 					}
 					else
 					{

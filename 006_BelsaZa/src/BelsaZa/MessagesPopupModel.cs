@@ -159,7 +159,6 @@ namespace BelsaZa
         /// <summary>
         /// Grants every non-ad message, keeps ads in the list, then reports every notification
         /// group shown in the list at once.
-
         /// </summary>
         public void OnAllMessagesAccepted()
         {

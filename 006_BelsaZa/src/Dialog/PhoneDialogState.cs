@@ -109,7 +109,6 @@ namespace Dialog
                         var listenerRefs = DialogController.Instance.DialogContentList[DialogController.GlobalIndex].Listeners.ToManagedList();
                         if (listenerRefs.Count > 0)
                             characterRef = listenerRefs[0].Ref;
-
                     }
 
                     // Retrieve the generic AV or CH related with the character

@@ -71,7 +71,6 @@ namespace Dialog
 				         MonoSingletonPrefab<DialogStateMachine>.Instance.controllerPerCharacter.Clear();
 				         MonoSingletonPrefab<DialogStateMachine>.Instance.currentCharacters.Clear();
 				         BackDialogPhaseStart(subDialog, speakerName, listenerName, emotion);
-
 				     }
 				);
 

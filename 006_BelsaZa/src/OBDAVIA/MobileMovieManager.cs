@@ -19,7 +19,6 @@ namespace OBDAVIA
         {
             if (Instance == this)
                 Instance = null;
-
         }
 
         void OnEnable()

@@ -13,7 +13,6 @@ namespace UnityEngine
 	}
 
 	public partial class GUIStyleState
-
 	{
 		public Texture2D background { get; set; }
 		public Color textColor { get; set; } = Color.black;

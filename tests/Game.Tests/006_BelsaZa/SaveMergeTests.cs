@@ -90,5 +90,4 @@ namespace Game.Tests.Part006
 			Assert.Null(ctx.UserUpgrade);
 		}
 	}
-
 }

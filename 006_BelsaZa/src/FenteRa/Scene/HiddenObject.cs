@@ -43,7 +43,6 @@ namespace FenteRa.Scene
                     GameData.Instance.CompleteTask(task);
                 else
                     NavigationController.QueuedTasks.TasksData.Add(task);
-
                 
             }
             

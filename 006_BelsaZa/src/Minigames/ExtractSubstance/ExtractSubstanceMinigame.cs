@@ -504,7 +504,6 @@ namespace Minigames.ExtractSubstance
 			// Each failed attempt but the last clears everything and retries with a larger
 			// coefficient, up to 20 times. The last attempt's items are kept, so there may be
 			// fewer than requested.
-
 			while (mRLD.itemsPositionList.Count < itemCountLimit && maxLengthCoefficient < MaxSolutionRetries)
 			{
 				if (FindPointsInSolution(mainTexture, mRLD, es,imageForItemIndex, maxLengthCoefficient+1))
