@@ -252,7 +252,7 @@ public class ScoreScreenLeaderboardView : MonoBehaviour
                 currentScore = leaderboardData.LeaderboardEntryArray[leaderboardData.CurrentRank - 1].Score;
 
             if (position <= leaderboardData.LeaderboardEntryArray.Length)
-                mPlayerEntry.Init(userDetail.FirstName + " " + userDetail.LastName, currentScore, leaderboardData.CurrentRank, position, userDetail);
+                mPlayerEntry.Init(userDetail != null ? userDetail.FirstName + " " + userDetail.LastName : GetGenericLocalizedPlayerName(), currentScore, leaderboardData.CurrentRank, position, userDetail);
             System.Action onAnimationComplete = () =>
             {
                 OpenOvertakingUIPopup(onComplete);

@@ -332,7 +332,7 @@ public class TournamentLeaderboardView : MonoBehaviour
 
             if (pos <= leaderboardData.LeaderboardEntryArray.Length)
             {
-                mPlayerEntry.Init(userDetail.FirstName + " " + userDetail.LastName, scoreMax, leaderboardData.CurrentRank, pos, userDetail);
+                mPlayerEntry.Init(userDetail != null ? userDetail.FirstName + " " + userDetail.LastName : GetGenericLocalizedPlayerName(), scoreMax, leaderboardData.CurrentRank, pos, userDetail);
             }            
 
             // The passing popup runs after the rank animation, and the top-three popup runs after
