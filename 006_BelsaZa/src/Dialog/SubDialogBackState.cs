@@ -89,6 +89,12 @@ namespace Dialog
         
 		protected void BackDialogPhaseStart(IArticySubDialog subDialog, string speakerName, string listenerName, CHARACTER_VARIATIONS emotion, System.Action onComplete = null)
 		{
+			if (speakerName == listenerName)
+			{
+				Debug.LogError("Speaker and listener are the same person ("+ speakerName+ ")! Fix in data.");
+				listenerName = String.Empty;
+			}
+
 			// Dictionary.Add throws on a duplicate key, so the maps must be empty and speaker and
 			// listener must differ.
 			MonoSingletonPrefab<DialogStateMachine>.Instance.controllerPerCharacter.Add(speakerName, MonoSingletonPrefab<DialogStateMachine>.Instance.leftCharacterController);
