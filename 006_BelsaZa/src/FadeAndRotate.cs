@@ -36,18 +36,24 @@ public class FadeAndRotate : AbstractAnimation {
 
     void OnEnable()
     {
+        if (rotationTween != null)
+            rotationTween.Kill();
+        if (fadeInTween != null)
+            fadeInTween.Kill();
+        if (fadeOutTween != null)
+            fadeOutTween.Kill();
         if (graphic != null)
         {
-            DOTween.To(() => graphic.color, x => graphic.color = x, new Color(graphic.color.r, graphic.color.g, graphic.color.b, 1), fadeInTime * speedMultiplier).SetDelay(delay * speedMultiplier);
+            fadeInTween = DOTween.To(() => graphic.color, x => graphic.color = x, new Color(graphic.color.r, graphic.color.g, graphic.color.b, 1), fadeInTime * speedMultiplier).SetDelay(delay * speedMultiplier);
             // Starts so the fade-out ends with the rotation, e.g. delay 0.2, rotation 1.0,
             // fade-out 0.3 begins at 0.9 (before speedMultiplier).
-            DOTween.To(() => graphic.color, x => graphic.color = x, new Color(graphic.color.r, graphic.color.g, graphic.color.b, 0), fadeOutTime * speedMultiplier).SetDelay((rotationTime - fadeOutTime + delay) * speedMultiplier);
+            fadeOutTween = DOTween.To(() => graphic.color, x => graphic.color = x, new Color(graphic.color.r, graphic.color.g, graphic.color.b, 0), fadeOutTime * speedMultiplier).SetDelay((rotationTime - fadeOutTime + delay) * speedMultiplier);
         }
 
         currentRotation = originalRotation;
         // The rotation is tweened as a float and applied on each update, so angles past 360 keep
         // turning instead of taking the shortest path.
-        DOTween.To(() => currentRotation, x => currentRotation = x, targetRotation, rotationTime * speedMultiplier).SetDelay(delay * speedMultiplier).OnUpdate(() => 
+        rotationTween = DOTween.To(() => currentRotation, x => currentRotation = x, targetRotation, rotationTime * speedMultiplier).SetDelay(delay * speedMultiplier).OnUpdate(() => 
         {
             cachedRectTransform.localRotation = Quaternion.Euler(0f, 0f, currentRotation);
         }).OnComplete(() =>
