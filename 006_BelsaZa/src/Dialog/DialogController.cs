@@ -55,6 +55,7 @@ namespace Dialog
 		private int mIndex;
 		private bool dialogStart;
 		private bool mFinishInProgress;
+		private bool mKillCompletionScheduled;
 
 		private CaseProgressType mProgressType;
 
@@ -333,11 +334,11 @@ namespace Dialog
 			}
 			else if (this.IsKillDialogue())
 			{
-				if (mFinishInProgress)
+				if (mKillCompletionScheduled)
 				{
 					return;
 				}
-				mFinishInProgress = true;
+				mKillCompletionScheduled = true;
 				mSkipIndicator.gameObject.SetActive(false);
 
 				// De-activate dialog events

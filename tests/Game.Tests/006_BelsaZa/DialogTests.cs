@@ -174,6 +174,10 @@ namespace Game.Tests.Part006
 				EngineHost.RunFrames(60);
 				Assert.Equal(energy + 12, user.Energy.Get());
 				Assert.Single(UnityEngine.Object.FindObjectsOfType<ScoreScreen_MinigameView>());
+
+				// Closing the score screen finishes the dialog, which locks its buttons.
+				score.OnCloseClicked();
+				Assert.False(scene.NextButton.interactable);
 			}
 			finally
 			{
