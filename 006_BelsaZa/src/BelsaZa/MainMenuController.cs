@@ -20,7 +20,7 @@ public class MainMenuController : MonoBehaviour
 
     private bool mSceneLoadingInProgress;
 
-    private static MainMenuController sSessionCounter;
+    private static Action sSessionCounter;
 
     /// <summary>
     /// The main menu is shown first; the first-visit tutorial step is then marked learned, its task
@@ -140,9 +140,9 @@ public class MainMenuController : MonoBehaviour
     {
         IncrementSessionsPlayed();
         if (sSessionCounter != null)
-            SwrveWrapper.OnSessionStart -= sSessionCounter.IncrementSessionsPlayed;
-        sSessionCounter = this;
-        SwrveWrapper.OnSessionStart += IncrementSessionsPlayed;
+            SwrveWrapper.OnSessionStart -= sSessionCounter;
+        sSessionCounter = IncrementSessionsPlayed;
+        SwrveWrapper.OnSessionStart += sSessionCounter;
     }
 
     /// <summary>
