@@ -88,7 +88,7 @@ namespace BelsaZa
         }
 
         /// <summary>
-        /// Invite mode. Value counts friends accepted in the last processing pass, and MaxValue
+        /// Invite mode. Value counts friends accepted across all processing passes, and MaxValue
         /// counts the full list given to InitUsers.
         /// </summary>
         [System.Serializable]
@@ -150,8 +150,7 @@ namespace BelsaZa
             {
                 get
                 {
-                    // mAcceptedFriends is replaced, not appended, in ProcessedUsers, so this is
-                    // only the latest batch.
+                    // mAcceptedFriends only grows in ProcessedUsers, so this covers every batch.
                     return mAcceptedFriends.Count;
                 }
             }
@@ -204,9 +203,15 @@ namespace BelsaZa
                 {
                     FriendAppInviteModel.ManageCashGain();
                 }
-                // The list is replaced, so earlier accepted users are forgotten. Contains below
-                // depends on UserDetail equality.
-                mAcceptedFriends = users;
+                // Only users not yet in the list are added: the model reports every user invited
+                // so far, or none after a cancel. Contains depends on UserDetail equality.
+                foreach (UserDetail user in users)
+                {
+                    if (!mAcceptedFriends.Contains(user))
+                    {
+                        mAcceptedFriends.Add(user);
+                    }
+                }
                 List<UserDetail> needProcessingUsers = new List<UserDetail>();
 
                 // Builds the list of still-pending users. With 10 total and 3 accepted, 7 go back
@@ -457,7 +462,7 @@ namespace BelsaZa
 
             public void ProcessedUsers(List<UserDetail> users)
             {
-                // Appended, unlike invite mode, so friends gifted earlier stay excluded for the
+                // Appended, so friends gifted earlier stay excluded for the
                 // whole session.
                 mAcceptedFriends.AddRange(users);
                 List<UserDetail> needProcessingUsers = new List<UserDetail>();
