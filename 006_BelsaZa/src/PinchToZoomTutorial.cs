@@ -214,9 +214,9 @@ public class PinchToZoomTutorial : Tutorial
 			HiddenObjectSceneController.RegisterToObjectCollectedCallback(OnObjectStartCollect);
 			// The object's world position is converted to a screen point in the scene camera, then
 			// back to world space in the UI camera, so the hand sits over the object.
-			Vector3 vector = HiddenObjectSceneController.HOCamera.WorldToScreenPoint(mObjectToFind.transform.position);
-			Vector3 vector2 = HiddenObjectSceneController.UICamera.ScreenToWorldPoint(vector);
-			ShowTouchingHand(new TutorialPointingHandModel.TutorialPointingConfig(vector2, true, 0f, false, true, 180f), null);
+			Vector3 screenPosition = HiddenObjectSceneController.HOCamera.WorldToScreenPoint(mObjectToFind.transform.position);
+			Vector3 handPosition = HiddenObjectSceneController.UICamera.ScreenToWorldPoint(screenPosition);
+			ShowTouchingHand(new TutorialPointingHandModel.TutorialPointingConfig(handPosition, true, 0f, false, true, 180f), null);
 			mObjectToFind.TutorialTarget = true;
 			mController.ShowOutlineOnWordBox(mObjectToFind);
 		}

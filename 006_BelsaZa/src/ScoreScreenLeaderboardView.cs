@@ -103,16 +103,16 @@ public class ScoreScreenLeaderboardView : MonoBehaviour
         lb.NewRank = targetRank;
         lb.Score = 901000 - 10000 * (targetRank - 1);
 
-        var b = new List<BelsaZa.LeaderboardEntry>();
+        var entries = new List<BelsaZa.LeaderboardEntry>();
         for (int i = 0; i < startingRank - 1; i++)
         {
-            var e = new BelsaZa.LeaderboardEntry("Friend" + i.ToString(), i, 900000 - 10000 * i, "Friend " + i.ToString());
-            b.Add(e);
+            var friend = new BelsaZa.LeaderboardEntry("Friend" + i.ToString(), i, 900000 - 10000 * i, "Friend " + i.ToString());
+            entries.Add(friend);
         }
         var player = new BelsaZa.LeaderboardEntry(GetGenericLocalizedPlayerName(), startingRank - 1, 901000 - 10000 * (targetRank - 1), GetGenericLocalizedPlayerName());
-        b.Add(player);
+        entries.Add(player);
 
-        lb.LeaderboardEntryArray = b.ToArray();
+        lb.LeaderboardEntryArray = entries.ToArray();
         return lb;
     }
     

@@ -255,22 +255,22 @@ public class State_ShowScoreScreen : BaseUILogic
         AchievementManager.ReportCountAchievementById("usexhelpersmedium", mHoController.HintUsed);
 
         // ~ FindXClues
-        var item1 = AchievementManager.Instance.Get<CountAchievement>("findxclueseasy");
-        if (item1 != null)
+        var easyClues = AchievementManager.Instance.Get<CountAchievement>("findxclueseasy");
+        if (easyClues != null)
         {
-            item1.ReportProgress();
+            easyClues.ReportProgress();
         }
 
-        var item2 = AchievementManager.Instance.Get<CountAchievement>("findxcluesmedium");
-        if (item2 != null)
+        var mediumClues = AchievementManager.Instance.Get<CountAchievement>("findxcluesmedium");
+        if (mediumClues != null)
         {
-            item2.ReportProgress();
+            mediumClues.ReportProgress();
         }
 
-        var item3 = AchievementManager.Instance.Get<CountAchievement>("findxclueshard");
-        if (item3 != null)
+        var hardClues = AchievementManager.Instance.Get<CountAchievement>("findxclueshard");
+        if (hardClues != null)
         {
-            item3.ReportProgress();
+            hardClues.ReportProgress();
         }
     }
 

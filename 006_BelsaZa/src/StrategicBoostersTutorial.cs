@@ -83,9 +83,9 @@ public class StrategicBoostersTutorial : Tutorial
 		// is restored on completion.
 		if (!FTUEUtils.FTUEData.StrategicBoosterLearned.Get() || FTUEUtils.FTUEData.TacticalBoosterLearned.Get())
 		{
-			RectTransform component = mController.TutorialBoxContainer.GetComponent<RectTransform>();
-			mPreviousTextBoxAnchor = component.anchorMin;
-			mPreviousTextBoxPosition = component.anchoredPosition;
+			RectTransform textBoxRect = mController.TutorialBoxContainer.GetComponent<RectTransform>();
+			mPreviousTextBoxAnchor = textBoxRect.anchorMin;
+			mPreviousTextBoxPosition = textBoxRect.anchoredPosition;
 			SetTextBoxPositioning(mModifiedTextBoxAnchor, mModifiedTextBoxPosition);
 			mOnCompleted += delegate
 			{
@@ -206,9 +206,9 @@ public class StrategicBoostersTutorial : Tutorial
 
 	private void SetTextBoxPositioning(Vector2 anchor, Vector2 position)
 	{
-		RectTransform component = mController.TutorialBoxContainer.GetComponent<RectTransform>();
-		component.anchorMin = anchor;
-		component.anchorMax = anchor;
-		component.anchoredPosition = position;
+		RectTransform textBoxRect = mController.TutorialBoxContainer.GetComponent<RectTransform>();
+		textBoxRect.anchorMin = anchor;
+		textBoxRect.anchorMax = anchor;
+		textBoxRect.anchoredPosition = position;
 	}
 }

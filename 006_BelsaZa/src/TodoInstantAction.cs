@@ -581,12 +581,12 @@ public sealed class TodoInstantAction : ToDoElement
                 Debug.Log(mTodoData.MainTask.ArticyObject.GetType());
                 try
                 {
-                    var obj = mTodoData.MainTask.ArticyObject as ArticyEngine.IArticyObject;
-                    var dialogue = obj as ArticyEngine.Structures.BaseDialogue;
-                    var killDialog = obj as ArticyEngine.Structures.KillDialog;
-                    var examDialog = obj as ArticyEngine.Structures.ExaminationDialog;
-                    var meetingDialog = obj as ArticyEngine.Structures.MeetingDialog;
-                    var arrestDialog = obj as ArticyEngine.Structures.ArrestDialog;
+                    var articyObject = mTodoData.MainTask.ArticyObject;
+                    var dialogue = articyObject as ArticyEngine.Structures.BaseDialogue;
+                    var killDialog = articyObject as ArticyEngine.Structures.KillDialog;
+                    var examDialog = articyObject as ArticyEngine.Structures.ExaminationDialog;
+                    var meetingDialog = articyObject as ArticyEngine.Structures.MeetingDialog;
+                    var arrestDialog = articyObject as ArticyEngine.Structures.ArrestDialog;
 
                     if (dialogue != null)
                     {

@@ -618,10 +618,10 @@ public class TournamentLeaderboardView : MonoBehaviour
         // Each row from slot NewRank - 1 up to the player's old slot moves one slot down and takes
         // rank slot + 2. CurrentRank 4 and NewRank 2 move slots 1 and 2 to ranks 3 and 4, filling
         // the player's old slot 3.
-        for (long num = leaderboardData.NewRank - 1; num < leaderboardData.CurrentRank - 1; num += 1L)
+        for (long slot = leaderboardData.NewRank - 1; slot < leaderboardData.CurrentRank - 1; slot += 1L)
         {
-            int rank = (int)(num + 2);
-            TweenEntry(mLeaderBoardPositions[num].GetChild(0), rank, mLeaderBoardPositions[num + 1].position);
+            int rank = (int)(slot + 2);
+            TweenEntry(mLeaderBoardPositions[slot].GetChild(0), rank, mLeaderBoardPositions[slot + 1].position);
         }
 
         yield return new WaitForSeconds(mPlayerEntry.scrollTime - mPlayerEntry.tweenTime);

@@ -82,30 +82,30 @@ namespace Taldavex.Data
                 // List results are appended into defaultValue itself, so a shared default instance
                 // would keep growing across calls. Each element is converted to the list's first
                 // generic argument.
-                var obj2 = defaultValue as System.Collections.IList;
+                var defaultList = defaultValue as System.Collections.IList;
 
-                if (val != null && obj2 != null)
+                if (val != null && defaultList != null)
                 {
-                    foreach (var obj3 in val)
-                        obj2.Add(Convert.ChangeType(obj3, type.GetGenericArguments()[0]));
-                    return obj2;
+                    foreach (var element in val)
+                        defaultList.Add(Convert.ChangeType(element, type.GetGenericArguments()[0]));
+                    return defaultList;
                 }
 
                 var dict = obj as System.Collections.IDictionary;
                 // Entries are added into defaultValue itself; Add throws if a key is already
                 // present in it.
-                var obj4 = defaultValue as System.Collections.IDictionary;
+                var defaultDictionary = defaultValue as System.Collections.IDictionary;
                 
-                if (dict != null && obj4 != null)
+                if (dict != null && defaultDictionary != null)
                 {
                     var arr = type.GetGenericArguments();
                     Type keyType = arr[0];
                     Type valType = arr[1];
 
                     foreach (var key in dict.Keys)
-                        obj4.Add(Convert.ChangeType(key, keyType), Convert.ChangeType(dict[key], valType));
+                        defaultDictionary.Add(Convert.ChangeType(key, keyType), Convert.ChangeType(dict[key], valType));
 
-                    return obj4;
+                    return defaultDictionary;
                 }
 
                 try
@@ -147,28 +147,28 @@ namespace Taldavex.Data
 
                 var type = defaultValue.GetType();
                 var val = obj as List<object>;
-                var obj2 = defaultValue as System.Collections.IList;
+                var defaultList = defaultValue as System.Collections.IList;
 
-                if (val != null && obj2 != null)
+                if (val != null && defaultList != null)
                 {
-                    foreach (var obj3 in val)
-                        obj2.Add(Convert.ChangeType(obj3, type.GetGenericArguments()[0]));
-                    return obj2;
+                    foreach (var element in val)
+                        defaultList.Add(Convert.ChangeType(element, type.GetGenericArguments()[0]));
+                    return defaultList;
                 }
 
                 var dict = obj as System.Collections.IDictionary;
-                var obj4 = defaultValue as System.Collections.IDictionary;
+                var defaultDictionary = defaultValue as System.Collections.IDictionary;
                 
-                if (dict != null && obj4 != null)
+                if (dict != null && defaultDictionary != null)
                 {
                     var arr = type.GetGenericArguments();
                     Type keyType = arr[0];
                     Type valType = arr[1];
 
                     foreach (var key in dict.Keys)
-                        obj4.Add(Convert.ChangeType(key, keyType), Convert.ChangeType(dict[key], valType));
+                        defaultDictionary.Add(Convert.ChangeType(key, keyType), Convert.ChangeType(dict[key], valType));
 
-                    return obj4;
+                    return defaultDictionary;
                 }
                 var cvrt = Convert.ChangeType(obj, type);
                 if (cvrt != null)

@@ -87,9 +87,9 @@ namespace BelsaZa
 			}
 			// The summed byte count of the case bundles is the denominator of the MB readout in
 			// UpdateProgress.
-			foreach (IDownload current in NavigationController.ListCaseBundles(TournamentUtils.CurrentTournament.mTournamentName).Values)
+			foreach (IDownload download in NavigationController.ListCaseBundles(TournamentUtils.CurrentTournament.mTournamentName).Values)
 			{
-				this.mBundleSize += current.TotalBytes;
+				this.mBundleSize += download.TotalBytes;
 			}
 			// An empty array stands in for a missing leaderboard so LeaderboardCallback always
 			// runs; with no entries the rank stays 0 and the popup shows the alone layout.
@@ -106,8 +106,8 @@ namespace BelsaZa
 		/// </summary>
 		private void OnFillProgressBar()
 		{
-			RectTransform component = this.mProgressBar.gameObject.GetComponent<RectTransform>();
-			float y = Mathf.Clamp(this.mProgressBar.GetFillAmount() * component.sizeDelta.y, this.mScoreTextContainer.sizeDelta.y, component.sizeDelta.y - this.mScoreTextContainer.sizeDelta.y / 2f);
+			RectTransform barRect = this.mProgressBar.gameObject.GetComponent<RectTransform>();
+			float y = Mathf.Clamp(this.mProgressBar.GetFillAmount() * barRect.sizeDelta.y, this.mScoreTextContainer.sizeDelta.y, barRect.sizeDelta.y - this.mScoreTextContainer.sizeDelta.y / 2f);
 			this.mScoreTextContainer.anchoredPosition = new Vector2(0f, y);
 		}
 
@@ -166,7 +166,7 @@ namespace BelsaZa
 		/// </summary>
 		private void LeaderboardCallback(LeaderboardEntry[] entries)
 		{
-			long num = 0L;
+			long userScore = 0L;
 			foreach (LeaderboardEntry leaderboardEntry in entries)
 			{
 				if (leaderboardEntry.UserID == TaldavexSingleton.Context.CurrentUser.Get().EntityId.Get())
@@ -174,7 +174,7 @@ namespace BelsaZa
 					// Entry ranks are 0-based and mNewRank is 1-based. It stays 0 when the user is
 					// not listed, and 0 is what marks the popup as alone.
 					this.mNewRank = leaderboardEntry.Rank + 1L;
-					num = leaderboardEntry.Score;
+					userScore = leaderboardEntry.Score;
 				}
 			}
 			// With no stored rank, the previous list's length, i.e. the last place, is the
@@ -187,7 +187,7 @@ namespace BelsaZa
 			mPreviousRanking.HoName = TournamentUtils.CurrentTournament.LeaderboardName;
 			mPreviousRanking.CurrentRank = TournamentUtils.CurrentRank;
 			mPreviousRanking.NewRank = this.mNewRank;
-			mPreviousRanking.Score = num;
+			mPreviousRanking.Score = userScore;
 			// The stored list is replaced only when there is no previous rank or the rank did not
 			// improve (a larger number is a worse place). On an improvement the old list is kept
 			// so the animation can run from old to new.
@@ -200,7 +200,7 @@ namespace BelsaZa
 			if (this.mNewRank == 0L)
 			{
 				this.mAlone = true;
-				this.mLeaderboardView.InitNoFriends(num, delegate
+				this.mLeaderboardView.InitNoFriends(userScore, delegate
 				{
 				});
 			}
@@ -208,7 +208,7 @@ namespace BelsaZa
 			{
 				// While the rank animation plays, OnCloseClicked ignores the close request.
 				this.mIsPlayingAnimation = true;
-				this.mLeaderboardView.InitFriends(num, delegate
+				this.mLeaderboardView.InitFriends(userScore, delegate
 				{
 					this.mIsPlayingAnimation = false;
 				}, mPreviousRanking);
@@ -253,14 +253,14 @@ namespace BelsaZa
 			{
 				tournamentData.PlayersCount.Set(this.mPlayersCount);
 			}
-			int num;
+			int target;
 			if (tournamentData.PlayersCount.Get() != 0)
 			{
-				num = TournamentUtils.CurrentTournament.Target(tournamentData.PlayersCount.Get());
+				target = TournamentUtils.CurrentTournament.Target(tournamentData.PlayersCount.Get());
 			}
 			else
 			{
-				num = TournamentUtils.CurrentTournament.Target(this.mPlayersCount);
+				target = TournamentUtils.CurrentTournament.Target(this.mPlayersCount);
 			}
 			this.SaveTournamentData(value, (int)this.mNewRank, tournamentData.PlayersCount.Get());
 			// An alone player sees an empty bar against the one-player target.
@@ -274,7 +274,7 @@ namespace BelsaZa
 			}
 			else
 			{
-				if (value >= num)
+				if (value >= target)
 				{
 					this.mBarText.text = LocalizationManager.GetLocal("TOURNAMENT_COMPLETED");
 					this.mProgressBarCurrentScore.gameObject.SetActive(false);
@@ -285,12 +285,12 @@ namespace BelsaZa
 				}
 				else
 				{
-					this.mBarText.text = num.ToStringWithThousandsSeparator();
+					this.mBarText.text = target.ToStringWithThousandsSeparator();
 					// The shown score never goes past the target or below 0.
-					this.mProgressBarCurrentScore.text = Mathf.Clamp(value, 0, num).ToStringWithThousandsSeparator();
+					this.mProgressBarCurrentScore.text = Mathf.Clamp(value, 0, target).ToStringWithThousandsSeparator();
 					this.mCongrats.text = LocalizationManager.GetLocal("TOURNAMENT_GOAL");
 				}
-				this.mProgressBar.Maximum = num;
+				this.mProgressBar.Maximum = target;
 				this.mProgressBar.SetTargetValue(value, false);
 				if (value > 0)
 				{
@@ -586,17 +586,17 @@ namespace BelsaZa
 			}
 			deferred.ThenAsync<IDictionary<string, IAssetBundle>>(() => NavigationController.RequestCaseDownload(caseName)).Then(delegate(IDictionary<string, IAssetBundle> bundles)
 			{
-				float num = 1f;
-				foreach (KeyValuePair<string, IAssetBundle> current in bundles)
+				float fillAmount = 1f;
+				foreach (KeyValuePair<string, IAssetBundle> bundle in bundles)
 				{
-					UnityEngine.Debug.Log(current.Key + " / " + current.Value.Load("ho_tournament_2", typeof(GameObject)));
-					if (current.Value == null)
+					UnityEngine.Debug.Log(bundle.Key + " / " + bundle.Value.Load("ho_tournament_2", typeof(GameObject)));
+					if (bundle.Value == null)
 					{
 						// A missing bundle sets the fill to NaN rather than full.
-						num = float.NaN;
+						fillAmount = float.NaN;
 					}
 				}
-				this.mDownloadProgressBarImage.fillAmount = num;
+				this.mDownloadProgressBarImage.fillAmount = fillAmount;
 				this.mBundleDownloaded = true;
 				this.mPlayButton.SetActive(true);
 			}).Catch(delegate(Exception e)
@@ -639,8 +639,8 @@ namespace BelsaZa
 			float fillAmount = this.mDownloadProgressBarImage.fillAmount;
 			// The product is converted to int, which limits correct display to bundles under about
 			// 2 GB.
-			int num = Mathf.CeilToInt(fillAmount * this.mBundleSize);
-			string text = string.Format("{0}/{1}MB", num / 1024 / 1024, this.mBundleSize / 1024L / 1024L);
+			int downloadedBytes = Mathf.CeilToInt(fillAmount * this.mBundleSize);
+			string text = string.Format("{0}/{1}MB", downloadedBytes / 1024 / 1024, this.mBundleSize / 1024L / 1024L);
 			this.mDownloadProgressBarText.text = text;
 		}
 
@@ -652,25 +652,25 @@ namespace BelsaZa
 				return;
 			}
 			SaveData.TournamentData tournamentData = TaldavexSingleton.Context.CurrentUser.Get().GetTournamentData(currentTournament.mTournamentName);
-			int num = currentTournament.Target(playerCount);
-			bool num2 = currentTournament.EndDate <= TaldavexSingleton.CurrentTime;
+			int target = currentTournament.Target(playerCount);
+			bool hasEnded = currentTournament.EndDate <= TaldavexSingleton.CurrentTime;
 			tournamentData.RewardType.Set(currentTournament.RewardData(playerCount).RewardType);
 			tournamentData.PlayerRank.Set(playerRank);
 			// Saved rank is raw; the reward index uses the rank clamped to 1 through 5 and capped
 			// at the last reward, so rank 0 gets the first reward and rank 9 the fifth or the last
 			// one available.
 			playerRank = Mathf.Clamp(playerRank, 1, 5);
-			int num3 = Mathf.Min(playerRank - 1, currentTournament.RewardData(playerCount).Rewards.Length - 1);
-			tournamentData.RewardAmmount.Set(currentTournament.RewardData(playerCount).Rewards[num3]);
+			int rewardIndex = Mathf.Min(playerRank - 1, currentTournament.RewardData(playerCount).Rewards.Length - 1);
+			tournamentData.RewardAmmount.Set(currentTournament.RewardData(playerCount).Rewards[rewardIndex]);
 			// The tournament is recorded as completed only once it has ended and the player has a
 			// rank.
-			if (num2 && tournamentData.PlayerRank.Get() > 0)
+			if (hasEnded && tournamentData.PlayerRank.Get() > 0)
 			{
 				tournamentData.LastCompletedID.Set(currentTournament.UniqueID);
 			}
-			tournamentData.IsCompleted.Set(num2);
+			tournamentData.IsCompleted.Set(hasEnded);
 			tournamentData.Progress.Set(progress);
-			tournamentData.Target.Set(num);
+			tournamentData.Target.Set(target);
 			TaldavexSaveExtensions.Save(TaldavexSingleton.Context, false);
 		}
 

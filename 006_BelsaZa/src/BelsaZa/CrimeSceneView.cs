@@ -196,8 +196,8 @@ namespace BelsaZa
 			rectTransform.offsetMax = Vector2.zero;
 			rectTransform.offsetMin = Vector2.zero;
 
-			HiddenObjectData hoData2 = TaldavexSingleton.Context.CurrentUser.Value.GetHiddenObjectData(name);
-			thumbnail.Init(!isAvailable, hoData2, hoData, new List<TaskData>() { hoData }, this, mTapes[position]);
+			HiddenObjectData saveData = TaldavexSingleton.Context.CurrentUser.Value.GetHiddenObjectData(name);
+			thumbnail.Init(!isAvailable, saveData, hoData, new List<TaskData>() { hoData }, this, mTapes[position]);
 
 			thumbnail.OnPlayClicked += (IList<TaskData> tasks, bool isMastered) =>
 			{

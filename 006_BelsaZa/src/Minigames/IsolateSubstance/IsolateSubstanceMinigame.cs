@@ -529,13 +529,13 @@ namespace Minigames.IsolateSubstance
 
             // Clump centers go to answer positions first, so targets sit inside clumps. Any clumps
             // beyond the answer count get a seeded random center.
-            int num = 0;
+            int answerIndex = 0;
             ClumpData.Clumps.Clear();
             for (int i = 0; i < RLDData.clumpCount; i++)
             {
                 Vector3 pos = new Vector3(myRandom.Next(-flWidth / 2, flWidth / 2), myRandom.Next(-flHeight / 2, flHeight / 2));
-                if (num < distributed.Count)
-                    pos = distributed[num++].pos;
+                if (answerIndex < distributed.Count)
+                    pos = distributed[answerIndex++].pos;
                 // overlapTolerance 20 gives a spacing factor of 0.8, so higher tolerance packs
                 // items tighter.
                 ClumpData.AddClump(pos, 1f - RLDData.overlapTolerance / 100f, answersRect, field);

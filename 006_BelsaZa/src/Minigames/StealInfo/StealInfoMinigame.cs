@@ -534,10 +534,10 @@ namespace Minigames.StealInfo
 		{
 			private string mPrefix;
 
-			public InstantiateItem(string s, Vector3 p, string prefix)
+			public InstantiateItem(string spriteName, Vector3 position, string prefix)
 			{
-				SpriteName = s;
-				Position = p;
+				SpriteName = spriteName;
+				Position = position;
 				mPrefix = prefix;
 			}
 
