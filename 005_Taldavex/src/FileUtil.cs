@@ -18,22 +18,21 @@ namespace Taldavex
 		public static void Save (this Taldavex.IContext ctx, string data, string relativePath)
 		{
 			var path = ctx.GetAbsolutePath (relativePath);
-			var tmpPath = path + ".bak";
-			// The names are crossed: bakPath (".temp") holds the new content before the swap and
-			// tmpPath (".bak") receives the previous file. Load reads ".bak" as its fallback, so
-			// the suffixes must stay as they are.
-			var bakPath = path + ".temp";
+			var bakPath = path + ".bak";
+			// The new content goes to ".temp" and is swapped in; the previous file goes to ".bak",
+			// which Load reads as its fallback, so the suffixes must stay as they are.
+			var tempPath = path + ".temp";
 
 			// Clears any ".temp" left behind by an interrupted save before it is written again.
-			if (File.Exists (bakPath)) {
-				File.Delete (bakPath);
+			if (File.Exists (tempPath)) {
+				File.Delete (tempPath);
 			}
 
 			// A null data deletes both the file and its ".bak", so Load then returns an exception
 			// instead of old content.
 			if (data == null) {
-				if (File.Exists (tmpPath)) {
-					File.Delete (tmpPath);
+				if (File.Exists (bakPath)) {
+					File.Delete (bakPath);
 				}
 
 				if (File.Exists (path)) {
@@ -50,20 +49,20 @@ namespace Taldavex
 				return;
 			}
 
-			File.WriteAllText (bakPath, data);
-			if (File.Exists (tmpPath)) {
-				File.Delete (tmpPath);
+			File.WriteAllText (tempPath, data);
+			if (File.Exists (bakPath)) {
+				File.Delete (bakPath);
 			}
 			// Swaps the new content in and moves the old file to ".bak" in one call. The true
 			// argument ignores metadata merge errors.
-			File.Replace (bakPath, path, tmpPath, true);
+			File.Replace (tempPath, path, bakPath, true);
 			ctx.Logger.Silly ("Successfully Saved File : `{0}`", relativePath);
 			// The ".bak" is deleted after a successful swap, so it survives only when a save fails
 			// partway. A failed delete is only logged because the new file is already in place.
 			try {
-				File.Delete (tmpPath);
+				File.Delete (bakPath);
 			} catch (Exception ex) {
-				ctx.Logger.Warn ("Exception occured while deleting `{0}` : `{1}`", tmpPath, ex);
+				ctx.Logger.Warn ("Exception occured while deleting `{0}` : `{1}`", bakPath, ex);
 			}
 		}
 
@@ -73,16 +72,16 @@ namespace Taldavex
 		public static void SaveBytes (this Taldavex.IContext ctx, byte[] data, string relativePath)
 		{
 			var path = ctx.GetAbsolutePath (relativePath);
-			var tmpPath = path + ".bak";
-			var bakPath = path + ".temp";
+			var bakPath = path + ".bak";
+			var tempPath = path + ".temp";
 
-			if (File.Exists (bakPath)) {
-				File.Delete (bakPath);
+			if (File.Exists (tempPath)) {
+				File.Delete (tempPath);
 			}
 
 			if (data == null) {
-				if (File.Exists (tmpPath)) {
-					File.Delete (tmpPath);
+				if (File.Exists (bakPath)) {
+					File.Delete (bakPath);
 				}
 
 				if (File.Exists (path)) {
@@ -97,16 +96,16 @@ namespace Taldavex
 				return;
 			}
 
-			File.WriteAllBytes (bakPath, data);
-			if (File.Exists (tmpPath)) {
-				File.Delete (tmpPath);
+			File.WriteAllBytes (tempPath, data);
+			if (File.Exists (bakPath)) {
+				File.Delete (bakPath);
 			}
-			File.Replace (bakPath, path, tmpPath, true);
+			File.Replace (tempPath, path, bakPath, true);
 			ctx.Logger.Silly ("Successfully Saved File : `{0}`", relativePath);
 			try {
-				File.Delete (tmpPath);
+				File.Delete (bakPath);
 			} catch (Exception ex) {
-				ctx.Logger.Warn ("Exception occured while deleting `{0}` : `{1}`", tmpPath, ex);
+				ctx.Logger.Warn ("Exception occured while deleting `{0}` : `{1}`", bakPath, ex);
 			}
 		}
 
@@ -160,9 +159,9 @@ namespace Taldavex
 		public static Exceptional<T> Load<T> (this Taldavex.IContext ctx, string relativePath, Func<string, T> parser)
 		{
 			var path = ctx.GetAbsolutePath (relativePath);
-			var tmpPath = path + ".bak";
+			var bakPath = path + ".bak";
 
-			foreach (var _path in new[] { path, tmpPath }) {
+			foreach (var _path in new[] { path, bakPath }) {
 				try {
 					if (!File.Exists (_path)) {
 						continue;
@@ -194,9 +193,9 @@ namespace Taldavex
 		public static Exceptional<T> LoadBytes<T> (this Taldavex.IContext ctx, string relativePath, Func<byte[], T> parser)
 		{
 			var path = ctx.GetAbsolutePath (relativePath);
-			var tmpPath = path + ".bak";
+			var bakPath = path + ".bak";
 
-			foreach (var _path in new[] { path, tmpPath }) {
+			foreach (var _path in new[] { path, bakPath }) {
 				try {
 					if (!File.Exists (_path)) {
 						continue;

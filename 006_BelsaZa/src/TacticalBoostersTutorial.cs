@@ -67,8 +67,8 @@ public class TacticalBoostersTutorial : Tutorial
 		ApplyFocus(mBooster.gameObject, true, true, false, 0f, null, 0f);
 		Vector3 position = mBooster.gameObject.transform.position;
 		// The hand is placed 20 units below the button's centre.
-		Vector2 config = new Vector2(position.x, position.y - 20f);
-		ShowTouchingHand(new TutorialPointingHandModel.TutorialPointingConfig(config, true, mPointUpAngle, false, true, 180f), null);
+		Vector2 handPosition = new Vector2(position.x, position.y - 20f);
+		ShowTouchingHand(new TutorialPointingHandModel.TutorialPointingConfig(handPosition, true, mPointUpAngle, false, true, 180f), null);
 	}
 
 	protected override void NotifyComplete()

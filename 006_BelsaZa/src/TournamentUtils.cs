@@ -376,9 +376,8 @@ public class TournamentUtils
         if (tournConfig != null)
         {
             TournamentConfig.Tournament closestTournament = null;
-            // Holds a day count despite the name; float.MaxValue only serves as a start larger
-            // than any real gap.
-            double closestDateSec = float.MaxValue;
+            // float.MaxValue only serves as a start larger than any real gap.
+            double closestStartInDays = float.MaxValue;
 
             DateTime currentTime = TaldavexSingleton.CurrentTime;
 
@@ -386,13 +385,13 @@ public class TournamentUtils
 
             foreach (TournamentConfig.Tournament tournament in allTournaments)
             {
-                var timeToFinish = (tournament.StartDate - currentTime).TotalDays;
+                var daysToStart = (tournament.StartDate - currentTime).TotalDays;
                 // Only tournaments that start strictly in the future count; the one with the
                 // nearest start wins.
-                if (timeToFinish > 0.0f && timeToFinish < closestDateSec)
+                if (daysToStart > 0.0f && daysToStart < closestStartInDays)
                 {
                     closestTournament = tournament;
-                    closestDateSec = timeToFinish;
+                    closestStartInDays = daysToStart;
                 }
             }
 

@@ -12,6 +12,6 @@ namespace BelsaZa
 
         int GetTotalRubyReceived ();
 
-        void LaunchAnimation (RectTransform energyTransform);
+        void LaunchAnimation (RectTransform rubyIconTransform);
     }
 }

@@ -30,7 +30,7 @@ namespace BelsaZa
         /// <summary>
         /// Launches the animation of the ruby going to the upper bar
         /// </summary>
-        public void LaunchAnimation(UnityEngine.RectTransform energyTransform)
+        public void LaunchAnimation(UnityEngine.RectTransform rubyIconTransform)
         {
             // A reward of zero or less skips the fly animation and the grant, and closes straight
             // away. The save runs in both cases.
@@ -40,7 +40,7 @@ namespace BelsaZa
                 TaldavexSingleton.Context.CurrentUser.Get().GetMetricsData().TotalOfferwallRubyGain.Value += mRubyReceived;
                 // The fly animation calls OnResourcesGiven when it finishes, and that in turn
                 // invokes Close, so the view closes on completion.
-                mController.InventoryItemBeenUsed(ResourceType.Cash, mRubyReceived, OnResourcesGiven, () => { }, energyTransform);
+                mController.InventoryItemBeenUsed(ResourceType.Cash, mRubyReceived, OnResourcesGiven, () => { }, rubyIconTransform);
                 mPayloads = ResourcesHelper.GiveResourceWithPayload(ResourceType.Cash, mRubyReceived) as ResourceDelayedPayload;
                 mPayloads.Apply();
             }

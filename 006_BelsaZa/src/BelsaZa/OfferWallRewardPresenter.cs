@@ -24,16 +24,16 @@ namespace BelsaZa
         }
 
         /// <summary>
-        /// Returns the ruby amount even though the name says energy.
+        /// Returns the ruby amount received.
         /// </summary>
-        public int GetTotalEnergyReceived()
+        public int GetTotalRubyReceived()
         {
             return Model.GetTotalRubyReceived();
         }
 
-        public void LaunchAnimation(RectTransform energyTransform)
+        public void LaunchAnimation(RectTransform rubyIconTransform)
         {
-            Model.LaunchAnimation(energyTransform);
+            Model.LaunchAnimation(rubyIconTransform);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace BelsaZa
 
         private int mRubyAmount;
         private bool mCollectingRewards;
-        private bool mEnergyAnimEnded;
+        private bool mRubyAnimEnded;
 
         private OfferWallRewardPresenter Presenter
         {
@@ -22,11 +22,11 @@ namespace BelsaZa
         }
 
         /// <summary>
-        /// Updates the ammount of energy on start.
+        /// Updates the amount of rubies on start.
         /// </summary>
         public void OnStart()
         {
-            mRubyAmount = Presenter.GetTotalEnergyReceived();
+            mRubyAmount = Presenter.GetTotalRubyReceived();
             mRubyAmountText.text = mRubyAmount.ToString();
         }
 
@@ -58,7 +58,7 @@ namespace BelsaZa
         /// </summary>
         public void OnResourcesGiven()
         {
-            mEnergyAnimEnded = true;
+            mRubyAnimEnded = true;
             Close();
         }
 

@@ -762,8 +762,8 @@ namespace SaveData
                 // as a percentage with one decimal, e.g. 36 stars gives 0.8 and "80.0 %" (spacing
                 // depends on the current culture). The float cast keeps integer division from
                 // truncating every partial result to 0.
-                float starTotal = (float)caseData.CachedStarsTotal.Get() / StarTotalPerCase;
-                payloadDictionary.Add(string.Format("{0}_Mastered", currentCase), starTotal.ToString("P1"));
+                float masteredRatio = (float)caseData.CachedStarsTotal.Get() / StarTotalPerCase;
+                payloadDictionary.Add(string.Format("{0}_Mastered", currentCase), masteredRatio.ToString("P1"));
             }
 
             if (TaldavexSingleton.Context.IsFacebook)
