@@ -93,7 +93,7 @@ namespace Player
 		public bool TryInstantiateAsset<T>(string assetName, out T asset) where T : Object
 		{
 			T prefab;
-			asset = TryLoadAsset(assetName, out prefab) ? (T)Instantiate(prefab) : null;
+			asset = TryLoadAsset(assetName, out prefab) ? Instantiate(prefab) : null;
 			return asset != null;
 		}
 

@@ -522,8 +522,7 @@ public class ArticyData : GameData
         Type r;
         if(fragment != null && ArticyObjectTypeToTaskDataType.TryGetValue(fragment.GetType(), out r))
         {
-            var result = (TaskData)Activator.CreateInstance(r, fragment);
-            return result;
+            return (TaskData)Activator.CreateInstance(r, fragment);
         }
 
         return null;

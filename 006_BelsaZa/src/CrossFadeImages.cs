@@ -10,9 +10,9 @@ public class CrossFadeImages : MonoBehaviour
     void OnEnable()
     {
         // The second image turns opaque white before the first fades out; the swap takes 2 × time.
-        DOTween.To(()=> (Color)secondImage.color, x => secondImage.color = x, Color.white, time).OnComplete(() =>
+        DOTween.To(()=> secondImage.color, x => secondImage.color = x, Color.white, time).OnComplete(() =>
         {
-            DOTween.To(()=> (Color)firstImage.color, x => firstImage.color = x, new Color(1,1,1,0), time);
+            DOTween.To(()=> firstImage.color, x => firstImage.color = x, new Color(1,1,1,0), time);
         });
     }
 }

@@ -41,8 +41,7 @@ public class DynamicRetentionSystem : PersistentRAIISingleton<DynamicRetentionSy
 
 	public Reward GetRewardInfoImpl(int notifNumber)
 	{
-		Reward reward = GetRandomResource(notifNumber);
-		return reward;
+		return GetRandomResource(notifNumber);
 	}
 
 	/// <summary>

@@ -1006,7 +1006,7 @@ public class EconomyConfig : SwrveConfig
 		float retVal = 0;
 		// Reads element 0 before any check, so the list must hold at least one entry; Populate
 		// always fills five.
-		float tmp = (float)scoreList[0];
+		float tmp = scoreList[0];
 		// The loop stops once the running total reaches the score, so a score exactly on a
 		// boundary counts as the lower band finished: with [100, 200], a score of 100 gives 0 +
 		// 100/100 = 1.0.

@@ -12,6 +12,6 @@ public class Fade : NamedMonoBehaviour
         UnityEngine.UI.Graphic graphic = GetComponent<UnityEngine.UI.Graphic>();
 
         // Starts from the current colour after delay seconds, again on each enable.
-        DOTween.To(()=> (Color)graphic.color, x => graphic.color = x, targetColor, time).SetDelay(delay);
+        DOTween.To(()=> graphic.color, x => graphic.color = x, targetColor, time).SetDelay(delay);
     }
 }

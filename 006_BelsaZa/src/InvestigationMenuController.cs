@@ -637,7 +637,7 @@ public class InvestigationMenuController : MonoBehaviour, IDisposable, IResource
             playTuto = () =>
             {
                 OnLevelUpEnded -= playTuto;
-                TutorialPlayer.PlayTutorials(mTutorialsToPlay, (ITutorialSceneController)this, () =>
+                TutorialPlayer.PlayTutorials(mTutorialsToPlay, this, () =>
                     {
                         ShowAchievementBannerIfNeeded(string.Empty);
                         AchievementManager.Instance.AchievementCompleted += ShowAchievementBannerIfNeeded;
@@ -647,7 +647,7 @@ public class InvestigationMenuController : MonoBehaviour, IDisposable, IResource
         }
         else
         {
-            TutorialPlayer.PlayTutorials(mTutorialsToPlay, (ITutorialSceneController)this, () =>
+            TutorialPlayer.PlayTutorials(mTutorialsToPlay, this, () =>
                     {
                         ShowAchievementBannerIfNeeded(string.Empty);
                     });

@@ -222,7 +222,7 @@ public sealed class QuestItem : SwrveConfig
 
 	public override List<object> GetAllInstance()
 	{
-		return mQuest.ConvertAll<object>((Quest o) => { return (object)o; });
+		return mQuest.ConvertAll<object>((Quest o) => { return o; });
 	}
 	#endregion
 }

@@ -70,7 +70,6 @@ public abstract class Scenes
     /// </summary>
     public virtual IPromise LoadLevel()
     {
-        Scenes self = this;
         TaldavexSingleton.Context.Logger.Silly("Loading...");
 
         SetupPreferedScreenSleepTimeout();
@@ -78,7 +77,7 @@ public abstract class Scenes
         //If we don't start a loading, just load the level
         if (LoadingController.CallDepth == 0 || LoadingController.IsReady)
         {
-            return LoadLevelWithTransition(self);
+            return LoadLevelWithTransition(this);
         }
 
         //If we're loading as a cascade of other previous loading, wait for the end of the most inner loading before deciding if we'll do a transition
@@ -93,7 +92,7 @@ public abstract class Scenes
 
         return loadAfterCurrentLoadingWhenCurrentLoadingReady.ThenAsync(() =>
         {
-            return LoadLevelWithTransition(self);
+            return LoadLevelWithTransition(this);
         });
     }
 

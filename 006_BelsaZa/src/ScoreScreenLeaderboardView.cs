@@ -470,7 +470,7 @@ public class ScoreScreenLeaderboardView : MonoBehaviour
 
         // Every friend from the new rank down to the old rank moves one slot lower and gains one
         // rank. For example, CurrentRank 4 and NewRank 2 move slots 1 and 2 to ranks 3 and 4.
-        for (var i = (long)leaderboardData.NewRank - 1; i < (long)leaderboardData.CurrentRank - 1; i++)
+        for (var i = leaderboardData.NewRank - 1; i < leaderboardData.CurrentRank - 1; i++)
         {
             TweenEntry(mLeaderBoardPositions[i].GetChild(0), i + 2, mLeaderBoardPositions[i + 1].position);
         }

@@ -53,7 +53,7 @@ public class SpamClickMonitor : MonoBehaviour
 	{
 		if (onSpamDetected != null)
 		{
-			OnSpamDetected = (Action)Delegate.Combine(OnSpamDetected, onSpamDetected);
+			OnSpamDetected += onSpamDetected;
 		}
 	}
 
@@ -61,7 +61,7 @@ public class SpamClickMonitor : MonoBehaviour
 	{
 		if (onSpamDetected != null)
 		{
-			OnSpamDetected = (Action)Delegate.Remove(OnSpamDetected, onSpamDetected);
+			OnSpamDetected -= onSpamDetected;
 		}
 	}
 

@@ -18,7 +18,7 @@ public class TutorialData
 
 	public TutorialData(ArticyEngine.Structures.Tutorial data)
 	{
-		if (!string.IsNullOrEmpty((string) data.Explanation))
+		if (!string.IsNullOrEmpty(data.Explanation))
 		{
 			// Desktop reads a separate localized key, so text can mention clicks instead of
 			// touches.

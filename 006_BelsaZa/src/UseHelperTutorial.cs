@@ -49,13 +49,13 @@ public class UseHelperTutorial : Tutorial
 					helperPosition = new Vector3(helperPosition.x + 2.5f, helperPosition.y + 12f, helperPosition.z);
 				}
 
-				TutorialPointingHandModel.TutorialPointingConfig config = new TutorialPointingHandModel.TutorialPointingConfig((Vector2)helperPosition, true, 180f, false, true);
+				TutorialPointingHandModel.TutorialPointingConfig config = new TutorialPointingHandModel.TutorialPointingConfig(helperPosition, true, 180f, false, true);
 				ShowTouchingHand(config, LockInputOnHelper);
 			}).Done();
 		}
 		else
 		{
-			TutorialPointingHandModel.TutorialPointingConfig config = new TutorialPointingHandModel.TutorialPointingConfig((Vector2)HiddenObjectSceneController.GetHelperPosition(), true, 180f, false, true);
+			TutorialPointingHandModel.TutorialPointingConfig config = new TutorialPointingHandModel.TutorialPointingConfig(HiddenObjectSceneController.GetHelperPosition(), true, 180f, false, true);
 			ShowTouchingHand(config, LockInputOnHelper);
 		}
 	}
@@ -76,7 +76,7 @@ public class UseHelperTutorial : Tutorial
 		mController.SceneView.StopHelperPulsingOutline();
 		mController.ShowOutlineOnWordBox(hiddenObject);
 		HideTouchingHand();
-		TutorialPointingHandModel.TutorialPointingConfig config = new TutorialPointingHandModel.TutorialPointingConfig((Vector2)hiddenObject.transform.position, true);
+		TutorialPointingHandModel.TutorialPointingConfig config = new TutorialPointingHandModel.TutorialPointingConfig(hiddenObject.transform.position, true);
 		// Input is limited to that object only once the hand is shown pointing at it.
 		ShowTouchingHand(config,() => { LockInputManager.FilterInputOnHiddenObject(hiddenObject); });
 		hiddenObject.TutorialTarget = true;

@@ -439,7 +439,7 @@ namespace Taldavex.Data
 
             // Example: delay 100, dif 350 gives 3 delays, so dif becomes 300 and the leftover 50
             // ticks carry into the next update.
-            var nOfDelays = (long) Math.Floor((decimal) (dif / delay));
+            var nOfDelays = dif / delay;
             dif = delay * nOfDelays;
             var amount = amountPerDelay * (int) nOfDelays;
 

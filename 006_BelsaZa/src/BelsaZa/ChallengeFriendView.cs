@@ -242,7 +242,7 @@ namespace BelsaZa
 			TournamentGlobalConfig tournamentGlobalConfig = SwrveConfig.Get<TournamentGlobalConfig>();
 			// Before PoolLockTime minutes remain and while the goal is still unmet, the saved
 			// count follows the live leaderboard size.
-			if (TournamentUtils.CurrentTournament.TimeLeft > new TimeSpan(0, (int)tournamentGlobalConfig.PoolLockTime, 0) && value < TournamentUtils.CurrentTournament.Target(tournamentData.PlayersCount.Get()))
+			if (TournamentUtils.CurrentTournament.TimeLeft > new TimeSpan(0, tournamentGlobalConfig.PoolLockTime, 0) && value < TournamentUtils.CurrentTournament.Target(tournamentData.PlayersCount.Get()))
 			{
 				tournamentData.PlayersCount.Set(this.mPlayersCount);
 				TaldavexSaveExtensions.Save(TaldavexSingleton.Context, false);
@@ -640,8 +640,7 @@ namespace BelsaZa
 			// The product is converted to int, which limits correct display to bundles under about
 			// 2 GB.
 			int downloadedBytes = Mathf.CeilToInt(fillAmount * this.mBundleSize);
-			string text = string.Format("{0}/{1}MB", downloadedBytes / 1024 / 1024, this.mBundleSize / 1024L / 1024L);
-			this.mDownloadProgressBarText.text = text;
+			this.mDownloadProgressBarText.text = string.Format("{0}/{1}MB", downloadedBytes / 1024 / 1024, this.mBundleSize / 1024L / 1024L);
 		}
 
 		private void SaveTournamentData(int progress, int playerRank, int playerCount)

@@ -60,9 +60,7 @@ namespace BelsaZa
     {
       var formatedVersionMessage = "Dexter version {0}";
       var versionWithDate = "1.1.1b";
-      var result = string.Format(formatedVersionMessage, versionWithDate);
-
-      return result;
+      return string.Format(formatedVersionMessage, versionWithDate);
     }
 
     public void CopySupportIdToClipboard()

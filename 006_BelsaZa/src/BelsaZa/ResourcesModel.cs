@@ -391,8 +391,7 @@ namespace BelsaZa
             long lastUpdateTicks = TaldavexSingleton.Context.CurrentUser.Value.Energy.LastUpdate.Value;
             TimeSpan delay = new TimeSpan(TaldavexSingleton.Context.CurrentUser.Value.Energy.RegenDelay.Value);
             TimeSpan nextEnergyTime = new TimeSpan(delay.Ticks - (TaldavexSingleton.Ticks - lastUpdateTicks));
-            double secondsBeforeFullEnergy = nextEnergyTime.TotalSeconds;
-            return secondsBeforeFullEnergy;
+            return nextEnergyTime.TotalSeconds;
         }
 
 		/// <summary>

@@ -20,11 +20,11 @@ namespace BelsaZa
         {
             add
             {
-                this.mOnQuitScoreScreen = (Action)Delegate.Combine(this.mOnQuitScoreScreen, value);
+                this.mOnQuitScoreScreen += value;
             }
             remove
             {
-                this.mOnQuitScoreScreen = (Action)Delegate.Remove(this.mOnQuitScoreScreen, value);
+                this.mOnQuitScoreScreen -= value;
             }
         }
 
