@@ -166,7 +166,7 @@ public class CameraZoom : MonoBehaviour {
 		// Converts the configured distance in centimetres to pixels (0.39370078 inches per cm
 		// times dpi), then scales to a 768-pixel-high reference screen. For example 1 cm at 160
 		// dpi on a 768-high screen gives about 63.
-		mCollectDistanceThreshold = ratio * PlatformConfig.ScreenDpi * 0.39370078f * 768f / screenHeight;
+		mCollectDistanceThreshold = ratio * PlatformConfig.ScreenDpi * HiddenObjectSceneController.InchToCM * 768f / screenHeight;
 	}
 
 	public void Update() {

@@ -138,7 +138,7 @@ public class FocusTodoTutorial : Tutorial
     //Wait for transition to complete and add outline to start button
     private void FocusOnStartButton()
     {
-        ShowTouchingHand(new TutorialPointingHandModel.TutorialPointingConfig(mTodoStartButton.transform.position, true, mPointUpAngle, false, true, 180f), null);
+        ShowTouchingHand(new TutorialPointingHandModel.TutorialPointingConfig(mTodoStartButton.transform.position, true, mPointUpAngle, false, true, mArrowPointUpAngle), null);
         // RectRelativeUV1 is turned off so the outline material can take over.
         if (mTodoStartButton.GetComponent<RectRelativeUV1>() != null)
         {

@@ -15,7 +15,7 @@ public class HelperItemConnectedState : MonoBehaviour, IHelperItemState {
   /// Fill amount per indice count: index 0 is the empty bar, index 5 the full bar; counts outside
   /// 0..5 are clamped to the ends.
   /// </summary>
-  private static readonly float[] mHelperFillSteps = {0.100f, 0.250f, 0.415f, 0.576f, 0.750f, 1.000f};
+  private static readonly float[] mHelperFillSteps = {HelperStepZero, HelperStepOne, HelperStepTwo, HelperStepThree, HelperStepFour, HelperStepFive};
   private const float HelperStepZero = 0.100f;
   private const float HelperStepOne = 0.250f;
   private const float HelperStepTwo = 0.415f;

@@ -68,7 +68,7 @@ public class TacticalBoostersTutorial : Tutorial
 		Vector3 position = mBooster.gameObject.transform.position;
 		// The hand is placed 20 units below the button's centre.
 		Vector2 handPosition = new Vector2(position.x, position.y - 20f);
-		ShowTouchingHand(new TutorialPointingHandModel.TutorialPointingConfig(handPosition, true, mPointUpAngle, false, true, 180f), null);
+		ShowTouchingHand(new TutorialPointingHandModel.TutorialPointingConfig(handPosition, true, mPointUpAngle, false, true, mArrowPointUpAngle), null);
 	}
 
 	protected override void NotifyComplete()

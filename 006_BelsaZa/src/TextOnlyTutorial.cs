@@ -66,7 +66,7 @@ public class TextOnlyTutorial : Tutorial
 
 	private void LockInputOnButton()
 	{
-		TutorialPointingHandModel.TutorialPointingConfig config = new TutorialPointingHandModel.TutorialPointingConfig(mExplanationBoxView.ContinueButton.transform.position, true, mPointUpAngle, false, true, 180f);
+		TutorialPointingHandModel.TutorialPointingConfig config = new TutorialPointingHandModel.TutorialPointingConfig(mExplanationBoxView.ContinueButton.transform.position, true, mPointUpAngle, false, true, mArrowPointUpAngle);
 		ShowTouchingHand(config, delegate
 		{
 			// Input is limited to the continue button, and completion is registered only after the

@@ -272,7 +272,7 @@ namespace CoreEngine.BundleManager {
 		// block here a bit, but not too much.
 		private static bool CheckAndroidLocalPath(string path) {
 			// The path must end in a separator, since the file name is appended directly.
-			var www = new WWW(path + "BundleData.json");
+			var www = new WWW(path + DownloadStrategy.BundleDataFileName);
 			//Check every 10 milliseconds until the timeout is reached.
 			for(int i = 0; i < WWWDelayInMS; i += 10) {
 				if(www.isDone)

@@ -436,7 +436,7 @@ namespace BelsaZa
 				{
 					// With fewer than five visible children, the missing arrival slots are still
 					// waited for so timing matches a full list.
-					yield return new WaitForSeconds(Mathf.Max(0, mSecondsBetweenReferralsArrival * (5 - referrals.childCount)));
+					yield return new WaitForSeconds(Mathf.Max(0, mSecondsBetweenReferralsArrival * (NumberOfVisibleReferrals - referrals.childCount)));
 				}
 
 				if (mReferralsScroll != null)
@@ -509,7 +509,7 @@ namespace BelsaZa
 					{
 						mReferralsScroll.enabled = true;
 						float currentTime = 0;
-						float nextScrollPosition = 1 - (float)(i - mReferralsToAnimateBeforeAutoScrollDown) / (mReferralsData.Count - 5);
+						float nextScrollPosition = 1 - (float)(i - mReferralsToAnimateBeforeAutoScrollDown) / (mReferralsData.Count - NumberOfVisibleReferrals);
 						while (currentTime <= mSecondsBetweenReferralsArrival)
 						{
 							mReferralsScroll.verticalNormalizedPosition = Mathf.Lerp(lastScrollPosition, nextScrollPosition, currentTime/mSecondsBetweenReferralsArrival);

@@ -603,7 +603,7 @@ namespace Minigames.ExtractSubstance
 
 				// With a coefficient of 1 this gives 0.95, and with 20 it gives 0. Later retries
 				// shrink the no-go radius while the coefficient widens the allowed maximum spread.
-				float percentOfRectSizeForLightStay = (MaxSolutionRetries-maxLengthCoefficient)/20f;
+				float percentOfRectSizeForLightStay = (MaxSolutionRetries-maxLengthCoefficient)/(float)MaxSolutionRetries;
 				// No point may be closer to an existing item than this minimum distance.
 				float lengthForIgnoreOtherItem = uiLight.GetComponent<RectTransform>().sizeDelta.x + SF.magnitude*2 * percentOfRectSizeForLightStay * (mRLD._repulsionFactorPercent / 100f);
 				// At least one existing item must lie within this distance, which keeps the items
