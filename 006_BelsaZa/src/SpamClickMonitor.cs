@@ -42,7 +42,7 @@ public class SpamClickMonitor : MonoBehaviour
 
 	public void OnMissClick()
 	{
-		//FH-3510 check if sceneController is locked
+		//check if sceneController is locked
 		if (!LockInputManager.IsLocked && !LockInputManager.EveryHiddenObjectAreLocked())
 		{
 			SpamClick();
@@ -105,7 +105,7 @@ public class SpamClickMonitor : MonoBehaviour
 		mMissClickFx[mMissClickFxIndex].SetActive(false);
 
 		Vector3 clickPos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0f);
-		//FH-3751 change rect to world position
+		//change rect to world position
 		Vector3 worldPoint = Camera.main.ScreenToWorldPoint(clickPos);
 		worldPoint.z = mMissClickFx[mMissClickFxIndex].transform.position.z;
 		mMissClickFx[mMissClickFxIndex].transform.position = worldPoint;
