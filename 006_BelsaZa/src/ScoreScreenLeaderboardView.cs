@@ -103,16 +103,16 @@ public class ScoreScreenLeaderboardView : MonoBehaviour
         lb.NewRank = targetRank;
         lb.Score = 901000 - 10000 * (targetRank - 1);
 
-        var b = new List<BelsaZa.LeaderboardEntry>();
+        var entries = new List<BelsaZa.LeaderboardEntry>();
         for (int i = 0; i < startingRank - 1; i++)
         {
-            var e = new BelsaZa.LeaderboardEntry("Friend" + i.ToString(), i, 900000 - 10000 * i, "Friend " + i.ToString());
-            b.Add(e);
+            var friend = new BelsaZa.LeaderboardEntry("Friend" + i.ToString(), i, 900000 - 10000 * i, "Friend " + i.ToString());
+            entries.Add(friend);
         }
         var player = new BelsaZa.LeaderboardEntry(GetGenericLocalizedPlayerName(), startingRank - 1, 901000 - 10000 * (targetRank - 1), GetGenericLocalizedPlayerName());
-        b.Add(player);
+        entries.Add(player);
 
-        lb.LeaderboardEntryArray = b.ToArray();
+        lb.LeaderboardEntryArray = entries.ToArray();
         return lb;
     }
     
@@ -252,7 +252,7 @@ public class ScoreScreenLeaderboardView : MonoBehaviour
                 currentScore = leaderboardData.LeaderboardEntryArray[leaderboardData.CurrentRank - 1].Score;
 
             if (position <= leaderboardData.LeaderboardEntryArray.Length)
-                mPlayerEntry.Init(userDetail.FirstName + " " + userDetail.LastName, currentScore, leaderboardData.CurrentRank, position, userDetail);
+                mPlayerEntry.Init(userDetail != null ? userDetail.FirstName + " " + userDetail.LastName : GetGenericLocalizedPlayerName(), currentScore, leaderboardData.CurrentRank, position, userDetail);
             System.Action onAnimationComplete = () =>
             {
                 OpenOvertakingUIPopup(onComplete);
@@ -470,7 +470,7 @@ public class ScoreScreenLeaderboardView : MonoBehaviour
 
         // Every friend from the new rank down to the old rank moves one slot lower and gains one
         // rank. For example, CurrentRank 4 and NewRank 2 move slots 1 and 2 to ranks 3 and 4.
-        for (var i = (long)leaderboardData.NewRank - 1; i < (long)leaderboardData.CurrentRank - 1; i++)
+        for (var i = leaderboardData.NewRank - 1; i < leaderboardData.CurrentRank - 1; i++)
         {
             TweenEntry(mLeaderBoardPositions[i].GetChild(0), i + 2, mLeaderBoardPositions[i + 1].position);
         }
