@@ -122,7 +122,7 @@ public class FocusHoThumbnailTutorial : Tutorial
     private void OnThumbnailSelectionTransitionComplete()
     {
         mHoThumbnail.OnTransitionComplete -= OnThumbnailSelectionTransitionComplete;
-        ShowTouchingHand(new TutorialPointingHandModel.TutorialPointingConfig((Vector2)mHoThumbnail.GetStartButtonPosition(), true, mPointUpAngle, false, true, mArrowPointUpAngle), null);
+        ShowTouchingHand(new TutorialPointingHandModel.TutorialPointingConfig(mHoThumbnail.GetStartButtonPosition(), true, mPointUpAngle, false, true, mArrowPointUpAngle), null);
         mHoThumbnail.SetStartButtonTrigger(PulsingOutlineTrigger);
     }
 

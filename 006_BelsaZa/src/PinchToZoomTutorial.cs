@@ -216,7 +216,7 @@ public class PinchToZoomTutorial : Tutorial
 			// back to world space in the UI camera, so the hand sits over the object.
 			Vector3 screenPosition = HiddenObjectSceneController.HOCamera.WorldToScreenPoint(mObjectToFind.transform.position);
 			Vector3 handPosition = HiddenObjectSceneController.UICamera.ScreenToWorldPoint(screenPosition);
-			ShowTouchingHand(new TutorialPointingHandModel.TutorialPointingConfig(handPosition, true, 0f, false, true, 180f), null);
+			ShowTouchingHand(new TutorialPointingHandModel.TutorialPointingConfig(handPosition, true, 0f, false, true, mArrowPointUpAngle), null);
 			mObjectToFind.TutorialTarget = true;
 			mController.ShowOutlineOnWordBox(mObjectToFind);
 		}

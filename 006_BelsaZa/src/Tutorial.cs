@@ -271,7 +271,7 @@ public class Tutorial
 		if (showTouchingHand)
 		{
 			TutorialPointingHandModel.TutorialPointingConfig config = new TutorialPointingHandModel.TutorialPointingConfig(
-				(Vector2)target.transform.position, true, handAngle, false, true, arrowAngle);
+				target.transform.position, true, handAngle, false, true, arrowAngle);
 			ShowTouchingHand(config, callback);
 		}
 		else
