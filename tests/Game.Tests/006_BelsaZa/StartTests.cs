@@ -69,6 +69,13 @@ namespace Game.Tests.Part006
 			new OptionsModel().ToggleNotifications(false);
 			Assert.Empty(ELANManager.Scheduled);
 
+			// The rounds last a week from 1-1-2016: the clock moves to half way through a round's
+			// third day, so the day later below stays in that round whatever today is.
+			var rounds = SwrveConfig.Get<TournamentGlobalConfig>();
+			double roundSeconds = rounds.TournamentLengthInDays * 24 * 60 * 60;
+			double intoRound = (TaldavexSingleton.CurrentTime - rounds.AutonomyBeginning).TotalSeconds % roundSeconds;
+			TaldavexSingleton.DebugOffset = roundSeconds - intoRound + 2.5 * 24 * 60 * 60;
+
 			// Play goes to the world map (its scene holds the controller, the story one case) on the
 			// shipped configs, behind the loading screen, which the tracker times.
 			ObjectStore.Clear();
@@ -100,7 +107,7 @@ namespace Game.Tests.Part006
 			// A day later the round before the current one has ended with the player ranked: back
 			// on the map behind the loading screen, its result comes first, and once claimed and
 			// closed, the daily reward of the streak's second day follows.
-			TaldavexSingleton.DebugOffset = 24 * 60 * 60;
+			TaldavexSingleton.DebugOffset += 24 * 60 * 60;
 			TaldavexSingleton.Context.Save(true);
 			var ended = SwrveConfig.Get<TournamentConfig>().Tournaments.Single(tournament => tournament != TournamentUtils.CurrentTournament);
 			var round = user.GetTournamentData(ended.mTournamentName);
