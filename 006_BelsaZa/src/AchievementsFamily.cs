@@ -91,10 +91,9 @@ public class AchievementsFamily
 
 		// Registration needs non-null steps; a failed lookup above would throw here.
 		SaveAchievementsReferences();
-		SetTexts();
-		// Deserialize runs after SetTexts, so the text ids reflect the claim flags as they were
-		// before loading. Call SetTexts again once saved flags are known.
+		// The text ids follow the saved claim flags, so they are built once those are loaded.
 		Deserialize();
+		SetTexts();
 	}
 
 	// Constructor
@@ -136,8 +135,8 @@ public class AchievementsFamily
 		mThirdStepMarketId = thirdStepTier;
 
 		SaveAchievementsReferences();
-		SetTexts();
 		Deserialize();
+		SetTexts();
 	}
 
 #region identifier

@@ -94,17 +94,8 @@ public class LaunchTaskUtil
 
         LockInputManager.DisableGUIInput(true);
 
-        // Coins are deducted here and again in SocialCoinFinish when the animation ends, and
-        // onSuccess and the scene load also run both here and there.
+        // SocialCoinFinish deducts the coins and moves on when the animation ends.
         InventoryItemBeenUsedReverse(ResourceType.SocialCoins, cost, SocialCoinFinish);
-
-        int userSocialCoins = TaldavexSingleton.Context.CurrentUser.Value.SocialCoins.Value;
-        TaldavexSingleton.Context.CurrentUser.Value.SocialCoins.Set(userSocialCoins - cost);
-
-        onSuccess();
-
-        NavigationController.SetupQueuedTasks(tasks);
-        NavigationController.LoadNextQueuedScene();
 	}
 
 	public void BuyConsumable(EconomyConfig.EnergyPack pack, System.Action callbackOnComplete)

@@ -460,6 +460,8 @@ public class NavigationController : PersistentSceneSingleton<NavigationControlle
         LoadingController.SetupNextLoadingScreen(mCurrentScene, scene, CurrentTaskData);
 
 		TaldavexSingleton.Context.Logger.Silly("LoadSceneImpl " + scene);
+		// The lock taken here is released, and input unblocked, whether the merge and unload succeed
+		// or throw; a failure still reaches the caller.
 		InputBlockerMask.AddBlockValue(1);
 			return
 				PromiseUtils.Lock(ref mLoadingLock)
@@ -488,11 +490,8 @@ public class NavigationController : PersistentSceneSingleton<NavigationControlle
 						mPlayMakerFSM.SendEvent("OnCheckForDownload");
 
 						TaldavexSingleton.Context.Logger.Silly("LoadScenePromise");
-					})))
-					.ThenAsync(() => {
-						InputBlockerMask.AddBlockValue(-1);
-						return PromiseUtils.Unlock(ref mLoadingLock);
-					});
+					})).Finally(() => PromiseUtils.Unlock(ref mLoadingLock)))
+					.Finally(() => InputBlockerMask.AddBlockValue(-1));
     }
 
     void ResetImpl()

@@ -262,6 +262,7 @@ namespace BelsaZa
             // Animate firework on click
             GrantPlayerResources();
             mFireworks.IsPaying = false;
+            mPopupAnimator.ResetTrigger("GoToIdle");
             mPopupAnimator.SetTrigger("StartGiftAnimation");
         }
 
@@ -321,10 +322,8 @@ namespace BelsaZa
         private void OnBadgeCompleteAnimationEnd()
         {
             mPopupAnimator.ResetTrigger("StartBadgeTranslation");
-            // The trigger is reset straight after being set. The animator only sees it if it is
-            // consumed in the same update.
+            // Left set for the animator to take; the next claim resets it.
             mPopupAnimator.SetTrigger("GoToIdle");
-            mPopupAnimator.ResetTrigger("GoToIdle");
             System.Action animEnded = delegate
             {
                 mBadgeIcon.gameObject.SetActive(false);

@@ -19,12 +19,12 @@ namespace BelsaZa
         {
             base.OnViewConnected();
 
-            // The view initializes before the callbacks are assigned, so the UpdateStatus call
-            // inside Initialize hits the model's no-op defaults.
-            View.Initialize(Model.EnableLeft());
-
             Model.AssignActivateTheater(View.EnableTheater);
             Model.AssignDeactivateTheater(View.DisableTheater);
+
+            // The callbacks are assigned first, so the UpdateStatus call inside Initialize reaches
+            // the view.
+            View.Initialize(Model.EnableLeft());
         }
 
         public void LaunchAd()

@@ -407,8 +407,8 @@ namespace BelsaZa
 
         private IPromise<T> ShowUIImpl<T>(ShowDescription descr) where T : GUIBaseView
         {
-            // Input stays blocked while the view loads. The matching decrement runs only on the
-            // success path further down.
+            // Input stays blocked while the view loads. The matching decrement runs once the view
+            // is shown or has failed to load.
             if (descr.enableInputBlockerMask)
             {
                 InputBlockerMask.AddBlockValue(1);
@@ -477,12 +477,13 @@ namespace BelsaZa
 
                 view.GetComponent<Canvas>().sortingLayerName = view.SortingLayerName;
 
+                return Deferred<T>.Success(view);
+            }).Finally(() =>
+            {
                 if (descr.enableInputBlockerMask)
                 {
                     InputBlockerMask.AddBlockValue(-1);
                 }
-
-                return Deferred<T>.Success(view);
             });
         }
 

@@ -63,8 +63,8 @@ namespace BelsaZa
         /// </summary>
         public void ShareOnFacebook()
         {
-            // Only closes the screen; sharing itself goes through the presenter and model.
-            this.Close();
+            // The model closes the screen once the share is under way.
+            this.Presenter.ShareOnFacebook(this.Close);
         }
         #endregion
 

@@ -80,15 +80,15 @@ namespace BelsaZa
                 // call animator
                 mDailyQuestAnimator.SetTrigger("Idle");
 
+                // Reset after the Idle trigger and before the first check, so that check fires
+                // Shake if a new quest is already waiting.
+                mIsDailyChallengeButtonIdle = true;
+
                 // start coroutine to check, what animator need to start
                 mCheckDailyChallengeCoroutine = CheckDailyChallenge(5);
                 // The handle is kept so OnCloseCompleted and Dispose can stop this exact
                 // coroutine; the first check runs at once, then every 5 seconds.
                 StartCoroutine(mCheckDailyChallengeCoroutine);
-
-                // Reset after the Idle trigger so the first check fires Shake if a new quest is
-                // already waiting.
-                mIsDailyChallengeButtonIdle = true;
             }
             else
             {

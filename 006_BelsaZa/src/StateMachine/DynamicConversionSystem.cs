@@ -220,11 +220,11 @@ namespace StateMachine
             // starter pack bundle is active.
             if (user.GetMetricsData().StarterPackFirstInAppSeen.Get() && !SwrveConfig.Get<StarterPackBundlePackConfig>().IsActive())
                 user.GetDynamicConversionData().DynamicConversionSystemStarted.Set(true);
+            // Cleared first, so a user whose system has not started, and every early return below,
+            // leaves no machine, and Init may try again.
+            mStateMachine = null;
             if(IsSystemStarted)
             {
-                // Cleared first, so every early return below leaves no machine, and Init may try
-                // again.
-                mStateMachine = null;
                 DynamicConversionData data = TaldavexSingleton.Context.CurrentUser.Get().GetDynamicConversionData();
                 int currentVersion = 0;
                 // A missing asset or non-numeric text counts as version 0.

@@ -99,9 +99,6 @@ namespace Minigames.KillStab
             tmp.transform.SetParent(mParentForFields.transform);
             var killingField = tmp.GetComponent<NormalKillingField>();
             killingField.Setup(MiniGame);
-            // The new field is added here and again further down, so mFields ends up holding it
-            // twice.
-            MiniGame.mFields.Add(killingField);
             killingField.mPosition = bonus.mPosition;
             killingField.mWidthPercent = bonus.mWidthPercent;
             killingField.transform.localScale = Vector3.one;
