@@ -12,7 +12,8 @@ namespace Game.Tests.Part006
 	/// <summary>
 	/// Launching a hidden-object scene from a case (LaunchTaskUtil.StartHo, as the case screen calls
 	/// it): with enough energy the scene's cost is taken from the user's energy and the launch is
-	/// queued; without enough, the low-energy branch runs and nothing is taken.
+	/// queued; without enough, the low-energy branch runs and nothing is taken. A task paid in social
+	/// coins is charged and started once.
 	/// </summary>
 	[Collection("Engine")]
 	public class EnergyTests : IDisposable
@@ -80,6 +81,21 @@ namespace Game.Tests.Part006
 			Assert.True(lowEnergy);
 			Assert.False(started);
 			Assert.Equal(HoCost - 1, user.Energy.Get());
+		}
+
+		[Fact]
+		public void ATaskPaidInSocialCoinsIsChargedAndStartedOnce()
+		{
+			var user = Start(12);
+			new GameObject("NavigationController").AddComponent<NavigationController>();
+			user.SocialCoins.Set(10);
+			int started = 0;
+
+			new LaunchTaskUtil(type => Vector3.zero, (type, amount) => { }).StartTaskWithSocialCoin(() => started++, HoTask(), 3);
+
+			Assert.Equal(1, started);
+			Assert.Equal(7, user.SocialCoins.Get());
+			Assert.True(EngineHost.RunUntil(() => NavigationController.CurrentTaskData is HiddenObjectSceneData, 100));
 		}
 	}
 }
