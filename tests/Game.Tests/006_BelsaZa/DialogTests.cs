@@ -155,6 +155,16 @@ namespace Game.Tests.Part006
 				// animation closes it (the engine's part), and the cursor runs.
 				Assert.True(EngineHost.RunUntil(() => GUIManager.IsUITypeActive(typeof(WhiteCountdownView)), 100));
 				UnityEngine.Object.FindObjectOfType<WhiteCountdownView>().CloseGui();
+				Assert.True(EngineHost.RunUntil(() => stab.MiniGame.MiniGameStarted, 100));
+				Assert.Contains(stab.MiniGame.mFields, field => field is BonusKillingField);
+
+				// The player taps too early, with the cursor short of both zones: a miss, which
+				// turns the bonus zone into a normal one. The bar holds each of its two zones once.
+				Assert.DoesNotContain(stab.MiniGame.mFields, field => field.Selected);
+				stab.MiniGame.ClickAction();
+				Assert.Equal(2, stab.MiniGame.mFields.Count);
+				Assert.All(stab.MiniGame.mFields, field => Assert.IsType<NormalKillingField>(field));
+
 				Assert.True(EngineHost.RunUntil(() => stab.MiniGame.mFields[0].Selected, 200));
 				// The player taps while the cursor is on the zone.
 				stab.MiniGame.ClickAction();
@@ -210,8 +220,8 @@ namespace Game.Tests.Part006
 		}
 
 		/// <summary>
-		/// The kill dialog's level from the case bundle: a stab bar with one zone mid-way and its
-		/// cursor, and the level data.
+		/// The kill dialog's level from the case bundle: a stab bar with one zone mid-way, a bonus
+		/// zone near its end that a miss turns into a normal zone, and its cursor, and the level data.
 		/// </summary>
 		static void AddStabLevel(MinigameTests.Prefabs prefabs)
 		{
@@ -233,15 +243,21 @@ namespace Game.Tests.Part006
 			var field = prefabs.Prefab("KillingField").AddComponent<NormalKillingField>();
 			SetField(field, "mImage", field.gameObject.AddComponent<Image>());
 			SetField(minigame, "mFieldPrefab", field.gameObject);
+			var bonus = prefabs.Prefab("BonusKillingField").AddComponent<BonusKillingField>();
+			SetField(bonus, "mImage", bonus.gameObject.AddComponent<Image>());
+			SetField(minigame, "mBonusFieldPrefab", bonus.gameObject);
 			var instance = level.AddComponent<Minigames.KillStab.KillStabInstance>();
 			SetField(instance, "mMinigame", game);
 			SetField(instance, "mRLD", new Minigames.KillStab.KillStabMinigame.RLD
 			{
 				mUID = "Minigame.KillStab.Easy",
 				mAmountOfKillingZone = 1,
+				mAmountOfBonusKillingZone = 1,
+				mBonusDestroyable = false,
 				mSizeOfKillingZone = 20f,
 				mCursorSpeed = 50,
-				mFieldsPosition = new[] { 50 },
+				// The bonus zone's place first, then the zone's.
+				mFieldsPosition = new[] { 90, 50 },
 				mStepLengthInSeconds = 100f,
 			});
 		}

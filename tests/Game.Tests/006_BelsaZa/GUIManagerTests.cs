@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using BelsaZa;
 using CoreEngine.BundleManager;
 using Game.Tests.CoreEngine;
@@ -54,6 +55,28 @@ namespace Game.Tests.Part006
 			Assert.False(GUIManager.IsUITypeActive(typeof(GameSystemView)));
 			Assert.False(GUIManager.HasOpenedPopup);
 			Assert.False(LockInputManager.IsLocked);
+		}
+
+		[Fact]
+		public void AViewWhosePrefabIsNotInTheDownloadedBundlesFailsAndLeavesInputFree()
+		{
+			Context();
+			BundleJobTests.StartBundleScene();
+			new GameObject("Loader").AddComponent<DownlodAssetLoader>();
+			var downloaded = false;
+			DownloadManager.FetchAssetBundle("CommonGUI", d => downloaded = true);
+			Assert.True(EngineHost.RunUntil(() => downloaded, 300));
+			var blocked = typeof(InputBlockerMask).GetField("mBlockValue", BindingFlags.NonPublic | BindingFlags.Static);
+			var before = (int)blocked.GetValue(null);
+
+			// A screen whose prefab no downloaded bundle holds: the load fails, and input, blocked
+			// while it loaded, is free again.
+			Exception failure = null;
+			GUIManager.ShowUI<GenericMessageView>(new GenericMessageModel()).Catch(e => failure = e).Done();
+
+			Assert.True(EngineHost.RunUntil(() => failure != null, 100));
+			Assert.False(GUIManager.IsUITypeActive(typeof(GenericMessageView)));
+			Assert.Equal(before, (int)blocked.GetValue(null));
 		}
 	}
 }
