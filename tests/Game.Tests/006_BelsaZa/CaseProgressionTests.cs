@@ -5,6 +5,7 @@ using ArticyEngine;
 using ArticyEngine.Structures;
 using BelsaZa;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Part006
@@ -12,7 +13,8 @@ namespace Game.Tests.Part006
 	/// <summary>
 	/// Case progression: each dialog of a chapter brings its share of the chapter (recorded for the
 	/// progress panel in the user's CurrentProgressionType); once the chapter's star wall is passed
-	/// the case's save moves to the next chapter when the case scene loads again.
+	/// the case's save moves to the next chapter when the case scene loads again. The case scene's
+	/// bottom menu shakes its daily quest button while a new daily quest waits.
 	/// </summary>
 	[Collection("Engine")]
 	public class CaseProgressionTests : IDisposable
@@ -71,6 +73,53 @@ namespace Game.Tests.Part006
 			Assert.Equal(2, user.GetCaseData("Case_A").CurrentChapter.Get());
 			Assert.Equal(0f, CaseProgressionUtils.CurrentProgress);
 			Assert.Equal(100f, CaseProgressionUtils.ProgressPadding);
+		}
+
+		[Fact]
+		public void TheDailyQuestButtonShakesWhileANewQuestWaitsAndIdlesOnceItIsTaken()
+		{
+			// Three daily quests of one step each; the first two are the player's.
+			var quests = ScriptableObject.CreateInstance<QuestItem>();
+			foreach (string action in new[] { "PlayTask", "CollectClue", "UseHint" })
+			{
+				var quest = (QuestItem.Quest)quests.GetInstance(action);
+				quest.mUID = action;
+				quest.mQuestAction = action;
+				quest.mRewardType = "XP";
+				quest.mSpawnRate = 1;
+			}
+			TestGame.Start(quests, ScriptableObject.CreateInstance<NotificationTypeConfig>());
+			FTUEUtils.SkipFTUE();
+			FTUEUtils.FTUEData.TacticalBoosterLearned.Set(true);
+
+			// Yesterday the player finished the first quest: today its cooldown is over and a new
+			// quest waits.
+			TaldavexSingleton.DebugOffset = -24 * 60 * 60;
+			QuestController.Init();
+			QuestController.SendAddEvent(QuestController.QuestAction.PlayTask);
+			TaldavexSingleton.DebugOffset = 0;
+
+			// The case scene's bottom menu, its prefab with the market and daily quest buttons.
+			GameObject prefab = ScoreScreenTests.LoadGuiBundle("InvestigationBottomMenuView");
+			var menu = prefab.GetComponent<InvestigationBottomMenuView>();
+			TestGame.SetField(menu, "mMarketButton", TestGame.Child(prefab, "MarketButton").AddComponent<Button>());
+			TestGame.SetField(menu, "mDailyQuestButton", TestGame.Child(prefab, "DailyQuestButton").AddComponent<Button>());
+			TestGame.SetField(menu, "mDailyQuestAnimator", TestGame.Child(prefab, "DailyQuestAnimator").AddComponent<Animator>());
+			InvestigationBottomMenuView view = null;
+			GUIManager.ShowUI<InvestigationBottomMenuView>(new InvestigationBottomMenuModel(null)).Then(v => { view = v; }).Done();
+			Assert.True(EngineHost.RunUntil(() => view != null && view.CurrentState() == "Opened", 100));
+
+			// Opened with the new quest waiting, the button shakes.
+			var animator = view.GetComponentInChildren<Animator>();
+			Assert.True(animator.GetBool("Shake"));
+			// The animator takes the opening Idle trigger on its way to shaking.
+			animator.ResetTrigger("Idle");
+
+			// The case scene, once populated, puts the new quest in place of the finished one: the
+			// next check sets the button idle again.
+			QuestController.ForceQuestUpdate();
+			Assert.False(QuestController.HasNewQuest());
+			Assert.True(EngineHost.RunUntil(() => animator.GetBool("Idle"), 200));
 		}
 	}
 }
