@@ -31,13 +31,12 @@ namespace BelsaZa
         public override void OnViewConnected()
         {
             base.OnViewConnected();
-            // Shown first, as it reads the case's bundle list that SetState checks.
-            View.DisplayCaseInfo(MarkerData);
             // Sets the initial state before subscribing, so the view shows the right state without
             // waiting for a progress event.
             View.SetState(MarkerData.DownloadProgress);
             // Subscribes the view; Close removes the subscription.
             MarkerData.DownloadProgressChangedEvent += View.SetState;
+            View.DisplayCaseInfo(MarkerData);
             View.ShowNonTranslatedCaseWarning(!Model.MarkerData.Translated);
         }
 
