@@ -2,14 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using BelsaZa;
+using CoreEngine.BundleManager;
+using StateMachine;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Part006.TestGame;
 
 namespace Game.Tests.Part006
 {
 	/// <summary>
 	/// Shop: a cash pack bought from its market card goes through StoreWrapper to the Google Play
-	/// store, which answers every purchase unpaid.
+	/// store, which answers every purchase unpaid. The conversion deals the shop offers follow the
+	/// signed-in user.
 	/// </summary>
 	[Collection("Engine")]
 	public class ShopPurchaseTests
@@ -90,6 +94,46 @@ namespace Game.Tests.Part006
 			Assert.False(MarketController.IsMarketBusy);
 			Assert.Equal(cashBefore, user.Cash.Get());
 			Assert.False(user.HasPlayerAlreadyBought.Get());
+		}
+
+		[Fact]
+		public void UserWhoseConversionDealsHaveNotStartedSeesNoDealOfThePreviousUser()
+		{
+			// The deal flow (bundle content): the first node is resolved at once, a declined
+			// starter pack leads to an instant deal.
+			var flow = new MinigameTests.Prefabs();
+			flow.mAssets["DynamicConversion"] = new TextAsset(
+				"Id;Content;IsFlag;Wait;Duration;JumpOnAccept;JumpOnFlag;JumpOnDeny\n" +
+				"Start;;0;0:0;0:0;Deal;;Deal\n" +
+				"Deal;Deal_CashPack;0;0:0;0:0;Deal;;Deal\n");
+			var config = ScriptableObject.CreateInstance<DynamicConversionSystemConfig>();
+			SetField(config, "mFirstDCSNodeName", "Start");
+			SetField(config, "mPackageCostCutoff", 20f);
+			SetField(config, "mMinnowWarpDaysPlayed", 3f);
+			var userA = TestGame.Start(ScriptableObject.CreateInstance<ToggleConfig>(), config);
+			AssetLoader.RegisterAssetLoaderHandler(flow);
+			try
+			{
+				new GameObject("DynamicConversionSystem").AddComponent<DynamicConversionSystem>();
+
+				// User A's conversion deals have started: the game loads the flow and offers the deal.
+				userA.GetDynamicConversionData().DynamicConversionSystemStarted.Set(true);
+				DynamicConversionSystem.Init();
+				Assert.Equal("Deal_CashPack", DynamicConversionSystem.CurrentDeal);
+
+				// Another user signs in on this device; their deals have not started.
+				var ctx = TaldavexSingleton.Context;
+				ctx.BecomeUser("dcs_user_b", new SaveData.UserData("dcs_user_b"), false, false).Done();
+				Assert.False(DynamicConversionSystem.IsSystemStarted);
+
+				// The game reports no deal for them, not user A's.
+				Assert.Equal(string.Empty, DynamicConversionSystem.CurrentDeal);
+				Assert.False(DynamicConversionSystem.IsInstantDeal);
+			}
+			finally
+			{
+				AssetLoader.UnregisterAssetLoaderHandler(flow);
+			}
 		}
 	}
 }
