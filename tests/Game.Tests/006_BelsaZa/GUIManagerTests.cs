@@ -25,8 +25,8 @@ namespace Game.Tests.Part006
 			Write("Common/CommonGUI.unity3d", "GameSystemView\n");
 		}
 
-		[Fact]
-		public void ShowUIOpensTheViewWithItsPresenterAndClosingDisposesThePresenter()
+		// The context, the bundle scene and the asset loader, with the CommonGUI bundle downloaded.
+		static void DownloadCommonGUI()
 		{
 			Context();
 			BundleJobTests.StartBundleScene();
@@ -34,6 +34,12 @@ namespace Game.Tests.Part006
 			var downloaded = false;
 			DownloadManager.FetchAssetBundle("CommonGUI", d => downloaded = true);
 			Assert.True(EngineHost.RunUntil(() => downloaded, 300));
+		}
+
+		[Fact]
+		public void ShowUIOpensTheViewWithItsPresenterAndClosingDisposesThePresenter()
+		{
+			DownloadCommonGUI();
 
 			GameSystemView view = null;
 			var closed = 0;
@@ -60,12 +66,7 @@ namespace Game.Tests.Part006
 		[Fact]
 		public void AViewWhosePrefabIsNotInTheDownloadedBundlesFailsAndLeavesInputFree()
 		{
-			Context();
-			BundleJobTests.StartBundleScene();
-			new GameObject("Loader").AddComponent<DownlodAssetLoader>();
-			var downloaded = false;
-			DownloadManager.FetchAssetBundle("CommonGUI", d => downloaded = true);
-			Assert.True(EngineHost.RunUntil(() => downloaded, 300));
+			DownloadCommonGUI();
 			var blocked = typeof(InputBlockerMask).GetField("mBlockValue", BindingFlags.NonPublic | BindingFlags.Static);
 			var before = (int)blocked.GetValue(null);
 
